@@ -1,0 +1,49 @@
+using System;
+using System.Collections.Generic;
+using UnityEngine;
+
+/// <summary>
+/// Keeps one exit handler per face level and shows the exit panel on a back action.
+/// </summary>
+public class AppExitManager : Singleton<AppExitManager>
+{
+	public delegate void Exit();
+
+	public bool ShowEndpanle=false;//是否显示退出界面
+
+	private Dictionary<int,Exit> Data=new Dictionary<int, Exit> ();
+
+	public bool CanExit=true;
+	
+	public void Add(int faceLevel,Exit Delegate)
+		{
+		// A second handler added for the same level replaces the first one.
+		Data[faceLevel]=Delegate;
+
+		}
+	
+	public void Remove(int faceid)
+		{
+		Data.Remove(faceid);
+
+		CanExit=true;
+		}
+
+	public void GoBack()
+	{
+
+		// The ShowEndpanle flag keeps repeated back presses from opening the panel again until
+		// ExitPanle cancels it.
+		if(!ShowEndpanle)
+		{
+			GameObject exitObj= JM_UIObjectManager.Instance.GetUIObjectByName("ExitPanel");
+			exitObj.transform.SetParent(UI_GameobjectRoot.instance.ForwardEst.transform);
+			exitObj.transform.localScale=Vector3.one;
+			// The z value of -300 places the panel in front of the other UI under ForwardEst.
+			exitObj.transform.localPosition= new Vector3(0f,0f,-300f);
+			exitObj.SetActive(true);
+				ShowEndpanle=true;
+		}
+		return;
+	}
+}

@@ -1,0 +1,151 @@
+using UnityEngine;
+using System.Collections.Generic;
+using System.Net;
+public class CourseDownManager : Singleton<CourseDownManager> {
+
+    public bool DownErr;
+    public Dictionary<int, CourseDownAssetCB> AllCourseDownList = new Dictionary<int, CourseDownAssetCB>();
+    public Dictionary<string ,string> DownOKCourseName =  new Dictionary<string, string>();  //key CourseName, value LevelName
+	public List<int> DowningID = new List<int>();
+    public List<int> DownedCourse = new List<int>();
+    public bool CanDown = true;
+
+
+    public void  ClearAllDown()
+    {
+        CanDown = false;
+        AllCourseDownList.Clear();
+        DowningID.Clear();
+        DownedCourse.Clear();
+    }
+
+    public void AddDown(CourseDownAssetCB Data)
+    {
+        CanDown = true;
+        AllCourseDownList[Data.ID] = Data;
+        TrainCarrige.instance.WaitNextScendDownCourse();
+    }
+
+
+  	public void StartNextCourseDown()
+	{
+		if(DowningID.Count >= Singleton<DownloadDef>.Instance.DownLoadMaxCount)
+		{
+			return;
+		}
+
+        foreach (int _key in AllCourseDownList.Keys)
+		{
+            if (AllCourseDownList[_key].CanDown == false)
+            {
+                continue;
+            }
+            if (DowningID.IndexOf(_key) < 0)
+			{
+                int _count = AllCourseDownList[_key].Data.Count;
+                AllCourseDownList[_key].State = CourseICOstate.Enum_CalculationIng;
+                bool _getLengthOK = false;
+                #region 文件大小计算
+                for (int i = 0; i < _count; i++)
+                {
+                    if (AllCourseDownList[_key].Data[i].PointDown == true)
+                    {
+                        int tem_int = 0;
+                        if (AllCourseDownList[_key].Data[i].AllLength <= 0)
+                        {
+                            tem_int = Singleton<CourseDownManager>.Instance.GetDownAssetLength(AllCourseDownList[_key].Data[i].DownPath);
+                        }
+                        else
+                        {
+                            tem_int = AllCourseDownList[_key].Data[i].AllLength;
+                        }
+
+                        if (tem_int <= 0)
+                        {
+                            _getLengthOK = true;
+
+                            AllCourseDownList.Remove(_key);
+                            break;
+                        }
+                        AllCourseDownList[_key].Data[i].AllLength = tem_int;
+                        int partcount = tem_int / (int)Singleton<DownloadDef>.Instance.PointDownLoadMaxLength;
+                        int yuNum = tem_int % (int)Singleton<DownloadDef>.Instance.PointDownLoadMaxLength;
+                        int haveDownCount = AllCourseDownList[_key].Data[i].StartPos / (int)Singleton<DownloadDef>.Instance.PointDownLoadMaxLength;
+                        if (yuNum > 0)
+                        {
+                            partcount++;
+                        }
+
+                        AllCourseDownList[_key].AllCount += partcount - 1;
+                        AllCourseDownList[_key].Progress += haveDownCount;
+                    }
+                }
+                #endregion
+
+                if (_getLengthOK == false)
+                {
+                    if (DowningID.IndexOf(_key) < 0)
+                    {
+                        AllCourseDownList[_key].State = CourseICOstate.Enum_DownIng;
+                        DowningID.Add(_key);
+                        CourseDown tem_courseDown = new CourseDown();
+                        tem_courseDown.DeownloadFile(AllCourseDownList[_key].Data[0]);
+
+                        if (DowningID.Count < 3)
+                        {
+                            StartNextCourseDown();
+                        }
+                    }
+                }
+
+                break;
+			}
+		}
+	}
+
+    public CourseDownAssetCB StopCourseDown(int cid)
+    {
+        if (AllCourseDownList.ContainsKey(cid))
+        {
+            AllCourseDownList[cid].CanDown = false;
+            return AllCourseDownList[cid];
+        }
+
+        return null;
+    }
+
+
+    // 获取文件大小
+    public int GetDownAssetLength(string _path)
+    {
+        long _resultL = 0;
+        HttpWebRequest request = (HttpWebRequest)WebRequest.Create(_path);
+        System.Net.Cache.RequestCachePolicy cachePolicy = new System.Net.Cache.RequestCachePolicy(System.Net.Cache.RequestCacheLevel.NoCacheNoStore);
+        request.CachePolicy = cachePolicy;
+        request.Method = "HEAD";
+        request.Timeout = 2000;
+        try
+        {
+            HttpWebResponse response = (HttpWebResponse)request.GetResponse();
+            _resultL = response.ContentLength;
+            response.Close();
+        }
+        catch
+        {
+            Debug.Log("Err    " + _path + "   Not Find");
+        }
+
+        return int.Parse(_resultL + string.Empty);
+    }
+
+
+	public void CourseDownOK(string levelname,string coursename)
+	{
+        DownOKCourseName[coursename] = levelname;
+	}
+
+
+
+
+
+}

@@ -1,0 +1,35 @@
+using UnityEngine;
+using System.IO;
+using System;
+using System.Collections.Generic;
+
+/// <summary>
+/// 自定义的文件读写类
+/// </summary>
+public class CustomFile  {
+    /// <summary>
+    /// 存储一行数据的列表--- 把文本的每一行存在一个列表中
+    /// </summary>
+    public static List<string> ReadFile(string path) {
+        string line;
+        StreamReader r = null;
+        try {
+            r = File.OpenText(path);
+        } catch (Exception) {
+            return null;
+        }
+        List<string> row = new List<string>();
+        while ((line = r.ReadLine()) != null) {
+            row.Add(line);
+        }
+        r.Close();
+        r.Dispose();
+        return row;
+    }
+    /// <summary>
+    /// 删除文件
+    /// </summary>
+    public static void DeleteFile(string path,string name) {
+        File.Delete(path + "//" + name);
+    }
+}
