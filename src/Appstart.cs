@@ -46,8 +46,8 @@ public class Appstart : MonoBehaviour
     void init()
     {
         Singleton<JM_UIObjectLoadPath>.Instance.LoadAllpath();
-        Singleton<ColorDataManager>.Instance.Load();
-        Singleton<ModelNameManager>.Instance.Load();
+        Singleton<ColorDataManager>.Instance.Load(string.Empty, TextType.RescouseText, 0, null);
+        Singleton<ModelNameManager>.Instance.Load(string.Empty, TextType.RescouseText);
         CourseManager.instance.ShowCourseKnowledge();
     }
     void OnDestroy()

@@ -964,10 +964,6 @@ public class LevelversionManager : Singleton<LevelversionManager>
 /// <summary>
 /// 步骤组
 /// </summary>
-public enum CombineTypeEunm
-{
-    BASIC=0,GROUP,AREA
-}
 public class StepData
 {
     public CombineTypeEunm CombineType;

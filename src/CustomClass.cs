@@ -8,7 +8,7 @@ public enum UserType { Our_Self = 2, Organization = 1 } // 2自研用户 1 机�
 public enum OrderType { Enum_CanRenew = 1, Enum_CanNotRenew = 2 }//可续费订单 1 不可续费订单 2
 public enum GoodsType { Credit = 1, NormalGoods_InShop = 2, ThemeGoods = 3, Renew = 4, GoodSize = 5 }//金币 1 课程商品 2 课程包 3 续费 4 其他商品 5
 public enum PayType { WeChat = 2, Alipay = 1, BankCard = 3, Null = 4 }
-public enum LoginState { Successful = 1, LocalInfo = 2, Visitor = 3 }
+public enum LoginState { Successful = 1, LocalInfo = 2, Visitor = 3, Vip = 1, Login = 1 }
 /// <summary>
 /// FC_CourseDiscount jumps to 10; the gap is intentional numbering, not a missing member.
 /// </summary>
@@ -16,6 +16,8 @@ public enum FunctionType { FC_GetCourse = 1, FC_GetVIP = 2, FC_GetCredit = 3 ,FC
 
 
 public enum ShopChooseType { NormalGoods = 1, renew = 2, Cridet = 3 }
+public enum NetCode { Success = 1 }//服务器返回成功
+public enum ModuleID { GiftPanle = 2, ModifyInformationPanel = 2, UseShopPath = 2, Share = 4 }//返回键层级
 public enum CombineTypeEunm { Combine_Step = 1, Combine_Module = 2 , Combine_ShowModel = 3}
 
 /// <summary>

@@ -101,12 +101,12 @@ public class DownloadDef : Singleton<DownloadDef>
 	}
 	
 	/// <summary>
-	/// Replaces the server root with one on the given host, keeping port 8080 and the same path.
-	/// Init also sets Server_path, so calling Init afterwards overwrites this host.
+	/// Replaces the server root with one on the given host, keeping the API server's port and the
+	/// same path. Init sets it from the API server's address.
 	/// </summary>
 	public void InitDownPath(string _ip)
 	{
-		this.Server_path = "http://" + _ip + ":8080/filedown/Android";
+		this.Server_path = "http://" + _ip + ":" + Singleton<NetBaseDataManager>.Instance.SeverPort + "/filedown/Android";
 	}
 	
 	/// <summary>
@@ -117,7 +117,7 @@ public class DownloadDef : Singleton<DownloadDef>
 	public void Init()
 	{
 		this.Local_path = Application.persistentDataPath + "/Lego/DR_quemingzi";
-		this.Server_path = "http://203.0.113.10:8080/filedown/Android";
+		this.InitDownPath(Singleton<NetBaseDataManager>.Instance.SeverIP);
 		this.AppLocal_path = Application.streamingAssetsPath;
 		if (!Directory.Exists(this.Local_path))
 		{

@@ -2,7 +2,6 @@ using UnityEngine;
 using System.Collections.Generic;
 using UnityEngine.UI;
 using System.IO;
-using SimpleJSON;
 using DG.Tweening;
 using DG.Tweening.Core;
 

@@ -1,6 +1,4 @@
 using UnityEngine;
-using GMPrompts;
-using EventAnimGUISpace;
 using DG.Tweening;
 
 
@@ -20,8 +18,8 @@ using DG.Tweening;
 
         private bool runing;
         
-        private CloseEvent EndAct;
-        private CloseEvent StartAct;
+        private GMPrompts.CloseEvent EndAct;
+        private GMPrompts.CloseEvent StartAct;
         private bool StopMove;
         private bool StartRun;
 
@@ -29,7 +27,7 @@ using DG.Tweening;
         /// Resets state and enables the component, so one instance can be reused. The object jumps
         /// to startPos at once, even during the delay.
         /// </summary>
-        public void Run(Vector3 startPos, Vector3 centerpos, Vector3 endpos, float runTime, float dealy, CloseEvent _StartAct = null, CloseEvent _EndAct = null)
+        public void Run(Vector3 startPos, Vector3 centerpos, Vector3 endpos, float runTime, float dealy, GMPrompts.CloseEvent _StartAct = null, GMPrompts.CloseEvent _EndAct = null)
         {
             StartPos = startPos;
             CenterPos = centerpos;

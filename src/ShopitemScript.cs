@@ -80,7 +80,7 @@ public class ShopitemScript : MonoBehaviour {
         if (NewAsset)
         {
             // 保存文件到本地
-            downloadManager.instance.SaveByteData(Singleton<DownloadDef>.Instance.GetLocalShopIcoAssetData(data.G_ID, data.icopackagename, data.icoversion), db.DownData);
+            downloadManager.instance.SaveByteData(Singleton<DownloadDef>.Instance.GetLocalShopIcoAssetData(data.G_ID, data.icopackagename, data.icoversion), db.DownData, System.IO.FileMode.Create);
         }
 
         //载入图

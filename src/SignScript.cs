@@ -208,7 +208,7 @@ public class SignScript : MonoBehaviour
 
     public void Close()
     {
-        JM_Tween.SetRectTranfromTweenPos(MainObj, 0.3f, 0f, Vector3.zero, Vector3.right * 1500f, Ease.Unset, null, null, new DG.Tweening.Core.TweenCallback(() => { 
+        JM_Tween.SetRectTranfromTweenPos(MainObj, 0.3f, 0f, Vector3.zero, Vector3.right * 1500f, Ease.Unset, null, null, new TweenCallback(() => { 
             base.gameObject.SetActive(false);
         }));
     }

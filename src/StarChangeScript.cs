@@ -106,6 +106,6 @@ public class StarChangeScript : MonoBehaviour
 
 	public void Close()
 	{
-		JM_Tween.SetRectTranfromTweenPos(MainObj, 0.2f, 0f, Vector3.zero, Vector3.right * 1500f, Ease.Unset, null, null, new DG.Tweening.Core.TweenCallback(() => { base.gameObject.SetActive(false); }));
+		JM_Tween.SetRectTranfromTweenPos(MainObj, 0.2f, 0f, Vector3.zero, Vector3.right * 1500f, Ease.Unset, null, null, new TweenCallback(() => { base.gameObject.SetActive(false); }));
 	}
 }

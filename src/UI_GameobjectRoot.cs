@@ -1,7 +1,5 @@
 using UnityEngine;
 using UnityEngine.UI;
-using SimpleJSON;
-using UnityEngine.SceneManagement;
 using UnityEngine.EventSystems;
 using DG.Tweening;
 using DG.Tweening.Core;

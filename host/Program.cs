@@ -1,0 +1,81 @@
+// The start: plays Unity's part for the app (paths, the four scenes with their root objects, the
+// frame loop). Tests start the app the same way through Scenes.
+using System;
+using System.IO;
+using UnityStandIn;
+
+public static class Scenes
+{
+    /// <summary>
+    /// Sets the paths and the server setting and registers the four scenes; call before loading Login.
+    /// </summary>
+    public static void Init(string dataFolder, string server)
+    {
+        Engine.SetPaths(dataFolder, Path.Combine(AppContext.BaseDirectory, "StreamingAssets"), AppContext.BaseDirectory);
+        Singleton<NetBaseDataManager>.Instance.SeverIP = server;
+        Engine.RegisterScene("Login", Login);
+        Engine.RegisterScene("EnptyScence", () => Engine.Build("EmptyScence", "EmptyScence"));
+        Engine.RegisterScene("Homepage", Homepage);
+        Engine.RegisterScene("3Dlegao", Course);
+    }
+
+    // Objects every scene shares: the UI root with its net mask, the prompt dialog.
+    static void Common()
+    {
+        Engine.Build("UI Root", "UI_GameobjectRoot ExitTagObj2=off NetMask=off CurtainAnim=null LoginSucceedPanel=null");
+        Engine.Build("GMPrompts", "GMPrompts MainObj=off");
+    }
+
+    static void Login()
+    {
+        Common();
+        Engine.Build("ProjectTool", "ProjectTool");
+        Engine.Build("UMScript", "UMScript");
+        Engine.Build("UmengManager", "UmengManager");
+        Engine.Build("Login", "Login");
+    }
+
+    static void Homepage()
+    {
+        Common();
+        Engine.Build("ProjectTool", "ProjectTool");
+        Engine.Build("Menu", "MenuEvent ClickButton=4");
+        Engine.Build("TrainCarrige", "TrainCarrige ShowObj=off");
+        Engine.Build("Homepage", "Homepage MaskImg=off");
+        Engine.Build("CourseUIRotation", "CourseUIRotation");
+        Engine.Build("HomapegeAudioManager", "HomapegeAudioManager");
+        Engine.Build("AppMainStart", "AppMainStart");
+    }
+
+    static void Course()
+    {
+        Common();
+        Engine.Build("3D", "UIRoot_3d\nShowModel\nJM_Camera");
+        Engine.Build("Controller", "Controller ProgressSprit=5\nControllerClickEvent\nTopModelImgMove\nProgressAnimController");
+        Engine.Build("CourseManager", "CourseManager");
+        Engine.Build("Knowledge", "ShowknowledgeManager");
+        Engine.Build("CourseEnd", "CourseEnd");
+        Engine.Build("AudioManager", "AudioManager");
+        Engine.Build("Panels", "AllModelMessage\nSelectModelpanle");
+        Engine.Build("Appstart", "Appstart");
+    }
+}
+
+public static class Program
+{
+    public static int Main(string[] args)
+    {
+        string server = "127.0.0.1", data = Path.Combine(Environment.CurrentDirectory, "data");
+        float seconds = float.MaxValue;
+        for (int i = 0; i + 1 < args.Length; i += 2)
+        {
+            if (args[i] == "--server") server = args[i + 1];
+            else if (args[i] == "--data") data = Path.GetFullPath(args[i + 1]);
+            else if (args[i] == "--seconds") seconds = float.Parse(args[i + 1], System.Globalization.CultureInfo.InvariantCulture);
+        }
+        Scenes.Init(data, server);
+        Engine.LoadScene("Login");
+        Engine.RunUntil(() => Engine.QuitRequested, seconds);
+        return 0;
+    }
+}

@@ -1,0 +1,76 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Net;
+using System.Net.Sockets;
+using LegoStandIn;
+using UnityEngine;
+using UnityStandIn;
+using Xunit;
+
+// All app tests share one process-wide engine and the app's singletons, so they run in one collection.
+[CollectionDefinition("App", DisableParallelization = true)]
+public class AppCollection { }
+
+/// <summary>
+/// Starts the app the way the host does, against a server stand-in on a free port, and acts as the user.
+/// </summary>
+public static class App
+{
+    public static LegoServer Server;
+    public static string Files;
+    public static readonly List<string> Log = new List<string>();
+
+    /// <summary>
+    /// A cold start from the Login scene with a fresh data folder; withServer false points the app at
+    /// a port nobody listens on.
+    /// </summary>
+    public static void Start(bool withServer = true)
+    {
+        if (Server == null)
+        {
+            Files = NewFolder("files");
+            Server = new LegoServer(FreePort(), Files);
+            Server.Start();
+            Engine.Logged += line => { lock (Log) Log.Add(line); };
+        }
+        lock (Log) Log.Clear();
+        Scenes.Init(NewFolder("data"), "127.0.0.1");
+        Singleton<NetBaseDataManager>.Instance.SeverPort = (withServer ? Server.Port : FreePort()) + string.Empty;
+        Engine.LoadScene("Login");
+    }
+
+    public static string NewFolder(string name)
+    {
+        string dir = Path.Combine(Path.GetTempPath(), "lego-tests", Path.GetRandomFileName(), name);
+        Directory.CreateDirectory(dir);
+        return dir;
+    }
+
+    static int FreePort()
+    {
+        TcpListener l = new TcpListener(IPAddress.Loopback, 0);
+        l.Start();
+        int port = ((IPEndPoint)l.LocalEndpoint).Port;
+        l.Stop();
+        return port;
+    }
+
+    public static void Until(Func<bool> done, float seconds = 30)
+    {
+        Assert.True(Engine.RunUntil(done, seconds), "timed out");
+    }
+
+    /// <summary>The live, active component of this type, or null.</summary>
+    public static T Shown<T>() where T : Component
+    {
+        foreach (T c in Engine.FindAll<T>())
+            if (Engine.Active(c.gameObject)) return c;
+        return null;
+    }
+
+    public static bool Logged(string part)
+    {
+        lock (Log) return Log.Exists(l => l.Contains(part));
+    }
+}

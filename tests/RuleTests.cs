@@ -1,0 +1,86 @@
+using System.IO;
+using Xunit;
+
+// The rules the jobs rest on that need no frame loop.
+[Collection("App")]
+public class RuleTests
+{
+    [Fact]
+    public void MobileAndPasswordRules()
+    {
+        Assert.Equal("OK", LoginSystemCheck.CheckMobilePhone("13800000000"));
+        Assert.Equal("LengthError", LoginSystemCheck.CheckMobilePhone("1380000000"));
+        Assert.Equal("DigitError", LoginSystemCheck.CheckMobilePhone("1380000000a"));
+        Assert.Equal("OK", LoginSystemCheck.CheckPassword("abc!23"));
+        Assert.Equal("OK", LoginSystemCheck.CheckPassword(new string('x', 20)));
+        Assert.Equal("LengthError", LoginSystemCheck.CheckPassword("abc12"));
+        Assert.Equal("LengthError", LoginSystemCheck.CheckPassword(new string('x', 21)));
+        Assert.Equal("CharError", LoginSystemCheck.CheckPassword("abc 123"));
+        Assert.True(LoginSystemCheck.CheckGiftCode("ABCD", "1234", "!!!!", "wxyz"));
+        Assert.False(LoginSystemCheck.CheckGiftCode("ABCD", "123", "!!!!", "wxyz"));
+    }
+
+    [Fact]
+    public void ReplyParserKeepsWhitelistedFlatValues()
+    {
+        Singleton<NetPostKeyDictionary>.Instance.Init();
+        var d = Singleton<NetPostKeyDictionary>.Instance.AnalyzeMessage(
+            "{\"userID\":\"12\",\"userName\":\"Li Lei\",\"unknownKey\":\"x\",\"userVIPDeadLine\":\"2027-01-01 10:00:00\",\"levelSetStr\":\"1|a~2|b\"}");
+        Assert.Equal("12", d["userID"]);
+        Assert.Equal("LiLei", d["userName"]);
+        Assert.Equal("1|a~2|b", d["levelSetStr"]);
+        Assert.False(d.ContainsKey("unknownKey"));
+        Assert.False(d.ContainsKey("userVIPDeadLine"));
+        Assert.Empty(Singleton<NetPostKeyDictionary>.Instance.AnalyzeMessage(null));
+    }
+
+    [Fact]
+    public void TableFileParsesRowsAndColumns()
+    {
+        TableFile t = new TableFile();
+        Assert.True(t.LoadStringText("1|a|x~2|b~~3|c|z", "|", "~"));
+        Assert.Equal(4, t.Row);
+        Assert.Equal(3, t.Column);
+        Assert.Equal("b", t.GetString(1, 1));
+        Assert.Equal("def", t.GetString(1, 2, "def"));
+        Assert.True(t.CheckLineEmpty(2));
+        Assert.Equal(3, t.GetInt(3, 0));
+        Assert.False(new TableFile().LoadStringText(string.Empty));
+
+        string path = Path.Combine(Path.GetTempPath(), Path.GetRandomFileName(), "t.txt").Replace('\\', '/');
+        Assert.False(new TableFile().LoadStreamText(path));
+        Assert.True(File.Exists(path));
+    }
+
+    [Fact]
+    public void SecurityRoundTripsAndHashes()
+    {
+        string key = "13800000000" + Singleton<ProjectDef>.Instance.AesMobilePhoneKeyEndPassword;
+        string secret = Security.AESEncrypt("口令-123", key);
+        Assert.Equal("口令-123", Security.AESDecrypt(secret, key));
+        Assert.Equal("0", Security.AESDecrypt(secret, "13900000000" + "00000"));
+        Assert.Equal("E10ADC3949BA59ABBE56E057F20F883E", Security.MD5Encrypt("123456"));
+    }
+
+    [Fact]
+    public void PlayerInfoListsParse()
+    {
+        Singleton<JM_Player>.Instance.InitPlayerInfo();
+        PlayerInfo p = new PlayerInfo();
+        Singleton<JM_Player>.Instance.NowLoginstate = LoginState.Successful;
+        p.SetLevelList("2|x|0|2");
+        Assert.Equal(new[] { 2 }, p.UserLevelList.ToArray());
+        Assert.Equal(2, p.NowUserChooseLevel);
+        p.SetLevelList("1|2");
+        Assert.Equal(2, p.NowUserChooseLevel);
+        Singleton<JM_Player>.Instance.NowLoginstate = LoginState.Visitor;
+        p.SetLevelList("1");
+        Assert.Equal(-1, p.NowUserChooseLevel);
+
+        Singleton<JM_Player>.Instance.ShopCourse.Clear();
+        p.SetShopCourse("3| 5|x|3|-1");
+        Assert.Equal(new[] { 3, 5 }, Singleton<JM_Player>.Instance.ShopCourse.ToArray());
+        p.SetUserCourseRecord("7*0*8*");
+        Assert.Equal(new[] { 7, 8 }, Singleton<JM_Player>.Instance.UserCourseRecord.ToArray());
+    }
+}
