@@ -40,6 +40,41 @@ public static class App
         Engine.LoadScene("Login");
     }
 
+    /// <summary>
+    /// A fresh account on the server (its own mobile number, password "abc123"), with the given levels.
+    /// </summary>
+    public static Account NewAccount(params int[] levels)
+    {
+        Account a = new Account();
+        lock (Server.Accounts)
+        {
+            a.Id = 2000 + Server.Accounts.Count;
+            a.Mobile = "139" + a.Id.ToString("D8");
+            a.PasswordMd5 = Crypto.MD5U("abc123");
+            a.Name = "user" + a.Id;
+            a.VipType = 2;
+            a.Levels.AddRange(levels);
+            Server.Accounts.Add(a);
+        }
+        return a;
+    }
+
+    /// <summary>
+    /// Starts the app and logs in through the login panel as the user would, until the Homepage scene
+    /// has loaded its theme catalogue (or opened the level picker when the account has no single level).
+    /// </summary>
+    public static void LogIn(Account a, string password = "abc123")
+    {
+        Start();
+        Until(() => Shown<LoginPanelEvent>() != null);
+        LoginPanelEvent panel = Shown<LoginPanelEvent>();
+        panel.MobilePhone.text = a.Mobile;
+        panel.Password.text = password;
+        panel.OnClickLoginButton();
+        Until(() => Engine.LoadedScene == "Homepage");
+        Until(() => Shown<AnimController>() != null || Shown<LevelChenge>() != null);
+    }
+
     public static string NewFolder(string name)
     {
         string dir = Path.Combine(Path.GetTempPath(), "lego-tests", Path.GetRandomFileName(), name);
