@@ -75,6 +75,7 @@ public class GiftPanelEvent : MonoBehaviour
             Singleton<JM_Player>.Instance.playerInfoData.P_VipLevel = int.Parse(dic["userVIPLevel"]);
             Singleton<JM_Player>.Instance.playerInfoData.SetVipType = int.Parse(dic["userVIPType"]);
             Singleton<JM_Player>.Instance.playerInfoData.SaveDataToLocal();
+            OKButton.interactable = true;
             Tweener go = gameObject.transform.DOLocalMoveX(1300, 0.5f);
             go.SetEase(Ease.OutQuint);
             go.onComplete = () =>

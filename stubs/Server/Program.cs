@@ -39,7 +39,7 @@ namespace LegoStandIn
         // Result codes this server answers (the client's meanings, notes/jobs.md 3.5), plus its own.
         public const int Ok = 1, BadInput = 2, BadMobile = 7, BadPassword = 8, BadToken = 9, MobileTaken = 10,
             AlreadyRecorded = 11, WrongCode = 12, ExpiredCode = 13, UnknownId = 14, GiftUsed = 16,
-            UnknownOrderNo = 17, NoStars = 18, ClientTooOld = 21, AlreadySigned = 22, UnknownGoods = 520;
+            UnknownOrderNo = 17, NoStars = 18, ClientTooOld = 21, AlreadySigned = 23, UnknownGoods = 520;
 
         public int Port { get; private set; }
         public string FilesDir { get; private set; }
@@ -612,6 +612,7 @@ namespace LegoStandIn
 
         Reply Sign(Account a)
         {
+            // Not 22: the client reads 22 as "may still sign" and shows the sign button again (SignScript.cs:189).
             if (a.LastSign.Date == Now.Date) return Reply.Code(AlreadySigned);
             string[] stars = Data.Settings["signStars"].Split('*');
             a.SignHistory = ShownSignHistory(a) + 1;

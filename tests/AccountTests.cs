@@ -1,0 +1,246 @@
+using System.IO;
+using LegoStandIn;
+using UnityEngine;
+using UnityStandIn;
+using Xunit;
+
+// The account panel jobs (J8-J10, J27-J31): log in, open the profile panel past the child lock, act.
+[Collection("App")]
+public class AccountTests
+{
+    static PlayerInfo Player { get { return Singleton<JM_Player>.Instance.playerInfoData; } }
+
+    static Account NewAccount()
+    {
+        if (App.Server == null) App.Start();
+        return App.NewAccount(1);
+    }
+
+    // Opens the profile panel from the menu, swiping the child lock 300 px.
+    static LoginSucceedPanelEvent OpenProfile()
+    {
+        MenuEvent.instance.OnClickPersonaInformation();
+        App.Until(() => App.Shown<AntiKidsScript>() != null);
+        AntiKidsScript lockPanel = App.Shown<AntiKidsScript>();
+        Engine.Mouse(true, new Vector3(100, 100, 0));
+        Engine.Frames(2);
+        lockPanel.OnButtonDown();
+        Engine.Mouse(false, new Vector3(400, 100, 0));
+        Engine.Frames(2);
+        lockPanel.OnButtonUP();
+        App.Until(() => App.Shown<LoginSucceedPanelEvent>() != null && !Engine.Active(UI_GameobjectRoot.instance.MainHomePage));
+        return App.Shown<LoginSucceedPanelEvent>();
+    }
+
+    static LoginSucceedPanelEvent LogInAndOpenProfile(Account a)
+    {
+        App.LogIn(a);
+        return OpenProfile();
+    }
+
+    // One line of the profile file Infor.xx, decrypted.
+    static string Saved(int line)
+    {
+        string[] lines = File.ReadAllLines(Singleton<DownloadDef>.Instance.GetUserInfoPath());
+        return Security.AESDecrypt(lines[line], Singleton<ProjectDef>.Instance.GetDeviceUniqueIdentifier());
+    }
+
+    static string Prompt()
+    {
+        App.Until(() => Engine.Active(GMPrompts.Instance.MainObj));
+        return GMPrompts.Instance.ShowText.text;
+    }
+
+    static string Text(int id) { return Singleton<ErrCodeManager>.Instance.GetErrCodeData(id).Con; }
+
+    [Fact]
+    public void RenameSavesTheNewName()
+    {
+        Account a = NewAccount();
+        LoginSucceedPanelEvent panel = LogInAndOpenProfile(a);
+        panel.Name.text = "名字太长了名字太长了";           // 30 bytes: refused before any request
+        panel.OnModificationName();
+        Assert.Equal(Text(502), Prompt());
+        GMPrompts.Instance.OnChooseOK();
+        panel.Name.text = "Mia";
+        panel.OnModificationName();
+        Assert.Equal(Text(506), Prompt());
+        Assert.Equal("Mia", a.Name);
+        Assert.Equal("Mia", Saved(1));
+    }
+
+    static T OpenFromProfile<T>(LoginSucceedPanelEvent panel) where T : Component
+    {
+        panel.OnClickUserAdminiButton();
+        App.Until(() => App.Shown<ModifiInforPanelEvent>() != null && panel.UserAdministrator.interactable);
+        if (typeof(T) == typeof(ModifiPasswordPanelEvent)) App.Shown<ModifiInforPanelEvent>().OnModificationPasswordButton();
+        return App.Shown<T>();
+    }
+
+    [Fact]
+    public void ChangeMobileNeedsTheCodeSentToIt()
+    {
+        Account a = NewAccount();
+        ModifiInforPanelEvent p = OpenFromProfile<ModifiInforPanelEvent>(LogInAndOpenProfile(a));
+        p.MobilePhone.text = "13800000000";                 // the seed account's number
+        p.OnClickSecurityCodeButton();
+        App.Until(() => p.Help.text == "同学，你输入的手机号码已经存在～！");
+        string mobile = "136" + a.Id.ToString("D8");
+        p.MobilePhone.text = mobile;
+        p.OnClickSecurityCodeButton();
+        App.Until(() => App.Server.LastSmsCode(mobile) != null);
+        p.SecurityCode.text = "x" + App.Server.LastSmsCode(mobile);
+        p.OnClickSubmitButton();
+        App.Until(() => p.Help.text == "同学，你输入的验证码无效～！");
+        p.SecurityCode.text = App.Server.LastSmsCode(mobile);
+        p.OnClickSubmitButton();
+        Assert.Equal(Text(525), Prompt());
+        Assert.Equal(mobile, a.Mobile);
+        Assert.Equal(mobile, Saved(7));
+    }
+
+    [Fact]
+    public void ChangePasswordTakesEffectAtTheNextLogin()
+    {
+        Account a = NewAccount();
+        ModifiPasswordPanelEvent p = OpenFromProfile<ModifiPasswordPanelEvent>(LogInAndOpenProfile(a));
+        p.OnClickSecurityCodeButton();
+        App.Until(() => App.Server.LastSmsCode(a.Mobile) != null);
+        p.SecurityCode.text = App.Server.LastSmsCode(a.Mobile);
+        p.Password.text = "new!pass1";
+        p.RepetitionPassword.text = "new!pass2";
+        p.OnClickSubmitButton();
+        Assert.Equal("同学，两次密码必须一样～！", p.Help.text);
+        p.RepetitionPassword.text = "new!pass1";
+        p.OnClickSubmitButton();
+        Assert.Equal(Text(525), Prompt());
+        App.LogIn(a, "new!pass1");
+        Assert.Equal(a.Id, Player.P_ID);
+    }
+
+    [Fact]
+    public void GiftCodeAddsPointsAndVipOnce()
+    {
+        Account a = NewAccount();
+        string code = "GT" + a.Id.ToString("D14");
+        App.Server.Data.Gifts.Add(new GiftCode { Code = code, Points = 100, VipLevel = 3, VipType = 2, VipDays = 30 });
+        LoginSucceedPanelEvent panel = LogInAndOpenProfile(a);
+        for (int round = 0; round < 2; round++)             // the second time the code is used up
+        {
+            panel.OnClickGiftButton();
+            App.Until(() => App.Shown<GiftPanelEvent>() != null && panel.GiftButton.interactable);
+            GiftPanelEvent gift = App.Shown<GiftPanelEvent>();
+            Assert.True(gift.OKButton.interactable);
+            gift.One.text = code.Substring(0, 4);
+            gift.Two.text = code.Substring(4, 4);
+            gift.Three.text = code.Substring(8, 4);
+            gift.Four.text = code.Substring(12, 4);
+            gift.OnClickGiftButton();
+            if (round == 0) App.Until(() => App.Shown<GiftPanelEvent>() == null);
+        }
+        Assert.Equal(Text(LegoServer.GiftUsed), Prompt());
+        Assert.Equal(100, a.Points);
+        Assert.Equal(100, Player.P_Credit);
+        Assert.Equal("100", Saved(2));
+        Assert.Equal(a.VipDeadLine, Saved(4));
+        Assert.Equal("3", Saved(5));
+    }
+
+    [Fact]
+    public void SignInOncePerDay()
+    {
+        Account a = NewAccount();
+        for (int day = 0; day < 2; day++)                   // then the next start the same day
+        {
+            LogInAndOpenProfile(a).OnClickSign();
+            App.Until(() => App.Shown<SignScript>() != null && App.Shown<SignScript>().Numtexts[0].text != "");
+            SignScript sign = App.Shown<SignScript>();
+            Assert.Equal(day == 0 ? "+1" : "已领取", sign.Numtexts[0].text);
+            Assert.Equal(day == 0, Engine.Active(sign.SignButton));
+            sign.ClickBox(day + 1);
+            App.Until(() => day == 1 || App.Shown<SignScript>() == null);
+            Engine.RunSeconds(1);
+            Assert.Equal(1, a.Stars);
+            Assert.Equal("1", MenuEvent.instance.StartNum.text);
+        }
+    }
+
+    [Fact]
+    public void StarsBecomeCredit()
+    {
+        Account a = NewAccount();
+        a.Stars = 4;
+        LoginSucceedPanelEvent panel = LogInAndOpenProfile(a);
+        panel.OnClickStarChange();
+        App.Until(() => App.Shown<StarChangeScript>() != null && App.Shown<StarChangeScript>().Text_Credit.text == "20");
+        StarChangeScript star = App.Shown<StarChangeScript>();
+        Assert.Equal("4", star.Text_StarCount.text);
+        star.OnClickChange();
+        Assert.Equal(Text(550), Prompt());
+        App.Until(() => App.Shown<StarChangeScript>() == null);
+        Assert.Equal(20, a.Points);
+        Assert.Equal(20, Player.P_Credit);
+        Assert.Equal("0", MenuEvent.instance.StartNum.text);
+
+        // With no stars left the exchange only closes the panel.
+        GMPrompts.Instance.OnChooseOK();
+        panel.OnClickStarChange();
+        App.Until(() => App.Shown<StarChangeScript>() != null && star.Text_StarCount.text == "0");
+        star.OnClickChange();
+        App.Until(() => App.Shown<StarChangeScript>() == null);
+        Assert.Equal(20, a.Points);
+        Assert.False(Engine.Active(GMPrompts.Instance.MainObj));
+    }
+
+    [Fact]
+    public void FeedbackReachesTheServer()
+    {
+        Account a = NewAccount();
+        LogInAndOpenProfile(a).ONClickSuggestion();
+        App.Until(() => App.Shown<SuggestionScript>() != null);
+        SuggestionScript s = App.Shown<SuggestionScript>();
+        s.OnClickSubmit();
+        Assert.True(Engine.Active(s.help.gameObject));
+        s.InputText.text = "More trains please";
+        s.OnInputValueChange();
+        s.OnClickSubmit();
+        App.Until(() => App.Shown<SuggestionScript>() == null);
+        Assert.Single(App.Server.Suggestions.FindAll(x => x.UserId == a.Id && x.Text == "More trains please"));
+    }
+
+    [Fact]
+    public void SharePhotoIsSavedAndHandedToAndroid()
+    {
+        LogInAndOpenProfile(NewAccount()).OnClickShare();
+        App.Until(() => App.Shown<SharePanle>() != null);
+        SharePanle share = App.Shown<SharePanle>();
+        string file = Singleton<DownloadDef>.Instance.GetShareSaveImgPath();
+        for (int i = 0; i < 2; i++)                         // a second shot replaces the first
+        {
+            Engine.Frames(2);
+            share.GetNowTexture();
+            Assert.True(Engine.Active(share.ShareButtonObj));
+            share.ChooseShare();
+            App.Until(() => File.Exists(file));
+            if (i == 0) { share.OnClickCanleShare(); share.OnlickCancleBeat(); }
+        }
+        share.OnClickShare(1);
+        Assert.True(App.Logged("Call share(1, " + file + ")"));
+        Assert.Equal(0xFF, File.ReadAllBytes(file)[0]);
+    }
+
+    [Fact]
+    public void GuestIsSentToLogIn()
+    {
+        App.Start();
+        App.Until(() => App.Shown<LoginPanelEvent>() != null);
+        App.Shown<LoginPanelEvent>().OnClickVisitLogin();
+        App.Until(() => Engine.LoadedScene == "Homepage" && App.Shown<LevelChenge>() != null);
+        LoginSucceedPanelEvent panel = OpenProfile();
+        Assert.True(Engine.Active(panel.GetComponent<LoginSucceedPanelObject>().LoginPanle));
+        panel.OnClickGiftButton();
+        Assert.Equal(Text(507), Prompt());
+        GMPrompts.Instance.OnChooseOK();
+        App.Until(() => Engine.LoadedScene == "Login");
+    }
+}
