@@ -31,7 +31,7 @@ public class AutoLogin : MonoBehaviour
             if (DataList.Count > 0)
             {
                 int i = 0;
-                foreach (string item in DataList)
+                foreach (string item in DataList.ToArray())
                 {
                     DataList[i] = Security.AESDecrypt(item, Singleton<ProjectDef>.Instance.GetDeviceUniqueIdentifier());
                     i++;
@@ -56,7 +56,7 @@ public class AutoLogin : MonoBehaviour
 #if UNITY_ANDROID
         UniqueIdentifier = Application.version;
 #else
-        UniqueIdentifier = Singleton<ProjectDef>.Instance.GetDeviceUniqueIdentifier();
+        UniqueIdentifier = Application.version;
 #endif
         string OSstate = "0";
 #if UNITY_ANDROID

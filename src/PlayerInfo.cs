@@ -253,7 +253,7 @@ public class PlayerInfo
 		string _Cequipment = Security.AESEncrypt(P_CequipmentMark, Account);
 		string userVipName = Security.AESEncrypt(P_VipName, Account);
 
-        string userLevel = Security.AESEncrypt(Singleton<JM_Player>.Instance.NowLevelID+string.Empty, Account);
+        string userLevel = Security.AESEncrypt(NowUserChooseLevel+string.Empty, Account);
 
         string shopCourse = string.Empty;//已购买课程ID
         if (Singleton<JM_Player>.Instance.ShopCourse != null)
