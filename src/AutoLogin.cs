@@ -56,7 +56,7 @@ public class AutoLogin : MonoBehaviour
 #if UNITY_ANDROID
         UniqueIdentifier = Application.version;
 #else
-        UniqueIdentifier = Application.version;
+        UniqueIdentifier = Singleton<ProjectDef>.Instance.GetDeviceUniqueIdentifier();
 #endif
         string OSstate = "0";
 #if UNITY_ANDROID

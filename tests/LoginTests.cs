@@ -98,7 +98,7 @@ public class LoginTests
             ColdStart();
             App.Until(() => Engine.Active(GMPrompts.Instance.MainObj));
         }
-        finally { App.Server.Data.Settings["minClientVersion"] = "1.0"; }
+        finally { App.Server.Data.Settings["minClientVersion"] = ""; }
         Assert.Equal(Err(530), GMPrompts.Instance.ShowText.text);
         GMPrompts.Instance.OnChooseOK();
         Assert.True(App.Logged("OpenURL: https://appstore.example/"));

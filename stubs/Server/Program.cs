@@ -364,7 +364,8 @@ namespace LegoStandIn
             Version have, min;
             string minText;
             if (!Data.Settings.TryGetValue("minClientVersion", out minText) || !Version.TryParse(minText, out min)) return false;
-            return Version.TryParse(clientVersion, out have) && have < min;
+            // A client that reports no version (non-Android builds send their device id) counts as older.
+            return !Version.TryParse(clientVersion, out have) || have < min;
         }
 
         // ---------------------------------------------------------------- accounts, SMS codes
