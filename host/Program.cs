@@ -40,8 +40,11 @@ public static class Scenes
         Common();
         Engine.Build("ProjectTool", "ProjectTool");
         Engine.Build("Menu", "MenuEvent ClickButton=4");
+        // The menu object is the UI root's Menus (MenuEvent hides itself, the panels show Menus again).
+        UI_GameobjectRoot.instance.Menus = MenuEvent.instance.gameObject;
         Engine.Build("TrainCarrige", "TrainCarrige ShowObj=off");
-        Engine.Build("Homepage", "Homepage MaskImg=off");
+        // SpblackBoard is only a cache: empty, the carriage takes the blackboard from the theme bundle.
+        Engine.Build("Homepage", "Homepage MaskImg=off SpblackBoard=null");
         Engine.Build("CourseUIRotation", "CourseUIRotation");
         Engine.Build("HomapegeAudioManager", "HomapegeAudioManager");
         Engine.Build("AppMainStart", "AppMainStart");
@@ -50,6 +53,8 @@ public static class Scenes
     static void Course()
     {
         Common();
+        // Back in a course is Appstart's (CourseEnd.OnClickOutCourse), not the UI root's AppExitManager.GoBack.
+        UI_GameobjectRoot.instance.ExitTagObj1.SetActive(false);
         Engine.Build("3D", "UIRoot_3d\nShowModel\nJM_Camera");
         Engine.Build("Controller", "Controller ProgressSprit=5\nControllerClickEvent\nTopModelImgMove\nProgressAnimController");
         Engine.Build("CourseManager", "CourseManager");

@@ -33,6 +33,18 @@ public class AppExitManager : Singleton<AppExitManager>
 
 	public void GoBack()
 	{
+		// An open prompt blocks back; otherwise the panel of the highest face level closes itself
+		// (its handler removes it), and only with none registered does the exit panel show.
+		if(!CanExit)
+			return;
+		if(Data.Count>0)
+		{
+			int top=int.MinValue;
+			foreach(int faceLevel in Data.Keys)
+				top=Math.Max(top,faceLevel);
+			Data[top]();
+			return;
+		}
 
 		// The ShowEndpanle flag keeps repeated back presses from opening the panel again until
 		// ExitPanle cancels it.

@@ -130,6 +130,7 @@ public class AppMainStart : MonoBehaviour {
         UI_GameobjectRoot.instance.MainHomePage.SetActive(true);
         UI_GameobjectRoot.instance.PrimaryScence = Sence;
         Sence.GetComponent<AnimController>().InitAnim();
+        CourseUIRotation.Instance.InitTrain();
         if (TrainCarrige.instance != null && !TrainCarrige.instance.InCarrage)
         {
             MenuEvent.instance.InitMenueButton(3.3f);

@@ -6,7 +6,7 @@ public class NetBaseDataManager : Singleton<NetBaseDataManager> {
     public string SeverPort = "8080";
     public string RootCatalog = "/lego";
     public string GetThemeVionByID = "/thmVerGetByThmID";											//主题课程版本
-	private string GetThemeListByID = "/corListStrGetByThmID";         //主题下课程ID列表
+	public string GetThemeListByID = "/corListStrGetByThmID";         //主题下课程ID列表
 	public string GetLevelVionByID = "/levVerGetByLevID";											//关卡版本
     public string GetLevelListByID = "/thmListStrGetByLevID";          //关卡下主题ID列表
     private string Down_Config = "/config";

@@ -147,7 +147,7 @@ public class PlayerInfo
 	//设置Vip名字
 	public void SetVipName(string _vipname)
 	{
-
+		P_VipName=_vipname;
 	}
 
 

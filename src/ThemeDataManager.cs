@@ -93,7 +93,7 @@ public class ThemeDataManager:Singleton<ThemeDataManager>
                 TFile.LoadStringText(_Contene, null, null);
                 break;
         }
-        if (TFile == null) return false;
+        if (TFile.Row == 0) return false;//没有文件或者空文件
         for (int i = 0, start = TFile.Row; i < start; i++)
         {
             ThemeBaseData tempData = new ThemeBaseData();

@@ -188,7 +188,8 @@ public class TrainCarrige : MonoBehaviour
         CourseUIRotation.Instance.MenuList.gameObject.SetActive(false);
         //关闭黑板
         BlackBoardImg.gameObject.SetActive(false);
-        //清除缓存列表
+        //清除缓存列表（上一个主题的课程按钮放回池里）
+        foreach (GameObject old in CourseList.Keys) old.SetActive(false);
         CourseList.Clear();
         //滚动背景音乐
         HomapegeAudioManager.instance.TweenAudioVolime(0, 0, 0.4f);

@@ -271,7 +271,7 @@ namespace LegoStandIn
         // Endpoints called with PostUserCheck: userToken = MD5U(MD5U(token) + "/name" + timeStamp).
         static readonly HashSet<string> Checked = new HashSet<string>
         {
-            "levVerGetByLevID", "thmListStrGetByLevID", "loginAuto", "giftCodeUse", "authCodeGetNoCheck",
+            "levVerGetByLevID", "thmListStrGetByLevID", "thmVerGetByThmID", "corListStrGetByThmID", "loginAuto", "giftCodeUse", "authCodeGetNoCheck",
             "userMobileUpdate", "userPDUpdate", "userNameUpdate", "pay", "userSign", "transactionStateGet",
             "userExpressGetByUserID", "userExpressUpdate", "getOrderInfoListByUserID", "getExpressListByOrderAndUser",
             "renew", "orderExpInfoUpdate", "userPointGet", "userCourseRecordAdd", "userStarExchange", "suggestAdd"
@@ -449,6 +449,7 @@ namespace LegoStandIn
             Reply r = new Reply().Add("userID", a.Id).Add("userName", a.Name).Add("userPoint", a.Points)
                 .Add("userToken", Crypto.AesEncrypt(a.Token, Key(mobile)))
                 .Add("userVIPDeadLine", a.VipDeadLine).Add("userVIPLevel", a.VipLevel).Add("userVIPType", a.VipType)
+                .Add("userVIPDESC", a.VipLevel > 0 ? "VIP" + a.VipLevel : "普通用户")
                 .Add("userCourse", string.Join("|", a.Courses)).Add("userTheme", string.Join("|", a.Themes))
                 .Add("userVIP", string.Join("|", a.Levels));
             return AddSignAndRecord(r, a);

@@ -1,0 +1,299 @@
+using System.IO;
+using System.IO.Compression;
+using System.Linq;
+using LegoStandIn;
+using UnityEngine;
+using UnityStandIn;
+using Xunit;
+
+// Jobs of the Homepage scene (J6, J7, J11-J13, J32-J34), each started by logging in as a user would.
+[Collection("App")]
+public class HomeTests
+{
+    // J11: an account with two levels gets the level picker; a choice is saved and home reloads with it.
+    [Fact]
+    public void ChoosingALevelSavesItAndReloadsHome()
+    {
+        App.LogIn(NewAccount(1, 2));
+        Assert.Null(App.Shown<AnimController>());
+        App.Shown<LevelChenge>().chooseLevel(2);
+        App.Until(() => Engine.LoadedScene == "EnptyScence");
+        App.Until(() => App.Shown<AnimController>() != null);
+        Assert.Equal(2, Singleton<JM_Player>.Instance.NowLevelID);
+        Assert.Equal(new[] { 201, 202 }, CourseUIRotation.Instance.ShowTrainObj.Keys.ToArray());
+        string[] infor = File.ReadAllLines(Def.GetUserInfoPath());
+        Assert.Equal("2", Security.AESDecrypt(infor[11], Singleton<ProjectDef>.Instance.GetDeviceUniqueIdentifier()));
+    }
+
+    // J12: the catalogue is fetched, saved and shown as one train per theme; with the server gone the
+    // saved copy is used, and with no copy either prompt 524 asks to retry.
+    [Fact]
+    public void HomeLoadsTheLevelCatalogue()
+    {
+        Account a = NewAccount(1);
+        a.Stars = 3;
+        App.LogIn(a);
+        Assert.Equal(new[] { 101, 102 }, CourseUIRotation.Instance.ShowTrainObj.Keys.ToArray());
+        Assert.Equal(1, Singleton<JM_Player>.Instance.NowMounthThemeIndex);
+        Assert.Equal("3", MenuEvent.instance.StartNum.text);
+        Assert.StartsWith("101\t1\tTH101\tAnimals", File.ReadAllText(Def.GetLocalNewestLevelVersionPath(1)));
+        Assert.Contains("1*1*101", File.ReadAllText(Def.GetLocalLevelVersionFilePath()));
+
+        Singleton<NetBaseDataManager>.Instance.SeverPort = "1";
+        ReloadHome();
+        App.Until(() => App.Shown<AnimController>() != null);
+        Assert.Equal(new[] { 101, 102 }, CourseUIRotation.Instance.ShowTrainObj.Keys.ToArray());
+        Assert.False(GMPrompts.Instance.MainObj.activeSelf);
+
+        File.Delete(Def.GetLocalNewestLevelVersionPath(1));
+        ReloadHome();
+        App.Until(() => GMPrompts.Instance.MainObj.activeSelf);
+        Assert.Equal(Text(524), GMPrompts.Instance.ShowText.text);
+        Assert.Empty(Singleton<ThemeDataManager>.Instance.GetAllData());
+    }
+
+    // J13: tapping a theme's train fetches, saves and records its course list, and the carriage lays
+    // out one tile per course, with the blackboard from the theme's icon bundle; back returns home;
+    // without the server the saved list is used.
+    [Fact]
+    public void TappingAThemeTrainOpensItsCarriage()
+    {
+        Account a = NewAccount(1);
+        a.VipType = 1;
+        string bundle = Path.Combine(App.Files, "Theme", "TH101.assetbundle");
+        if (!File.Exists(bundle))
+        {
+            Directory.CreateDirectory(Path.GetDirectoryName(bundle));
+            using (ZipArchive zip = ZipFile.Open(bundle, ZipArchiveMode.Create)) zip.CreateEntry("th101_title.png");
+        }
+        App.LogIn(a);
+        CourseUIRotation.Instance.OnClickTheme(101);
+        App.Until(() => Tiles().Length == 3);
+        Assert.Equal(new[] { 1011, 1012, 1013 }, Tiles());
+        Assert.True(TrainCarrige.instance.ShowObj.activeSelf);
+        Assert.True(File.Exists(Def.GetLocalThemeDataPath("TH101")));
+        App.Until(() => TrainCarrige.instance.BlackBoardImg.gameObject.activeSelf);
+        Assert.False(CourseUIRotation.Instance.MenuList.activeSelf);
+        Assert.Equal(101, Singleton<JM_Player>.Instance.NowThemeID);
+        Assert.StartsWith("1011\tDuck\t1\tCI1011", File.ReadAllText(Def.GetLocalNewestThemeVersionPath(101)));
+        Assert.Contains("101*1", File.ReadAllText(Def.GetLocalThemeVersionFilePath()));
+
+        TrainCarrige.instance.OnClickBack();
+        Assert.False(TrainCarrige.instance.ShowObj.activeSelf);
+        Assert.True(CourseUIRotation.Instance.MenuList.activeSelf);
+        Assert.True(UI_GameobjectRoot.instance.MainHomePage.activeSelf);
+        CourseUIRotation.Instance.OnClickTheme(102);
+        App.Until(() => Tiles().Length == 2);
+        Assert.Equal(new[] { 1021, 1022 }, Tiles());
+        Assert.Equal(1, Singleton<JM_Player>.Instance.NowSelectThemeIndex);
+
+        TrainCarrige.instance.OnClickBack();
+        Singleton<NetBaseDataManager>.Instance.SeverPort = "1";
+        CourseUIRotation.Instance.OnClickTheme(101);
+        App.Until(() => Tiles().Length == 3);
+        Assert.True(App.Logged("Connection refused"));
+        TrainCarrige.instance.OnClickBack();
+    }
+
+    // J33: the profile opens only behind the child lock: a short swipe does nothing, one of 200 px passes.
+    [Fact]
+    public void ChildLockGuardsTheProfile()
+    {
+        App.LogIn(NewAccount(1));
+        MenuEvent.instance.OnClickPersonaInformation();
+        AntiKidsScript gate = App.Shown<AntiKidsScript>();
+        Assert.NotNull(gate);
+        Swipe(gate, 150);
+        Assert.NotNull(App.Shown<AntiKidsScript>());
+        Assert.Null(App.Shown<LoginSucceedPanelObject>());
+        Swipe(gate, 200);
+        Assert.Null(App.Shown<AntiKidsScript>());
+        Assert.NotNull(App.Shown<LoginSucceedPanelObject>());
+        Assert.False(Singleton<JM_Player>.Instance.Antikids);
+    }
+
+    // J7: the profile shows name, credit and the server's VIP name, then hides home; a guest gets the
+    // login block instead.
+    [Fact]
+    public void ProfileShowsNameCreditAndVipName()
+    {
+        Account a = NewAccount(1);
+        a.Points = 120;
+        a.VipLevel = 2;
+        App.LogIn(a);
+        LoginSucceedPanelObject panel = OpenProfile();
+        Assert.Equal(a.Name, panel.Name.text);
+        Assert.Equal("120", panel.Money.text);
+        Assert.Equal("VIP2", panel.VIPType.text);
+        Assert.True(panel.LoginScrusse.activeSelf);
+        App.Until(() => !UI_GameobjectRoot.instance.MainHomePage.activeSelf);
+
+        App.Start();
+        App.Until(() => App.Shown<LoginPanelEvent>() != null);
+        App.Shown<LoginPanelEvent>().OnClickVisitLogin();
+        App.Until(() => App.Shown<LevelChenge>() != null);
+        panel = OpenProfile();
+        Assert.True(panel.LoginPanle.activeSelf);
+        Assert.False(panel.LoginScrusse.activeSelf);
+    }
+
+    // J32: settings set the home volume (0 shows the muted icon) and Wi-Fi-only downloads; closing
+    // saves Set.xx, which the next start reads again.
+    [Fact]
+    public void SettingsAreAppliedSavedAndReadAtNextStart()
+    {
+        App.LogIn(NewAccount(1));
+        SetScript set = OpenSettings();
+        set.VoiceSlider.value = 0f;
+        set.SliderValueChange();
+        Assert.Same(set.VoiceCloseSprit, set.VoiceICo.sprite);
+        set.VoiceSlider.value = 0.5f;
+        set.SliderValueChange();
+        Assert.Same(set.VoiceOnSprit, set.VoiceICo.sprite);
+        Assert.Equal(0.5f, HomapegeAudioManager.instance.Asourse1.volume);
+        set.ChooseWIFI.isOn = false;
+        set.OnChooseWifiButton();
+        set.OnClose();
+        Assert.StartsWith("voice=0.5\r\nwifi=0\r\n", File.ReadAllText(Def.GetSetConfigPath()));
+
+        ProjectDef def = Singleton<ProjectDef>.Instance;
+        def.VoiceValue = 1f;
+        def.WIFIDown = true;
+        Engine.LoadScene("Login");
+        Engine.Frame();
+        Assert.Equal(0.5f, def.VoiceValue);
+        Assert.False(def.WIFIDown);
+        def.WIFIDown = true;
+        def.VoiceValue = 1f;
+    }
+
+    // J34: Back does nothing while a prompt is open, closes the top registered panel (the carriage),
+    // and with nothing registered shows the exit panel, whose exit quits.
+    [Fact]
+    public void BackClosesTheTopPanelThenOffersExit()
+    {
+        App.LogIn(NewAccount(1));
+        Singleton<NetBaseDataManager>.Instance.SeverPort = "1";
+        CourseUIRotation.Instance.OnClickTheme(102);
+        App.Until(() => GMPrompts.Instance.MainObj.activeSelf);
+        Assert.Equal(Text(524), GMPrompts.Instance.ShowText.text);
+        Back();
+        Assert.True(GMPrompts.Instance.MainObj.activeSelf);
+        Assert.True(TrainCarrige.instance.ShowObj.activeSelf);
+
+        Singleton<NetBaseDataManager>.Instance.SeverPort = App.Server.Port + string.Empty;
+        GMPrompts.Instance.OnChooseOK();
+        App.Until(() => Tiles().Length == 2);
+        Back();
+        Assert.False(TrainCarrige.instance.ShowObj.activeSelf);
+        Assert.True(CourseUIRotation.Instance.MenuList.activeSelf);
+        Assert.Null(App.Shown<ExitPanle>());
+
+        Back();
+        ExitPanle exit = App.Shown<ExitPanle>();
+        Assert.NotNull(exit);
+        exit.OnClickCanle();
+        Back();
+        Assert.NotNull(App.Shown<ExitPanle>());
+        App.Shown<ExitPanle>().OnClickExit();
+        Assert.True(Engine.QuitRequested);
+    }
+
+    // J6: log out from settings (after its prompt; cancel stays) or from the profile panel: the Login
+    // scene opens its login panel with no auto-login and the version cache is cleared.
+    [Fact]
+    public void LogOutReturnsToLoginWithoutAutoLogin()
+    {
+        Account a = NewAccount(1);
+        App.LogIn(a);
+        try
+        {
+            SetScript set = OpenSettings();
+            set.ExitLogin();
+            Assert.Equal(Text(536), GMPrompts.Instance.ShowText.text);
+            GMPrompts.Instance.OnClose();
+            Engine.Frames(2);
+            Assert.Equal("Homepage", Engine.LoadedScene);
+            set.ExitLogin();
+            int from = App.Log.Count;
+            GMPrompts.Instance.OnChooseOK();
+            App.Until(() => App.Shown<LoginPanelEvent>() != null);
+            Assert.Equal("Login", Engine.LoadedScene);
+            Assert.DoesNotContain(App.Log.Skip(from), l => l.Contains("loginAuto"));
+            Assert.False(File.Exists(Def.GetLocalNewestLevelVersionPath(1)));
+
+            App.LogIn(a);
+            from = App.Log.Count;
+            OpenProfile().GetComponent<LoginSucceedPanelEvent>().OnClickLoginButton();
+            App.Until(() => App.Shown<LoginPanelEvent>() != null);
+            Assert.Equal("Login", Engine.LoadedScene);
+            Assert.DoesNotContain(App.Log.Skip(from), l => l.Contains("loginAuto"));
+        }
+        finally
+        {
+            // A new process would auto-login again.
+            Singleton<JM_Player>.Instance.RunAutoLogin = true;
+        }
+    }
+
+    static DownloadDef Def { get { return Singleton<DownloadDef>.Instance; } }
+
+    static Account NewAccount(params int[] levels)
+    {
+        if (App.Server == null) App.Start();
+        // As at a cold start, no player data is in memory yet (Login.InitBaseData makes it).
+        Singleton<JM_Player>.Instance.playerInfoData = null;
+        return App.NewAccount(levels);
+    }
+
+    static string Text(int id)
+    {
+        return Singleton<ErrCodeManager>.Instance.GetErrCodeData(id).Con;
+    }
+
+    // The course tiles laid out in the carriage.
+    static int[] Tiles()
+    {
+        return Engine.FindAll<ChooseCourseButton>().Where(c => c.gameObject.activeSelf).Select(c => c.CourseID).OrderBy(i => i).ToArray();
+    }
+
+    // Through the menu's level button, choosing the level already chosen.
+    static void ReloadHome()
+    {
+        MenuEvent.instance.OnclickLevelChenge();
+        App.Until(() => App.Shown<LevelChenge>() != null);
+        App.Shown<LevelChenge>().chooseLevel(Singleton<JM_Player>.Instance.NowLevelID);
+        App.Until(() => Engine.LoadedScene == "EnptyScence");
+        App.Until(() => Engine.LoadedScene == "Homepage");
+    }
+
+    static void Swipe(AntiKidsScript gate, float distance)
+    {
+        Engine.Mouse(true, new Vector3(100, 300, 0));
+        Engine.Frame();
+        gate.OnButtonDown();
+        Engine.Mouse(false, new Vector3(100 + distance, 300, 0));
+        Engine.Frame();
+        gate.OnButtonUP();
+    }
+
+    static LoginSucceedPanelObject OpenProfile()
+    {
+        MenuEvent.instance.OnClickPersonaInformation();
+        Swipe(App.Shown<AntiKidsScript>(), 300);
+        return App.Shown<LoginSucceedPanelObject>();
+    }
+
+    static SetScript OpenSettings()
+    {
+        OpenProfile().GetComponent<LoginSucceedPanelEvent>().OnClickSetButton();
+        Engine.RunSeconds(1);
+        return App.Shown<SetScript>();
+    }
+
+    static void Back()
+    {
+        Engine.PressKey(KeyCode.Escape);
+        Engine.Frames(2);
+    }
+}
