@@ -8,7 +8,7 @@ using UnityEngine;
 public class AppExitManager : Singleton<AppExitManager>
 {
 	public delegate void Exit();
-	public enum PanleEnum { TrainCarrage = 1 }
+	public enum PanleEnum { TrainCarrage }
 	public static class ExitLevel { public const int ShowModel = 3; }
 
 	public bool ShowEndpanle=false;//是否显示退出界面

@@ -35,6 +35,11 @@ public static class App
             Engine.Logged += line => { lock (Log) Log.Add(line); };
         }
         lock (Log) Log.Clear();
+        // A cold start: the app's process-wide state as a new process has it.
+        Singleton<JM_Player>.Instance.playerInfoData = null;
+        Singleton<JM_Player>.Instance.RunAutoLogin = true;
+        Singleton<JM_Player>.Instance.CourseOut = false;
+        if (NetPost.Instance != null) NetPost.Instance.StopAllCoroutines();   // no request of the last run is in flight
         Scenes.Init(NewFolder("data"), "127.0.0.1");
         Singleton<NetBaseDataManager>.Instance.SeverPort = (withServer ? Server.Port : FreePort()) + string.Empty;
         Engine.LoadScene("Login");
