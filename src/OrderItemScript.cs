@@ -13,7 +13,6 @@ public class OrderItemScript : MonoBehaviour {
     //商品ICO
     public Image ICO;
     OrderBaseData data;
-    GoodsBaseData Ddata;
     //是否有新資源
     bool NewAsset = false;
     string LocalDatapath;
@@ -61,7 +60,7 @@ public class OrderItemScript : MonoBehaviour {
             {
              
                 NewAsset = true;
-                path = Singleton<DownloadDef>.Instance.GetServerShopIcoAssetData(Ddata.icopackagename);
+                path = Singleton<DownloadDef>.Instance.GetServerThemePath(tdata.ICOAssetName);
             }
             else
             {
