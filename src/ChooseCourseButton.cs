@@ -447,9 +447,8 @@ public class ChooseCourseButton : MonoBehaviour
         string PathContext = JM_Player.Instance.courseDataManager.AddOrReplace(Olddata);
         string PathBase = DownloadDef.Instance.GetLocalThemeVersionPath(JM_Player.Instance.NowThemeID);
         TableFile.Addlist(PathBase, data.ID + "", PathContext, "\t");
-        // The state is recomputed only when it is not Enum_None. A Lock state set above is
-        // replaced here by NeedDown or Play.
-        if (Course_State != CourseICOstate.Enum_None)
+        // The state is recomputed for every tile that is not locked. A Lock state set above stays.
+        if (Course_State != CourseICOstate.Eunm_Lock)
         {
             if (NeedDownCount > 0)
                 Course_State = CourseICOstate.Enum_NeedDown;
@@ -518,11 +517,12 @@ public class ChooseCourseButton : MonoBehaviour
 
     public void UpdateDownICO(CourseDownAssetCB data)
     {
-        // An empty list means this course finished. The course is removed from DowningID and the
-        // next queued course starts.
+        // An empty list means this course finished. The course is removed from the download list
+        // and DowningID, and the next queued course starts.
         if (data.Data.Count <= 0)
         {
             UpdateState();
+            CourseDownManager.Instance.AllCourseDownList.Remove(data.ID);
             CourseDownManager.Instance.DowningID.Remove(data.ID);
             CourseDownManager.Instance.StartNextCourseDown();
             return;

@@ -49,6 +49,10 @@ namespace LegoStandIn
         public TimeSpan ClockOffset = TimeSpan.Zero;
         public DateTime Now { get { return DateTime.Now + ClockOffset; } }
 
+        /// <summary>Tests only: called with "METHOD path" and the Range header (or null) before a file is
+        /// served, on the request's thread; it may block (hold a download) or throw (the file fails, 500).</summary>
+        public Action<string, string> BeforeFile;
+
         // In-memory state (live objects; the server changes them under its lock while it answers).
         public List<Account> Accounts { get; private set; }
         public Dictionary<string, SmsCode> SmsCodes { get; private set; }     // by mobile
@@ -132,7 +136,11 @@ namespace LegoStandIn
             try
             {
                 if (path.StartsWith("/filedown/Android/"))
+                {
+                    Action<string, string> before = BeforeFile;
+                    if (before != null) before(method + " " + path, ctx.Request.Headers["Range"]);
                     outcome = ServeFile(ctx, path.Substring("/filedown/Android/".Length));
+                }
                 else if (method == "POST" && (path.StartsWith("/lego/") || path == "/test/markPaid"))
                     outcome = ServeApi(ctx, path);
                 else
