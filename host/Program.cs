@@ -2,6 +2,7 @@
 // frame loop). Tests start the app the same way through Scenes.
 using System;
 using System.IO;
+using UnityEngine;
 using UnityStandIn;
 
 public static class Scenes
@@ -55,11 +56,27 @@ public static class Scenes
         Common();
         // Back in a course is Appstart's (CourseEnd.OnClickOutCourse), not the UI root's AppExitManager.GoBack.
         UI_GameobjectRoot.instance.ExitTagObj1.SetActive(false);
-        Engine.Build("3D", "UIRoot_3d\nShowModel\nJM_Camera");
-        Engine.Build("Controller", "Controller ProgressSprit=5\nControllerClickEvent\nTopModelImgMove\nProgressAnimController");
+        Engine.Build("3D", "UIRoot_3d\nShowModel");
+        // The orbiting camera is Camera.main (modules parked in front of it are its children).
+        Engine.Build("Main Camera", "Camera\nJM_Camera");
+        GameObject controller = Engine.Build("Controller", "Controller ProgressSprit=5 ShowPlaySpeed=0.05 ArriveTime=1 SliderWidth=800\nControllerClickEvent MoveTime=0.3 movepos=300\nTopModelImgMove\nProgressAnimController");
+        // The top bar's six icon slots, each showing its part picture in its first child.
+        TopModelImgMove top = controller.GetComponent<TopModelImgMove>();
+        for (int i = 0; i < 6; i++)
+        {
+            GameObject icon = Engine.Build("Icon" + i, "Image");
+            Engine.Build("Picture", "Image").transform.SetParent(icon.transform);
+            icon.transform.SetParent(top.transform);
+            top.MoveObj.Add(icon);
+        }
         Engine.Build("CourseManager", "CourseManager");
-        Engine.Build("Knowledge", "ShowknowledgeManager");
-        Engine.Build("CourseEnd", "CourseEnd");
+        // The knowledge panels start hidden; each knowledge item shows its own.
+        GameObject knowledge = Engine.Build("Knowledge", "ShowknowledgeManager MaskBG=off PmoviePanle=off Show3DUI=off PublickPanle=off PlayMoviePanle=off"
+            + " ShowModelGranulePanle=off MascotObj=off ScreenBG=off DialogTextObj=off GetScreenTouchObj=off PRoleAnim=off PreschoolScript=off PPassButton=off"
+            + " ModelGranuleLine=4 Ico_Width=120 Ico_Height=120 Ico_XSpance=20 Ico_YSpance=20 m_FinallySpeed=30");
+        // The full view's spin speeds up over one second to 30 degrees a second.
+        knowledge.GetComponent<ShowknowledgeManager>().m_TimeSpeedCurve = new AnimationCurve(new Keyframe(0f, 0f), new Keyframe(1f, 30f));
+        Engine.Build("CourseEnd", "CourseEnd ContentObj=off");
         Engine.Build("AudioManager", "AudioManager");
         Engine.Build("Panels", "AllModelMessage\nSelectModelpanle");
         Engine.Build("Appstart", "Appstart");

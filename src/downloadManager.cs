@@ -96,17 +96,12 @@ public class downloadManager : MonoBehaviour
 		PublickAssetData[courseid] = data;
 
 		//加载
-		foreach(int id in PublickAssetData.Keys)
-			{
-			PublickAsset d=PublickAssetData[id];
-
-			// The loop starts only the first key's queue and then breaks; each finished file
-			// chains to the next through LoadNextPublickdata.
-			if(d.data.Count>0)	
-				StartCoroutine(LoadPublickData(id,d.StreamingAssetAdress,d.data[0]));
-
-			break;
-			}
+		// The queue just registered starts; each finished file chains to the next through
+		// LoadNextPublickdata. An empty list calls back at once.
+		if(data.data.Count>0)	
+			StartCoroutine(LoadPublickData(courseid,data.StreamingAssetAdress,data.data[0]));
+		else
+			data.LoadAllCallBack();
 		}
 
 	void LoadNextPublickdata(int id,string loadpath)

@@ -15,8 +15,8 @@ using Xunit;
 [Collection("App")]
 public class DownloadTests
 {
-    // J14: a tap downloads the part icons, the models and the package (in ranged chunks), unzips the
-    // package into the course folder, and the tile turns to Play.
+    // J14: a tap downloads the part icons, the models, the package (in ranged chunks) and the video,
+    // unzips the package into the course folder, and the tile turns to Play.
     [Fact]
     public void TappingATileDownloadsAndUnzipsTheCourse()
     {
@@ -32,8 +32,9 @@ public class DownloadTests
         finally { App.Server.BeforeFile = null; }
         long total = new FileInfo(ServerFile("Course/C1011.zip")).Length;
         Assert.Equal(new[] { "HEAD ", "POST bytes=0-307200", "POST bytes=307200-614400", "POST bytes=614400-" + total }, asked);
-        Assert.True(File.Exists(Def.GetLocalModelICOPath("B2x4_1")));
-        Assert.True(File.Exists(Def.GetDownLocalModelPath("B2x2")));
+        Assert.True(File.Exists(Def.GetLocalModelICOPath("brick_2x4_1")));
+        Assert.True(File.Exists(Def.GetDownLocalModelPath("brick_2x2")));
+        Assert.True(File.Exists(Def.GetLocalVideoPath("duck.mp4")));
         Assert.Equal(File.ReadAllBytes(ServerFile("Course/C1011.zip")), File.ReadAllBytes(Def.GetLocalCourseCompressAssetPath(1011, "C1011")));
         Assert.False(File.Exists(Def.GetLocalCourseRootPath(1011) + "/C1011.jm"));
         Assert.True(File.Exists(Def.GetLocalCourseAssetBoundlePath(1011, "DetailStep")));

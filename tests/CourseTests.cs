@@ -1,0 +1,299 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.IO.Compression;
+using System.Linq;
+using LegoStandIn;
+using UnityEngine;
+using UnityEngine.UI;
+using UnityStandIn;
+using Xunit;
+
+// Playing one downloaded course in the 3Dlegao scene (J16-J19), from the login on.
+[Collection("App")]
+public class CourseTests
+{
+    // J16: the course's knowledge rows before the first step are shown in order (the whole model
+    // flying in and spinning, a dialogue with a voice, the part grid, a video that Skip ends), then
+    // the model view starts at step 0.
+    [Fact]
+    public void KnowledgeSequenceRunsInOrder()
+    {
+        Play(1, 101, 1011);
+        ShowknowledgeManager k = ShowknowledgeManager.instance;
+        Assert.NotNull(ShowModel.instance.ModeContainer.GetComponent<Rotation>());
+        Assert.Equal(3, Parts().Length);
+
+        k.GetTouch();
+        App.Until(() => k.DialogTextObj.activeSelf);
+        Assert.Equal("Let-us-build-a-duck", k.DialogText.text);
+        App.Until(() => AudioManager.Instance.Asourse4.clip != null && AudioManager.Instance.Asourse4.clip.name == "quack");
+        Assert.Null(ShowModel.instance.ModeContainer.GetComponent<Rotation>());
+
+        k.GetTouch();
+        App.Until(() => k.ShowModelGranulePanle.activeSelf);
+        Assert.Equal(new[] { "1", "2" }, Engine.FindAll<ModuleIcoScript>().Where(i => Engine.Active(i.gameObject)).Select(i => i.ModelCount.text).OrderBy(t => t));
+
+        k.OnClickNext();
+        App.Until(() => k.PlayMoviePanle.activeSelf);
+        Assert.True(App.Logged("MediaPlayerCtrl: load " + Singleton<DownloadDef>.Instance.GetLocalVideoPath("duck.mp4")));
+
+        k.OnClickSkip();
+        App.Until(() => k.Show3DUI.activeSelf);
+        Assert.False(k.PlayMoviePanle.activeSelf);
+        Assert.Equal("0/3", Controller.Instance.Progresstext.text);
+        Assert.Empty(Parts());
+    }
+
+    // J17: on level 2 the mascot greets, then a picture question reads its title and answers; a
+    // wrong answer plays the wrong sound and stays, the right one plays its voice and moves on.
+    [Fact]
+    public void PreschoolQuestionTakesTheRightAnswer()
+    {
+        Play(2, 201, 2011);
+        ShowknowledgeManager k = ShowknowledgeManager.instance;
+        App.Until(() => k.MaskBG.activeSelf);
+        Assert.True(k.PRoleAnim.gameObject.activeSelf);
+        k.OnClickNext();
+        App.Until(() => k.PreschoolScript.gameObject.activeSelf);
+        Assert.Equal("Which-brick-is-red", k.PreschoolScript.ShowTitleText.text);
+        PreschoolCourseQuestionitem[] answers = Engine.FindAll<PreschoolCourseQuestionitem>().Where(i => Engine.Active(i.gameObject)).OrderBy(i => i.ShowText.text).ToArray();
+        Assert.Equal(new[] { "Blue-brick", "Red-brick" }, answers.Select(i => i.ShowText.text));
+
+        answers[0].Onclick();
+        Assert.Equal("answer_wrong", AudioManager.Instance.Asourse4.clip.name);
+        Engine.RunSeconds(1);
+        Assert.True(k.PreschoolScript.gameObject.activeSelf);
+        Assert.False(k.Show3DUI.activeSelf);
+
+        answers[1].Onclick();
+        App.Until(() => k.Show3DUI.activeSelf);
+        Assert.Equal("q_red", AudioManager.Instance.Asourse4.clip.name);
+        Assert.False(k.PreschoolScript.gameObject.activeSelf);
+        Assert.Equal("0/2", Controller.Instance.Progresstext.text);
+    }
+
+    // J18: Next and Back move one step (a step's knowledge row first: a picture question answered
+    // right), autoplay runs to the last step, the slider and Repeat rebuild a step; by the last
+    // step every part stands at the position and rotation its table row gives.
+    [Fact]
+    public void BuildingTheModelStepByStep()
+    {
+        Play(1, 101, 1011);
+        ToTheModel();
+        Controller c = Controller.Instance;
+        c.OnClickGoNext();
+        Assert.Equal("1/3", c.Progresstext.text);
+        Assert.Equal("duck", c.ModelName.text);
+        App.Until(() => Parts().Length == 1);
+        Engine.RunSeconds(1);
+        Assert.Equal(new Vector3(0, 0, 0), Parts()[0].transform.localPosition);
+
+        c.OnClickGoNext();
+        ShowknowledgeManager k = ShowknowledgeManager.instance;
+        App.Until(() => App.Shown<KnowledgePrefab>() != null);
+        Assert.Equal("1/3", c.Progresstext.text);
+        KnowledgePrefab question = App.Shown<KnowledgePrefab>();
+        Toggle answer = question.GetComponent<Toggle>();
+        answer.isOn = true;
+        question.OnClickFalse(answer);
+        Assert.Contains(k.DialogText.text, new[] { 531, 532, 533, 534, 535 }.Select(Text));
+        question.OnClickTrue(answer);
+        Assert.Equal("Yes-a-duck-has-two-legs", k.DialogText.text);
+        Assert.True(k.GetScreenTouchObj.activeSelf);
+        k.GetTouch();
+        App.Until(() => k.Show3DUI.activeSelf);
+        c.OnClickGoNext();
+        Assert.Equal("2/3", c.Progresstext.text);
+        App.Until(() => Parts().Length == 2);
+
+        c.OnClickGoBack();
+        Assert.Equal("1/3", c.Progresstext.text);
+        App.Until(() => Parts().Length == 1);
+
+        c.OnclickPlay();
+        App.Until(() => c.Sliderprogress.value == 3);
+        Assert.Equal("3/3", c.Progresstext.text);
+        Engine.RunSeconds(2);
+        c.OnClickRepetition();
+        Engine.RunSeconds(2);
+        Assert.Equal(3, Parts().Length);
+        c.Sliderprogress.value = 1;
+        c.SliderValueChange();
+        Assert.Equal("1/3", c.Progresstext.text);
+        Assert.Single(Parts());
+        Engine.RunSeconds(1);
+        c.Sliderprogress.value = 3;
+        c.SliderValueChange();
+        Assert.Equal("3/3", c.Progresstext.text);
+        GameObject[] parts = Parts().OrderBy(p => p.transform.localPosition.x).ToArray();
+        Assert.Equal(new[] { new Vector3(-0.25f, 2.4f, 1.5f), new Vector3(0, 0, 0), new Vector3(2.5f, 1.2f, 0) }, parts.Select(p => p.transform.localPosition));
+        Assert.True(Same(Quaternion.Euler(0, 90, 0), parts[0].transform.localRotation));
+        Assert.True(Same(Quaternion.Euler(0, 0, 0), parts[1].transform.localRotation));
+        Assert.True(Same(Quaternion.Euler(0, 0, 0), parts[2].transform.localRotation));
+    }
+
+    // J19: Next on the last step ends the course: the first finish records it on the server and
+    // adds a star; playing it again ends without a second star; leaving goes back to the carriage.
+    [Fact]
+    public void FinishingACourseAddsOneStar()
+    {
+        Account a = Play(1, 101, 1011);
+        int stars = Singleton<JM_Player>.Instance.playerInfoData.UserAllStarCount;
+        Finish();
+        Assert.Equal(1, a.Stars);
+        Assert.Contains(1011, a.CourseRecord);
+        Assert.Equal(stars + 1, Singleton<JM_Player>.Instance.playerInfoData.UserAllStarCount);
+
+        CourseEnd.instance.OnClickOniceAgain();
+        App.Until(() => CourseEnd.instance != null && !CourseEnd.instance.ContentObj.activeSelf && CourseManager.instance.ShowKnow);
+        Finish();
+        Assert.Equal(1, a.Stars);
+        Assert.Equal(stars + 1, Singleton<JM_Player>.Instance.playerInfoData.UserAllStarCount);
+
+        CourseEnd.instance.OnClickOutCourse();
+        App.Until(() => Engine.LoadedScene == "Homepage" && TrainCarrige.instance.ShowObj.activeSelf);
+        App.Until(() => Engine.FindAll<ChooseCourseButton>().Any(t => t.CourseID == 1011 && t.Course_State == CourseICOstate.Eunm_Play));
+    }
+
+    // Through the knowledge rows, autoplay to the last step, then Next: the course-end panel.
+    static void Finish()
+    {
+        ToTheModel();
+        Controller.Instance.OnclickPlay();
+        App.Until(() => Controller.Instance.Sliderprogress.value == 3);
+        Controller.Instance.OnClickGoNext();
+        App.Until(() => CourseEnd.instance.ContentObj.activeSelf);
+        Engine.RunSeconds(2);
+    }
+
+    // From the first knowledge row to the model view, as the user taps through them.
+    static void ToTheModel()
+    {
+        ShowknowledgeManager k = ShowknowledgeManager.instance;
+        k.GetTouch();
+        k.GetTouch();
+        App.Until(() => k.ShowModelGranulePanle.activeSelf);
+        k.OnClickNext();
+        k.OnClickSkip();
+        App.Until(() => k.Show3DUI.activeSelf);
+    }
+
+    static bool Same(Quaternion a, Quaternion b)
+    {
+        return Math.Abs(a.x * b.x + a.y * b.y + a.z * b.z + a.w * b.w) > 0.9999f;
+    }
+
+    static string Text(int id)
+    {
+        return Singleton<ErrCodeManager>.Instance.GetErrCodeData(id).Con;
+    }
+
+    // The part models shown in the model container.
+    static GameObject[] Parts()
+    {
+        return Engine.FindAll<MeshFilter>().Select(m => m.gameObject).Where(g => Engine.Active(g) && Under(g.transform, ShowModel.instance.ModeContainer.transform)).ToArray();
+    }
+
+    static bool Under(Transform t, Transform root)
+    {
+        for (; t != null; t = t.parent) if (t == root) return true;
+        return false;
+    }
+
+    // Step table: part rows (colour, position negated and cut to 2 decimals, exponent cells as 0,
+    // rotation matrix, model name, insert direction), negative colours as steps without a part,
+    // learn rows before the first step and after a step, the camera and scene rows; with no module
+    // end mark every step is module 1.
+    [Fact]
+    public void StepTablePartLearnCameraAndSceneRows()
+    {
+        LoadStepBaseDataManager t = LoadTable(
+            "scene Farm\nlearn 7\na (1,2,3) (10,20,30) 99\n"
+            + "1 2 1.239 -2 3e-05 1 0 0 0 1 0 0 0 1 brick_2x4.prefab x\n"
+            + "learn 0 8\n"
+            + "1 -1 0 0 0 1 0 0 0 1 0 0 0 1 gap.prefab -y\n"
+            + "1 3 0 0 0 0 0 1 0 1 0 -1 0 0 plate_1x4.fbx -1\n"
+            + "1 3 0 0 0 1 0 0 0 1 0 0 0 1 plate_1x4.fbx sideways\n");
+        Assert.Equal(4, t.AllStepCount);
+        Assert.Equal(new[] { 1, 3, 4 }, t.GetAllStepBaseData().Keys.OrderBy(i => i));
+        StepBaseData first = t.GetStepData(1), third = t.GetStepData(3);
+        Assert.Equal(2, first.ColorID);
+        Assert.Equal(new Vector3(-1.23f, 2f, 0f), first.EndPos);
+        Assert.Equal("brick_2x4", first.ModelName);
+        Assert.Equal(Vector3.right, first.Direction);
+        Assert.Equal(new Vector3(0, 90, 0), third.EndRotate);
+        Assert.Equal("plate_1x4", third.ModelName);
+        Assert.Equal(Vector3.down, third.Direction);
+        Assert.Equal(Vector3.up, t.GetStepData(4).Direction);
+        Assert.Equal(new[] { 7 }, t.GetFirstKnowLedgeList());
+        Assert.Equal(new[] { 8 }, t.GetStepDataByID(1).KnowLedge);
+        Assert.Empty(t.GetStepDataByID(2).KnowLedge);
+        Assert.Equal(new Vector3(1, 2, 3), t.CameraDiffuseData.CameraPos);
+        Assert.Equal(new Vector3(10, 20, 30), t.CameraDiffuseData.CameraRot);
+        Assert.Equal(99f, t.CameraDiffuseData.CameraMaxDis);
+        Assert.Equal("Farm", t.ScenceName);
+        Assert.Equal(new[] { 1, 2, 3, 4 }, t.GetModuleData(1).Data.Select(d => d.StepID));
+    }
+
+    // Step table: module marks name and close modules (the end mark's position and scale go to the
+    // module's last step); a join mark makes a step of its own that moves the first module by its
+    // offset onto the second; modules stay apart before the join and form one group from it on.
+    [Fact]
+    public void StepTableModulesAndJoins()
+    {
+        LoadStepBaseDataManager t = LoadTable(
+            "0 mod_start-body\n"
+            + "1 1 0 0 0 1 0 0 0 1 0 0 0 1 brick_2x4.prefab y\n"
+            + "1 1 0 -2 0 1 0 0 0 1 0 0 0 1 brick_2x4.prefab y\n"
+            + "0 mod_end<(pos=2)(scale=1.5)\n"
+            + "0 mod_start-head\n"
+            + "1 4 0 0 0 1 0 0 0 1 0 0 0 1 brick_2x2.prefab y\n"
+            + "0 mod_end<(pos=3)\n"
+            + "0 mod<1(10/0/-5)<2\n");
+        Assert.Equal(4, t.AllStepCount);
+        Assert.Equal("body", t.GetModuleData(1).ModuleName);
+        Assert.Equal(new[] { 1, 2 }, t.GetModuleData(1).Data.Select(d => d.StepID));
+        Assert.Equal("head", t.GetModuleData(2).ModuleName);
+        Assert.Equal(new[] { 3 }, t.GetModuleData(2).Data.Select(d => d.StepID));
+        Assert.Equal(2f, t.GetStepDataByID(2).ModPosY);
+        Assert.Equal(1.5f, t.GetStepDataByID(2).ModScale);
+        Assert.Equal(3f, t.GetStepDataByID(3).ModPosY);
+        Assert.Equal(0f, t.GetStepDataByID(3).ModScale);
+        StepData join = t.GetStepDataByID(4);
+        Assert.Equal(CombineTypeEunm.Combine_Module, join.CombineType);
+        Assert.Equal(new[] { 1, 2 }, join.Data);
+        Assert.Equal(new Vector3(10, 0, -5), join.ModMovePos);
+        Dictionary<int, StepData> joined;
+        Assert.Equal(new[] { "1", "2" }, t.GetScaleModelconfig(3, out joined).Select(g => string.Join(",", g)));
+        Assert.Equal(new[] { "1,2" }, t.GetScaleModelconfig(4, out joined).Select(g => string.Join(",", g)));
+        Assert.Equal(new[] { 2, 1 }, t.GetModelDepend(1, 5));
+        Assert.Equal(new[] { "brick_2x2 1", "brick_2x4 2" }, t.GetAllModelClassify().Select(c => c.ModelName + " " + c.ModelCount));
+        float minY;
+        Assert.Equal(new Vector3(0, 1, 0), t.GetModelCenterPos(null, out minY));
+        Assert.Equal(0f, minY);
+    }
+
+    // The step table as a course bundle gives it: the bundle's main text, 16 space-separated columns.
+    static LoadStepBaseDataManager LoadTable(string text)
+    {
+        string file = Path.Combine(App.NewFolder("table"), "DetailStep.assetbundle");
+        using (ZipArchive zip = ZipFile.Open(file, ZipArchiveMode.Create))
+        using (StreamWriter w = new StreamWriter(zip.CreateEntry("DetailStep.txt").Open())) w.Write(text);
+        WWW www = new WWW("file://" + file);
+        Assert.True(Engine.RunUntil(() => www.isDone, 5));
+        LoadStepBaseDataManager t = Singleton<LoadStepBaseDataManager>.Instance;
+        t.Load(string.Empty, TextType.AssetBoundText, 16, www.assetBundle.mainAsset as TextAsset);
+        return t;
+    }
+
+    /// <summary>Logs in with a new account of the level, downloads the course and taps Play.</summary>
+    static Account Play(int level, int theme, int course)
+    {
+        Account a = DownloadTests.NewAccount(level);
+        DownloadTests.Download(a, theme, course).Onclick();
+        App.Until(() => Engine.LoadedScene == "3Dlegao");
+        App.Until(() => CourseManager.instance != null && CourseManager.instance.ShowKnow);
+        return a;
+    }
+}
