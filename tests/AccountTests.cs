@@ -10,32 +10,12 @@ public class AccountTests
 {
     static PlayerInfo Player { get { return Singleton<JM_Player>.Instance.playerInfoData; } }
 
-    static Account NewAccount()
-    {
-        if (App.Server == null) App.Start();
-        return App.NewAccount(1);
-    }
 
-    // Opens the profile panel from the menu, swiping the child lock 300 px.
-    static LoginSucceedPanelEvent OpenProfile()
-    {
-        MenuEvent.instance.OnClickPersonaInformation();
-        App.Until(() => App.Shown<AntiKidsScript>() != null);
-        AntiKidsScript lockPanel = App.Shown<AntiKidsScript>();
-        Engine.Mouse(true, new Vector3(100, 100, 0));
-        Engine.Frames(2);
-        lockPanel.OnButtonDown();
-        Engine.Mouse(false, new Vector3(400, 100, 0));
-        Engine.Frames(2);
-        lockPanel.OnButtonUP();
-        App.Until(() => App.Shown<LoginSucceedPanelEvent>() != null && !Engine.Active(UI_GameobjectRoot.instance.MainHomePage));
-        return App.Shown<LoginSucceedPanelEvent>();
-    }
 
     static LoginSucceedPanelEvent LogInAndOpenProfile(Account a)
     {
         App.LogIn(a);
-        return OpenProfile();
+        return App.OpenProfile();
     }
 
     // One line of the profile file Infor.xx, decrypted.
@@ -45,26 +25,19 @@ public class AccountTests
         return Security.AESDecrypt(lines[line], Singleton<ProjectDef>.Instance.GetDeviceUniqueIdentifier());
     }
 
-    static string Prompt()
-    {
-        App.Until(() => Engine.Active(GMPrompts.Instance.MainObj));
-        return GMPrompts.Instance.ShowText.text;
-    }
-
-    static string Text(int id) { return Singleton<ErrCodeManager>.Instance.GetErrCodeData(id).Con; }
 
     [Fact]
     public void RenameSavesTheNewName()
     {
-        Account a = NewAccount();
+        Account a = App.NewAccount(1);
         LoginSucceedPanelEvent panel = LogInAndOpenProfile(a);
         panel.Name.text = "名字太长了名字太长了";           // 30 bytes: refused before any request
         panel.OnModificationName();
-        Assert.Equal(Text(502), Prompt());
+        Assert.Equal(App.Text(502), App.Prompt());
         GMPrompts.Instance.OnChooseOK();
         panel.Name.text = "Mia";
         panel.OnModificationName();
-        Assert.Equal(Text(506), Prompt());
+        Assert.Equal(App.Text(506), App.Prompt());
         Assert.Equal("Mia", a.Name);
         Assert.Equal("Mia", Saved(1));
     }
@@ -80,7 +53,7 @@ public class AccountTests
     [Fact]
     public void ChangeMobileNeedsTheCodeSentToIt()
     {
-        Account a = NewAccount();
+        Account a = App.NewAccount(1);
         ModifiInforPanelEvent p = OpenFromProfile<ModifiInforPanelEvent>(LogInAndOpenProfile(a));
         p.MobilePhone.text = "13800000000";                 // the seed account's number
         p.OnClickSecurityCodeButton();
@@ -94,7 +67,7 @@ public class AccountTests
         App.Until(() => p.Help.text == "同学，你输入的验证码无效～！");
         p.SecurityCode.text = App.Server.LastSmsCode(mobile);
         p.OnClickSubmitButton();
-        Assert.Equal(Text(525), Prompt());
+        Assert.Equal(App.Text(525), App.Prompt());
         Assert.Equal(mobile, a.Mobile);
         Assert.Equal(mobile, Saved(7));
     }
@@ -102,7 +75,7 @@ public class AccountTests
     [Fact]
     public void ChangePasswordTakesEffectAtTheNextLogin()
     {
-        Account a = NewAccount();
+        Account a = App.NewAccount(1);
         ModifiPasswordPanelEvent p = OpenFromProfile<ModifiPasswordPanelEvent>(LogInAndOpenProfile(a));
         p.OnClickSecurityCodeButton();
         App.Until(() => App.Server.LastSmsCode(a.Mobile) != null);
@@ -113,7 +86,7 @@ public class AccountTests
         Assert.Equal("同学，两次密码必须一样～！", p.Help.text);
         p.RepetitionPassword.text = "new!pass1";
         p.OnClickSubmitButton();
-        Assert.Equal(Text(525), Prompt());
+        Assert.Equal(App.Text(525), App.Prompt());
         App.LogIn(a, "new!pass1");
         Assert.Equal(a.Id, Player.P_ID);
     }
@@ -121,7 +94,7 @@ public class AccountTests
     [Fact]
     public void GiftCodeAddsPointsAndVipOnce()
     {
-        Account a = NewAccount();
+        Account a = App.NewAccount(1);
         string code = "GT" + a.Id.ToString("D14");
         App.Server.Data.Gifts.Add(new GiftCode { Code = code, Points = 100, VipLevel = 3, VipType = 2, VipDays = 30 });
         LoginSucceedPanelEvent panel = LogInAndOpenProfile(a);
@@ -138,7 +111,7 @@ public class AccountTests
             gift.OnClickGiftButton();
             if (round == 0) App.Until(() => App.Shown<GiftPanelEvent>() == null);
         }
-        Assert.Equal(Text(LegoServer.GiftUsed), Prompt());
+        Assert.Equal(App.Text(LegoServer.GiftUsed), App.Prompt());
         Assert.Equal(100, a.Points);
         Assert.Equal(100, Player.P_Credit);
         Assert.Equal("100", Saved(2));
@@ -149,7 +122,7 @@ public class AccountTests
     [Fact]
     public void SignInOncePerDay()
     {
-        Account a = NewAccount();
+        Account a = App.NewAccount(1);
         for (int day = 0; day < 2; day++)                   // then the next start the same day
         {
             LogInAndOpenProfile(a).OnClickSign();
@@ -168,7 +141,7 @@ public class AccountTests
     [Fact]
     public void StarsBecomeCredit()
     {
-        Account a = NewAccount();
+        Account a = App.NewAccount(1);
         a.Stars = 4;
         LoginSucceedPanelEvent panel = LogInAndOpenProfile(a);
         panel.OnClickStarChange();
@@ -176,7 +149,7 @@ public class AccountTests
         StarChangeScript star = App.Shown<StarChangeScript>();
         Assert.Equal("4", star.Text_StarCount.text);
         star.OnClickChange();
-        Assert.Equal(Text(550), Prompt());
+        Assert.Equal(App.Text(550), App.Prompt());
         App.Until(() => App.Shown<StarChangeScript>() == null);
         Assert.Equal(20, a.Points);
         Assert.Equal(20, Player.P_Credit);
@@ -195,7 +168,7 @@ public class AccountTests
     [Fact]
     public void FeedbackReachesTheServer()
     {
-        Account a = NewAccount();
+        Account a = App.NewAccount(1);
         LogInAndOpenProfile(a).ONClickSuggestion();
         App.Until(() => App.Shown<SuggestionScript>() != null);
         SuggestionScript s = App.Shown<SuggestionScript>();
@@ -211,7 +184,7 @@ public class AccountTests
     [Fact]
     public void SharePhotoIsSavedAndHandedToAndroid()
     {
-        LogInAndOpenProfile(NewAccount()).OnClickShare();
+        LogInAndOpenProfile(App.NewAccount(1)).OnClickShare();
         App.Until(() => App.Shown<SharePanle>() != null);
         SharePanle share = App.Shown<SharePanle>();
         string file = Singleton<DownloadDef>.Instance.GetShareSaveImgPath();
@@ -236,10 +209,10 @@ public class AccountTests
         App.Until(() => App.Shown<LoginPanelEvent>() != null);
         App.Shown<LoginPanelEvent>().OnClickVisitLogin();
         App.Until(() => Engine.LoadedScene == "Homepage" && App.Shown<LevelChenge>() != null);
-        LoginSucceedPanelEvent panel = OpenProfile();
+        LoginSucceedPanelEvent panel = App.OpenProfile();
         Assert.True(Engine.Active(panel.GetComponent<LoginSucceedPanelObject>().LoginPanle));
         panel.OnClickGiftButton();
-        Assert.Equal(Text(507), Prompt());
+        Assert.Equal(App.Text(507), App.Prompt());
         GMPrompts.Instance.OnChooseOK();
         App.Until(() => Engine.LoadedScene == "Login");
     }

@@ -27,13 +27,7 @@ public static class App
     /// </summary>
     public static void Start(bool withServer = true)
     {
-        if (Server == null)
-        {
-            Files = NewFolder("files");
-            Server = new LegoServer(FreePort(), Files);
-            Server.Start();
-            Engine.Logged += line => { lock (Log) Log.Add(line); };
-        }
+        StartServer();
         lock (Log) Log.Clear();
         // A cold start: the app's process-wide state as a new process has it.
         Singleton<JM_Player>.Instance.playerInfoData = null;
@@ -50,6 +44,7 @@ public static class App
     /// </summary>
     public static Account NewAccount(params int[] levels)
     {
+        StartServer();
         Account a = new Account();
         lock (Server.Accounts)
         {
@@ -78,6 +73,53 @@ public static class App
         panel.OnClickLoginButton();
         Until(() => Engine.LoadedScene == "Homepage");
         Until(() => Shown<AnimController>() != null || Shown<LevelChenge>() != null);
+    }
+
+    static void StartServer()
+    {
+        if (Server != null) return;
+        Files = NewFolder("files");
+        Server = new LegoServer(FreePort(), Files);
+        Server.Start();
+        Engine.Logged += line => { lock (Log) Log.Add(line); };
+    }
+
+    /// <summary>The text of a prompt id (config/ErrCord/ErrCode).</summary>
+    public static string Text(int id)
+    {
+        return Singleton<ErrCodeManager>.Instance.GetErrCodeData(id).Con;
+    }
+
+    /// <summary>Waits for the prompt dialog and returns its text.</summary>
+    public static string Prompt()
+    {
+        Until(() => Engine.Active(GMPrompts.Instance.MainObj));
+        return GMPrompts.Instance.ShowText.text;
+    }
+
+    /// <summary>Passes the child lock that is showing with a 300 px swipe.</summary>
+    public static void Unlock()
+    {
+        Until(() => Shown<AntiKidsScript>() != null);
+        AntiKidsScript gate = Shown<AntiKidsScript>();
+        Engine.Mouse(true, new Vector3(100, 100, 0));
+        Engine.Frames(2);
+        gate.OnButtonDown();
+        Engine.Mouse(false, new Vector3(400, 100, 0));
+        Engine.Frames(2);
+        gate.OnButtonUP();
+    }
+
+    /// <summary>
+    /// Opens the profile panel from the menu as the user does, passing the child lock with a 300 px
+    /// swipe, and waits until it has slid in over the home page.
+    /// </summary>
+    public static LoginSucceedPanelEvent OpenProfile()
+    {
+        MenuEvent.instance.OnClickPersonaInformation();
+        Unlock();
+        Until(() => Shown<LoginSucceedPanelEvent>() != null && !Engine.Active(UI_GameobjectRoot.instance.MainHomePage));
+        return Shown<LoginSucceedPanelEvent>();
     }
 
     public static string NewFolder(string name)

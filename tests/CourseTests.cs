@@ -97,7 +97,7 @@ public class CourseTests
         Toggle answer = question.GetComponent<Toggle>();
         answer.isOn = true;
         question.OnClickFalse(answer);
-        Assert.Contains(k.DialogText.text, new[] { 531, 532, 533, 534, 535 }.Select(Text));
+        Assert.Contains(k.DialogText.text, new[] { 531, 532, 533, 534, 535 }.Select(App.Text));
         question.OnClickTrue(answer);
         Assert.Equal("Yes-a-duck-has-two-legs", k.DialogText.text);
         Assert.True(k.GetScreenTouchObj.activeSelf);
@@ -184,10 +184,6 @@ public class CourseTests
         return Math.Abs(a.x * b.x + a.y * b.y + a.z * b.z + a.w * b.w) > 0.9999f;
     }
 
-    static string Text(int id)
-    {
-        return Singleton<ErrCodeManager>.Instance.GetErrCodeData(id).Con;
-    }
 
     // The part models shown in the model container.
     static GameObject[] Parts()

@@ -77,7 +77,7 @@ public class DownloadTests
             };
             tile.Onclick();
             Wait(() => GMPrompts.Instance.MainObj.activeSelf);
-            Assert.Equal(Text(537), GMPrompts.Instance.ShowText.text);
+            Assert.Equal(App.Text(537), GMPrompts.Instance.ShowText.text);
             Assert.Equal(CourseICOstate.Enum_NeedDown, tile.Course_State);
         }
         finally
@@ -96,7 +96,7 @@ public class DownloadTests
         App.Until(() => Tile(1012) != null && Tile(1012).Course_State == CourseICOstate.Eunm_Lock);
         App.Until(() => Tile(1011).Course_State == CourseICOstate.Enum_NeedDown);
         Tile(1012).Onclick();
-        Assert.Equal(Text(507), GMPrompts.Instance.ShowText.text);
+        Assert.Equal(App.Text(507), GMPrompts.Instance.ShowText.text);
     }
 
     // J15: a tap on a Play tile fades the home mask to black and loads the course scene.
@@ -217,8 +217,4 @@ public class DownloadTests
 
     static DownloadDef Def { get { return Singleton<DownloadDef>.Instance; } }
 
-    static string Text(int id)
-    {
-        return Singleton<ErrCodeManager>.Instance.GetErrCodeData(id).Con;
-    }
 }

@@ -14,7 +14,7 @@ public class HomeTests
     [Fact]
     public void ChoosingALevelSavesItAndReloadsHome()
     {
-        App.LogIn(NewAccount(1, 2));
+        App.LogIn(App.NewAccount(1, 2));
         Assert.Null(App.Shown<AnimController>());
         App.Shown<LevelChenge>().chooseLevel(2);
         App.Until(() => Engine.LoadedScene == "EnptyScence");
@@ -30,7 +30,7 @@ public class HomeTests
     [Fact]
     public void HomeLoadsTheLevelCatalogue()
     {
-        Account a = NewAccount(1);
+        Account a = App.NewAccount(1);
         a.Stars = 3;
         App.LogIn(a);
         Assert.Equal(new[] { 101, 102 }, CourseUIRotation.Instance.ShowTrainObj.Keys.ToArray());
@@ -48,7 +48,7 @@ public class HomeTests
         File.Delete(Def.GetLocalNewestLevelVersionPath(1));
         ReloadHome();
         App.Until(() => GMPrompts.Instance.MainObj.activeSelf);
-        Assert.Equal(Text(524), GMPrompts.Instance.ShowText.text);
+        Assert.Equal(App.Text(524), GMPrompts.Instance.ShowText.text);
         Assert.Empty(Singleton<ThemeDataManager>.Instance.GetAllData());
     }
 
@@ -58,7 +58,7 @@ public class HomeTests
     [Fact]
     public void TappingAThemeTrainOpensItsCarriage()
     {
-        Account a = NewAccount(1);
+        Account a = App.NewAccount(1);
         a.VipType = 1;
         string bundle = Path.Combine(App.Files, "Theme", "TH101.assetbundle");
         if (!File.Exists(bundle))
@@ -99,7 +99,7 @@ public class HomeTests
     [Fact]
     public void ChildLockGuardsTheProfile()
     {
-        App.LogIn(NewAccount(1));
+        App.LogIn(App.NewAccount(1));
         MenuEvent.instance.OnClickPersonaInformation();
         AntiKidsScript gate = App.Shown<AntiKidsScript>();
         Assert.NotNull(gate);
@@ -117,11 +117,11 @@ public class HomeTests
     [Fact]
     public void ProfileShowsNameCreditAndVipName()
     {
-        Account a = NewAccount(1);
+        Account a = App.NewAccount(1);
         a.Points = 120;
         a.VipLevel = 2;
         App.LogIn(a);
-        LoginSucceedPanelObject panel = OpenProfile();
+        LoginSucceedPanelObject panel = App.OpenProfile().GetComponent<LoginSucceedPanelObject>();
         Assert.Equal(a.Name, panel.Name.text);
         Assert.Equal("120", panel.Money.text);
         Assert.Equal("VIP2", panel.VIPType.text);
@@ -132,7 +132,7 @@ public class HomeTests
         App.Until(() => App.Shown<LoginPanelEvent>() != null);
         App.Shown<LoginPanelEvent>().OnClickVisitLogin();
         App.Until(() => App.Shown<LevelChenge>() != null);
-        panel = OpenProfile();
+        panel = App.OpenProfile().GetComponent<LoginSucceedPanelObject>();
         Assert.True(panel.LoginPanle.activeSelf);
         Assert.False(panel.LoginScrusse.activeSelf);
     }
@@ -142,7 +142,7 @@ public class HomeTests
     [Fact]
     public void SettingsAreAppliedSavedAndReadAtNextStart()
     {
-        App.LogIn(NewAccount(1));
+        App.LogIn(App.NewAccount(1));
         SetScript set = OpenSettings();
         set.VoiceSlider.value = 0f;
         set.SliderValueChange();
@@ -172,11 +172,11 @@ public class HomeTests
     [Fact]
     public void BackClosesTheTopPanelThenOffersExit()
     {
-        App.LogIn(NewAccount(1));
+        App.LogIn(App.NewAccount(1));
         Singleton<NetBaseDataManager>.Instance.SeverPort = "1";
         CourseUIRotation.Instance.OnClickTheme(102);
         App.Until(() => GMPrompts.Instance.MainObj.activeSelf);
-        Assert.Equal(Text(524), GMPrompts.Instance.ShowText.text);
+        Assert.Equal(App.Text(524), GMPrompts.Instance.ShowText.text);
         Back();
         Assert.True(GMPrompts.Instance.MainObj.activeSelf);
         Assert.True(TrainCarrige.instance.ShowObj.activeSelf);
@@ -204,13 +204,13 @@ public class HomeTests
     [Fact]
     public void LogOutReturnsToLoginWithoutAutoLogin()
     {
-        Account a = NewAccount(1);
+        Account a = App.NewAccount(1);
         App.LogIn(a);
         try
         {
             SetScript set = OpenSettings();
             set.ExitLogin();
-            Assert.Equal(Text(536), GMPrompts.Instance.ShowText.text);
+            Assert.Equal(App.Text(536), GMPrompts.Instance.ShowText.text);
             GMPrompts.Instance.OnClose();
             Engine.Frames(2);
             Assert.Equal("Homepage", Engine.LoadedScene);
@@ -224,7 +224,7 @@ public class HomeTests
 
             App.LogIn(a);
             from = App.Log.Count;
-            OpenProfile().GetComponent<LoginSucceedPanelEvent>().OnClickLoginButton();
+            App.OpenProfile().OnClickLoginButton();
             App.Until(() => App.Shown<LoginPanelEvent>() != null);
             Assert.Equal("Login", Engine.LoadedScene);
             Assert.DoesNotContain(App.Log.Skip(from), l => l.Contains("loginAuto"));
@@ -238,18 +238,7 @@ public class HomeTests
 
     static DownloadDef Def { get { return Singleton<DownloadDef>.Instance; } }
 
-    static Account NewAccount(params int[] levels)
-    {
-        if (App.Server == null) App.Start();
-        // As at a cold start, no player data is in memory yet (Login.InitBaseData makes it).
-        Singleton<JM_Player>.Instance.playerInfoData = null;
-        return App.NewAccount(levels);
-    }
 
-    static string Text(int id)
-    {
-        return Singleton<ErrCodeManager>.Instance.GetErrCodeData(id).Con;
-    }
 
     // The course tiles laid out in the carriage.
     static int[] Tiles()
@@ -277,16 +266,10 @@ public class HomeTests
         gate.OnButtonUP();
     }
 
-    static LoginSucceedPanelObject OpenProfile()
-    {
-        MenuEvent.instance.OnClickPersonaInformation();
-        Swipe(App.Shown<AntiKidsScript>(), 300);
-        return App.Shown<LoginSucceedPanelObject>();
-    }
 
     static SetScript OpenSettings()
     {
-        OpenProfile().GetComponent<LoginSucceedPanelEvent>().OnClickSetButton();
+        App.OpenProfile().OnClickSetButton();
         Engine.RunSeconds(1);
         return App.Shown<SetScript>();
     }

@@ -12,7 +12,7 @@ public class LoginTests
     [Fact]
     public void LogInOpensHomepage()
     {
-        Account a = NewAccount(1);
+        Account a = App.NewAccount(1);
         LoginPanelEvent panel = LoginPanel();
         Type(panel, a.Mobile, "abc999");
         App.Until(() => panel.HelpPassword.text != string.Empty);
@@ -34,7 +34,7 @@ public class LoginTests
     [Fact]
     public void LoginPanelMessages()
     {
-        Account a = NewAccount(1);
+        Account a = App.NewAccount(1);
         LoginPanelEvent panel = LoginPanel();
         (string mobile, string pw, string mobileHelp, string pwHelp)[] cases =
         {
@@ -63,7 +63,7 @@ public class LoginTests
     [Fact]
     public void AutoLoginResumesSession()
     {
-        Account a = NewAccount(2);
+        Account a = App.NewAccount(2);
         App.LogIn(a);
         a.Points = 77;
         ColdStart();
@@ -84,7 +84,7 @@ public class LoginTests
     [Fact]
     public void AutoLoginOfflineAndUpdateRequired()
     {
-        Account a = NewAccount(1);
+        Account a = App.NewAccount(1);
         App.LogIn(a);
         ColdStart(withServer: false);
         App.Until(() => Engine.LoadedScene == "Homepage" && App.Shown<AnimController>() != null);
@@ -99,7 +99,7 @@ public class LoginTests
             App.Until(() => Engine.Active(GMPrompts.Instance.MainObj));
         }
         finally { App.Server.Data.Settings["minClientVersion"] = ""; }
-        Assert.Equal(Err(530), GMPrompts.Instance.ShowText.text);
+        Assert.Equal(App.Text(530), GMPrompts.Instance.ShowText.text);
         GMPrompts.Instance.OnChooseOK();
         Assert.True(App.Logged("OpenURL: https://appstore.example/"));
         Assert.Equal("Login", Engine.LoadedScene);
@@ -109,7 +109,7 @@ public class LoginTests
     [Fact]
     public void GuestLoginOpensLevelPicker()
     {
-        App.LogIn(NewAccount(1));
+        App.LogIn(App.NewAccount(1));
         string profile = Singleton<DownloadDef>.Instance.GetUserInfoPath();
         Assert.True(File.Exists(profile));
         AppMainStart.Instance.GotoLoginScence();
@@ -136,7 +136,7 @@ public class LoginTests
         Assert.Null(App.Server.FindAccount(mobile));
 
         Submit(reg, mobile, code, "new123", "new123");
-        Assert.Equal(Err(553), GMPrompts.Instance.ShowText.text);
+        Assert.Equal(App.Text(553), GMPrompts.Instance.ShowText.text);
         Assert.Equal(Crypto.MD5U("new123"), App.Server.FindAccount(mobile).PasswordMd5);
         GMPrompts.Instance.OnChooseOK();
         App.Until(() => App.Shown<LoginPanelEvent>() != null);
@@ -147,12 +147,12 @@ public class LoginTests
     [Fact]
     public void RegisterPanelMessages()
     {
-        Account a = NewAccount(1);
+        Account a = App.NewAccount(1);
         RegisterPanelEvent reg = OpenRegisterPanel(p => p.OnRegisterButton());
         reg.MobilePhone.text = a.Mobile;
         reg.OnClickSecurityCodeButton();
         App.Until(() => reg.MobilePhoneFormatHelp.text != string.Empty);
-        Assert.Equal(Err(10), reg.MobilePhoneFormatHelp.text);
+        Assert.Equal(App.Text(10), reg.MobilePhoneFormatHelp.text);
         Assert.Null(App.Server.LastSmsCode(a.Mobile));
 
         Submit(reg, "1350000123", "1234", "abc123", "abc123");
@@ -171,15 +171,15 @@ public class LoginTests
     [Fact]
     public void ForgottenPasswordIsReset()
     {
-        Account a = NewAccount(1);
+        Account a = App.NewAccount(1);
         RegisterPanelEvent reg = OpenRegisterPanel(p => p.OnClick_ForgetPwd());
         Assert.Equal("确    定", reg.SubmitText.text);
         string code = RequestCode(reg, a.Mobile);
         Submit(reg, a.Mobile, code + "9", "new456", "new456");
-        Assert.Equal(Err(12), reg.MobilePhoneFormatHelp.text);
+        Assert.Equal(App.Text(12), reg.MobilePhoneFormatHelp.text);
 
         Submit(reg, a.Mobile, code, "new456", "new456");
-        Assert.Equal(Err(525), GMPrompts.Instance.ShowText.text);
+        Assert.Equal(App.Text(525), GMPrompts.Instance.ShowText.text);
         GMPrompts.Instance.OnChooseOK();
         App.Until(() => App.Shown<LoginPanelEvent>() != null && App.Shown<RegisterPanelEvent>() == null);
         Type(App.Shown<LoginPanelEvent>(), a.Mobile, "new456");
@@ -187,14 +187,6 @@ public class LoginTests
         Assert.Equal(a.Id, Singleton<JM_Player>.Instance.playerInfoData.P_ID);
     }
 
-    static string Err(int id) { return Singleton<ErrCodeManager>.Instance.GetErrCodeData(id).Con; }
-
-    // App.NewAccount needs the server, which the first App.Start starts.
-    static Account NewAccount(int level)
-    {
-        if (App.Server == null) App.Start();
-        return App.NewAccount(level);
-    }
 
     // The login panel of a start with no saved profile.
     static LoginPanelEvent LoginPanel()

@@ -22,7 +22,7 @@ public class ShopTests
         App.LogIn(a);
         Singleton<NetBaseDataManager>.Instance.SeverPort = "1";
         MenuEvent.instance.OnClickShop();
-        Assert.Equal(Text(538), Prompt());
+        Assert.Equal(App.Text(538), App.Prompt());
         Assert.Empty(Prices());
         GMPrompts.Instance.OnChooseOK();
 
@@ -51,7 +51,7 @@ public class ShopTests
         App.LogIn(NewAccount(2));
         OpenCarriage(202);
         TrainCarrige.instance.OnClickPayTheme();
-        Assert.Equal(Text(549), Prompt());
+        Assert.Equal(App.Text(549), App.Prompt());
     }
 
     // J22: checkout behind the child lock refuses an empty address (554); the address edited from
@@ -65,7 +65,7 @@ public class ShopTests
         OrderDetailScript detail = Checkout();
         Assert.Equal("Animals-package", detail.Text_GName.text);
         detail.OnClickStartPay();
-        Assert.Equal(Text(554), Prompt());
+        Assert.Equal(App.Text(554), App.Prompt());
         Assert.True(detail.ErrMessage.activeSelf);
         GMPrompts.Instance.OnChooseOK();
 
@@ -92,21 +92,21 @@ public class ShopTests
         Shown<Pay_PanleScript>();
         All<PayTypeChoose>().First(p => p.PType == PayType.WeChat).OnSelect();
         Shown<Pay_PanleScript>().OnClickPay();
-        Assert.Equal(Text(546), Prompt());
+        Assert.Equal(App.Text(546), App.Prompt());
         Payment pay = App.Server.Payments.Last(p => p.UserId == a.Id);
         Assert.Equal(new[] { 301, 3, 2 }, new[] { pay.GoodsId, pay.TraType, pay.PayChannel });
         Assert.True(App.Logged("Call StartPay({\"orderNo\":\"" + pay.OrderNo));
         Assert.Contains("Paytype=2", File.ReadAllText(Def.GetSetConfigPath()));
         GMPrompts.Instance.OnChooseOK();
-        App.Until(() => GMPrompts.Instance.ShowText.text == Text(556));
+        App.Until(() => GMPrompts.Instance.ShowText.text == App.Text(556));
 
         GMPrompts.Instance.OnChooseOK();
         Checkout().OnClickStartPay();
         Shown<Pay_PanleScript>().OnClickPay();
-        Assert.Equal(Text(546), Prompt());
+        Assert.Equal(App.Text(546), App.Prompt());
         MarkPaid(App.Server.Payments.Last(p => p.UserId == a.Id).OrderNo);
         GMPrompts.Instance.OnChooseOK();
-        App.Until(() => GMPrompts.Instance.ShowText.text == Text(540) + ":Animals-package");
+        App.Until(() => GMPrompts.Instance.ShowText.text == App.Text(540) + ":Animals-package");
         Assert.Contains(101, a.Themes);
     }
 
@@ -119,17 +119,17 @@ public class ShopTests
         SetAddress(a);
         Buy(a, 311, 3);
         App.LogIn(a);
-        LoginSucceedPanelEvent profile = OpenProfile();
+        LoginSucceedPanelEvent profile = App.OpenProfile();
         profile.OnClickExpressAdress();
         GetShopPathScript path = Shown<GetShopPathScript>();
         App.Until(() => path.Text_ConsigneeName.text == "mia");
         Fill(path, "Mia", "1390000", "2-Brick-Road");
         path.UpdateAdress();
-        Assert.Equal(Text(541), Prompt());
+        Assert.Equal(App.Text(541), App.Prompt());
         GMPrompts.Instance.OnChooseOK();
         Fill(path, "Mia", "13900000002", "2-Brick-Road");
         path.UpdateAdress();
-        Assert.Equal(Text(525), Prompt());
+        Assert.Equal(App.Text(525), App.Prompt());
         Assert.Equal("2-Brick-Road", a.ExpAddress);
         GMPrompts.Instance.OnChooseOK();
 
@@ -139,7 +139,7 @@ public class ShopTests
         path = Shown<GetShopPathScript>();
         Fill(path, "Leo", "13900000003", "3-Brick-Road");
         path.UpdateAdress();
-        Assert.Equal(Text(525), Prompt());
+        Assert.Equal(App.Text(525), App.Prompt());
         Order o = App.Server.Orders.Single(x => x.UserId == a.Id);
         Assert.Equal("Leo|13900000003|3-Brick-Road", o.Name + "|" + o.Mobile + "|" + o.Address);
         Assert.Equal("Leo", o.Shipments[0].Name);
@@ -155,16 +155,16 @@ public class ShopTests
         Buy(a, 303, 2);
         Buy(a, 311, 3);
         App.LogIn(a);
-        LoginSucceedPanelEvent profile = OpenProfile();
+        LoginSucceedPanelEvent profile = App.OpenProfile();
         OrderExpressDetialScript detail = OpenOrder(profile, a.Id, 311);
         App.Until(() => File.Exists(Def.GetLocalThemeDataPath("TH201")));
         Order box = App.Server.Orders.Single(o => o.UserId == a.Id && o.GoodsId == 303);
         Assert.Contains(All<OrderItemScript>(), c => c.OrderDate.text == box.Start + "--" + box.End);
         App.Until(() => All<OrderExpressItemScript>().Length == 1);
         OrderExpressItemScript row = All<OrderExpressItemScript>()[0];
-        Assert.Equal("Colours" + Text(542), row.Text_DateName.text);
-        Assert.Equal(Text(543), row.Text_StageText.text);
-        Assert.Equal(Text(545), row.Text_ExpressNum.text);
+        Assert.Equal("Colours" + App.Text(542), row.Text_DateName.text);
+        Assert.Equal(App.Text(543), row.Text_StageText.text);
+        Assert.Equal(App.Text(545), row.Text_ExpressNum.text);
         Assert.Equal("Mia", row.Text_Name.text);
         Assert.False(detail.RenewButton.activeSelf);
 
@@ -172,8 +172,8 @@ public class ShopTests
         App.Until(() => App.Shown<LoginPanelEvent>() != null);
         App.Shown<LoginPanelEvent>().OnClickVisitLogin();
         App.Until(() => App.Shown<LevelChenge>() != null);
-        OpenProfile().OnClickShoped();
-        Assert.Equal(Text(507), Prompt());
+        App.OpenProfile().OnClickShoped();
+        Assert.Equal(App.Text(507), App.Prompt());
         Assert.Null(App.Shown<OrderPanleScript>());
     }
 
@@ -188,12 +188,12 @@ public class ShopTests
         App.LogIn(a);
         Order order = App.Server.Orders.Single(o => o.UserId == a.Id);
         string end = order.End;
-        LoginSucceedPanelEvent profile = OpenProfile();
+        LoginSucceedPanelEvent profile = App.OpenProfile();
         OrderExpressDetialScript detail = OpenOrder(profile, a.Id, 303);
         Assert.True(detail.RenewButton.activeSelf);
         Singleton<NetBaseDataManager>.Instance.SeverPort = "1";
         detail.OnClickAddPay();
-        Assert.Equal(Text(538), Prompt());
+        Assert.Equal(App.Text(538), App.Prompt());
         GMPrompts.Instance.OnChooseOK();
 
         Singleton<NetBaseDataManager>.Instance.SeverPort = App.Server.Port + string.Empty;
@@ -203,15 +203,15 @@ public class ShopTests
         RenewItemScript item = Shown<RenewItemScript>();
         Assert.Equal("279 RMB", item.Text_Price.text);
         item.OnClickPay();
-        Unlock();
+        App.Unlock();
         Assert.Equal("Level1-renewal", Shown<Pay_PanleScript>().ShowTip.text);
         Shown<Pay_PanleScript>().OnClickPay();
-        Assert.Equal(Text(546), Prompt());
+        Assert.Equal(App.Text(546), App.Prompt());
         Payment pay = App.Server.Payments.Last(p => p.UserId == a.Id);
         Assert.Equal(new[] { 304, 4, order.Id }, new[] { pay.GoodsId, pay.TraType, pay.RenewOrderId });
         MarkPaid(pay.OrderNo);
         GMPrompts.Instance.OnChooseOK();
-        App.Until(() => GMPrompts.Instance.ShowText.text == Text(540) + ":Level1-renewal");
+        App.Until(() => GMPrompts.Instance.ShowText.text == App.Text(540) + ":Level1-renewal");
         Assert.Equal(System.DateTime.Parse(end).AddMonths(3), System.DateTime.Parse(order.End));
     }
 
@@ -219,9 +219,7 @@ public class ShopTests
 
     static Account NewAccount(params int[] levels)
     {
-        if (App.Server == null) App.Start();
-        // As at a cold start, no player data and no goods are in memory yet.
-        Singleton<JM_Player>.Instance.playerInfoData = null;
+        // As at a cold start, no goods are in memory yet.
         Singleton<GoodsDataManager>.Instance.ClearInShopData();
         Singleton<GoodsDataManager>.Instance.ClearCreditData();
         return App.NewAccount(levels);
@@ -262,16 +260,7 @@ public class ShopTests
             foreach (string e in entries) zip.CreateEntry(e);
     }
 
-    static string Text(int id)
-    {
-        return Singleton<ErrCodeManager>.Instance.GetErrCodeData(id).Con;
-    }
 
-    static string Prompt()
-    {
-        App.Until(() => Engine.Active(GMPrompts.Instance.MainObj));
-        return GMPrompts.Instance.ShowText.text;
-    }
 
     static T Shown<T>() where T : Component
     {
@@ -290,23 +279,7 @@ public class ShopTests
         return Engine.FindAll<T>().Where(c => Engine.Active(c.gameObject)).ToArray();
     }
 
-    static void Unlock()
-    {
-        AntiKidsScript gate = Shown<AntiKidsScript>();
-        Engine.Mouse(true, new Vector3(100, 100, 0));
-        Engine.Frames(2);
-        gate.OnButtonDown();
-        Engine.Mouse(false, new Vector3(400, 100, 0));
-        Engine.Frames(2);
-        gate.OnButtonUP();
-    }
 
-    static LoginSucceedPanelEvent OpenProfile()
-    {
-        MenuEvent.instance.OnClickPersonaInformation();
-        Unlock();
-        return Shown<LoginSucceedPanelEvent>();
-    }
 
     static void OpenCarriage(int theme)
     {
@@ -320,7 +293,7 @@ public class ShopTests
         Engine.RunSeconds(1);
         TrainCarrige.instance.OnClickPayTheme();
         Shown<PayIntroduceScript>().OnClickToPay();
-        Unlock();
+        App.Unlock();
         OrderDetailScript detail = Shown<OrderDetailScript>();
         App.Until(() => !Engine.Active(UI_GameobjectRoot.instance.NetMask));
         return detail;
