@@ -45,9 +45,7 @@ namespace LegoStandIn
         public string FilesDir { get; private set; }
         public SeedData Data { get; private set; }
 
-        /// <summary>Added to the real clock: tests move the server's "now" (code expiry, next day's sign-in).</summary>
-        public TimeSpan ClockOffset = TimeSpan.Zero;
-        public DateTime Now { get { return DateTime.Now + ClockOffset; } }
+        static DateTime Now { get { return DateTime.Now; } }
 
         /// <summary>Tests only: called with "METHOD path" and the Range header (or null) before a file is
         /// served, on the request's thread; it may block (hold a download) or throw (the file fails, 500).</summary>
@@ -87,11 +85,6 @@ namespace LegoStandIn
         public Account FindAccount(string mobile)
         {
             lock (sync) return Accounts.FirstOrDefault(a => a.Mobile == mobile);
-        }
-
-        public Account GetAccount(int userId)
-        {
-            lock (sync) return Accounts.FirstOrDefault(a => a.Id == userId);
         }
 
         /// <summary>The last SMS code sent to this mobile (null if none).</summary>

@@ -12,7 +12,7 @@ namespace UnityStandIn
 
         // ---------- paths ----------
 
-        public static string ResourcesFolder = Path.Combine(AppContext.BaseDirectory, "Resources");
+        internal static readonly string ResourcesFolder = Path.Combine(AppContext.BaseDirectory, "Resources");
 
         public static void SetPaths(string persistentDataPath, string streamingAssetsPath, string dataPath)
         {
@@ -23,7 +23,7 @@ namespace UnityStandIn
                 if (!string.IsNullOrEmpty(p)) Directory.CreateDirectory(p);
         }
 
-        public static float FrameTime = 1f / 30f;
+        internal const float FrameTime = 1f / 30f;
 
         // ---------- scenes ----------
 

@@ -109,11 +109,9 @@ namespace UnityEngine
 
         public void StopAllCoroutines() { Runtime.StopCoroutines(this, null); }
 
-        public void Invoke(string methodName, float time) { Runtime.AddInvoke(this, methodName, time, 0f, false); }
-
         public void InvokeRepeating(string methodName, float time, float repeatRate)
         {
-            Runtime.AddInvoke(this, methodName, time, repeatRate, true);
+            Runtime.AddInvoke(this, methodName, time, repeatRate);
         }
 
         public void CancelInvoke(string methodName) { Runtime.CancelInvokes(this, methodName); }
@@ -125,8 +123,6 @@ namespace UnityEngine
         internal RectTransform tr;
         internal bool activeSelfField = true;
         internal bool ddol;
-
-        public GameObject() : this("New Game Object") { }
 
         public GameObject(string name) : this(name, false)
         {
@@ -177,7 +173,6 @@ namespace UnityEngine
 
     public enum Space
     {
-        World = 0,
         Self = 1
     }
 
@@ -292,10 +287,7 @@ namespace UnityEngine
 
         public enum Edge
         {
-            Left = 0,
-            Right = 1,
-            Top = 2,
-            Bottom = 3
+            Left = 0
         }
 
         internal float width = 100f;
@@ -314,7 +306,7 @@ namespace UnityEngine
         public void SetInsetAndSizeFromParentEdge(Edge edge, float inset, float size)
         {
             this.inset = inset;
-            if (edge == Edge.Left || edge == Edge.Right) width = size; else height = size;
+            width = size;
         }
     }
 
@@ -388,7 +380,6 @@ namespace UnityStandIn
             public MethodInfo method;
             public double at;
             public double rate;
-            public bool repeat;
             public bool cancelled;
         }
 
@@ -849,7 +840,7 @@ namespace UnityStandIn
 
         // ---------- Invoke ----------
 
-        internal static void AddInvoke(MonoBehaviour mb, string name, float time, float rate, bool repeat)
+        internal static void AddInvoke(MonoBehaviour mb, string name, float time, float rate)
         {
             MethodInfo m = FindMethod(mb.GetType(), name);
             if (m == null)
@@ -863,7 +854,6 @@ namespace UnityStandIn
             e.method = m;
             e.at = now + time;
             e.rate = rate;
-            e.repeat = repeat;
             invokes.Add(e);
         }
 
@@ -937,7 +927,7 @@ namespace UnityStandIn
                 foreach (InvokeEntry e in invokes.ToArray())
                 {
                     if (e.cancelled || e.owner.destroyed || now + Eps < e.at) continue;
-                    if (e.repeat) e.at += Math.Max(e.rate, 1e-5); else e.cancelled = true;
+                    e.at += Math.Max(e.rate, 1e-5);
                     Call(e.owner, e.method);
                 }
 

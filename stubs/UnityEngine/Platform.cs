@@ -17,15 +17,12 @@ namespace UnityEngine
 
     public enum NetworkReachability
     {
-        NotReachable = 0,
-        ReachableViaCarrierDataNetwork = 1,
         ReachableViaLocalAreaNetwork = 2
     }
 
     public enum UserAuthorization
     {
-        WebCam = 1,
-        Microphone = 2
+        WebCam = 1
     }
 
     public enum DeviceOrientation
@@ -37,11 +34,8 @@ namespace UnityEngine
 
     public enum TouchPhase
     {
-        Began = 0,
         Moved = 1,
-        Stationary = 2,
-        Ended = 3,
-        Canceled = 4
+        Ended = 3
     }
 
     public enum KeyCode
@@ -94,7 +88,7 @@ namespace UnityEngine
     public struct Touch
     {
         // There are never touches, so no Touch carries data.
-        public TouchPhase phase { get { return TouchPhase.Began; } }
+        public TouchPhase phase { get { return default(TouchPhase); } }
 
         public Vector2 position { get { return new Vector2(0f, 0f); } }
     }
