@@ -59,7 +59,7 @@ public static class Scenes
         Engine.Build("3D", "UIRoot_3d\nShowModel");
         // The orbiting camera is Camera.main (modules parked in front of it are its children).
         Engine.Build("Main Camera", "Camera\nJM_Camera");
-        GameObject controller = Engine.Build("Controller", "Controller ProgressSprit=5 ShowPlaySpeed=0.05 ArriveTime=1 SliderWidth=800\nControllerClickEvent MoveTime=0.3 movepos=300\nTopModelImgMove\nProgressAnimController");
+        GameObject controller = Engine.Build("Controller", "Controller ProgressSprit=5 ShowPlaySpeed=0.05 ArriveTime=1 SliderWidth=800 Sliderprogress.onValueChanged=SliderValueChange\nControllerClickEvent MoveTime=0.3 movepos=300\nTopModelImgMove\nProgressAnimController");
         // The top bar's six icon slots, each showing its part picture in its first child.
         TopModelImgMove top = controller.GetComponent<TopModelImgMove>();
         for (int i = 0; i < 6; i++)

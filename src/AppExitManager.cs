@@ -37,6 +37,10 @@ public class AppExitManager : Singleton<AppExitManager>
 		// (its handler removes it), and only with none registered does the exit panel show.
 		if(!CanExit)
 			return;
+		// Handlers of panels that went with their scene are dropped.
+		foreach(KeyValuePair<int,Exit> handler in new List<KeyValuePair<int,Exit>>(Data))
+			if(handler.Value.Target is UnityEngine.Object && (UnityEngine.Object)handler.Value.Target==null)
+				Data.Remove(handler.Key);
 		if(Data.Count>0)
 		{
 			int top=int.MinValue;

@@ -1,4 +1,5 @@
 using UnityEngine;
+using UnityEngine.UI;
 using System.Collections.Generic;
 using System.IO;
 
@@ -37,6 +38,7 @@ public class CourseUIRotation : MonoBehaviour
             train.transform.SetParent(MenuList.transform);
             train.transform.localScale = Vector3.one;
             train.SetActive(true);
+            train.GetComponent<Button>().onClick.AddListener(delegate { OnClickTheme(val.ID); });
             ShowTrainObj[val.ID] = train;
         }
     }

@@ -135,6 +135,7 @@ public class MenuEvent : MonoBehaviour
         LoginSucceedPanelObject logscript = LoginSucceedPanel.GetComponent<LoginSucceedPanelObject>();
         UI_GameobjectRoot.instance.LoginSucceedPanel = logscript;
         logscript.Init();
+        Singleton<AppExitManager>.Instance.Add(1, LoginSucceedPanel.GetComponent<LoginSucceedPanelEvent>().OnClickExitButton);
         LoginSucceedPanel.transform.SetParent(UI_GameobjectRoot.instance.LoginSystem.transform);
         // Slides the profile panel in from x = 1300 to the origin over 0.25 s; the home pages are
         // hidden only when the slide ends.

@@ -81,7 +81,6 @@ public class ModifiInforPanelEvent : MonoBehaviour
     }
     private void SecurityCodeCallback(string message)
     {
-        SecurityButton.interactable = true;
         Dictionary<string, string> texts = Singleton<NetPostKeyDictionary>.Instance.AnalyzeMessage(message);
         if (texts.Count == 0)
         {

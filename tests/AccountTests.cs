@@ -58,10 +58,12 @@ public class AccountTests
         p.MobilePhone.text = "13800000000";                 // the seed account's number
         p.OnClickSecurityCodeButton();
         App.Until(() => p.Help.text == "同学，你输入的手机号码已经存在～！");
+        Assert.True(p.SecurityButton.interactable);
         string mobile = "136" + a.Id.ToString("D8");
         p.MobilePhone.text = mobile;
         p.OnClickSecurityCodeButton();
-        App.Until(() => App.Server.LastSmsCode(mobile) != null);
+        App.Until(() => p.Help.text == "验证码已经发出，请注意查收～！");
+        Assert.False(p.SecurityButton.interactable);
         p.SecurityCode.text = "x" + App.Server.LastSmsCode(mobile);
         p.OnClickSubmitButton();
         App.Until(() => p.Help.text == "同学，你输入的验证码无效～！");

@@ -5,6 +5,7 @@ using System.Net;
 using System.Net.Sockets;
 using LegoStandIn;
 using UnityEngine;
+using UnityEngine.UI;
 using UnityStandIn;
 using Xunit;
 
@@ -33,6 +34,7 @@ public static class App
         Singleton<JM_Player>.Instance.playerInfoData = null;
         Singleton<JM_Player>.Instance.RunAutoLogin = true;
         Singleton<JM_Player>.Instance.CourseOut = false;
+        Singleton<AppExitManager>.Instance.CanExit = true;
         if (NetPost.Instance != null) NetPost.Instance.StopAllCoroutines();   // no request of the last run is in flight
         Scenes.Init(NewFolder("data"), "127.0.0.1");
         Singleton<NetBaseDataManager>.Instance.SeverPort = (withServer ? Server.Port : FreePort()) + string.Empty;
@@ -82,6 +84,12 @@ public static class App
         Server = new LegoServer(FreePort(), Files);
         Server.Start();
         Engine.Logged += line => { lock (Log) Log.Add(line); };
+    }
+
+    /// <summary>Taps the theme's train on the home carousel.</summary>
+    public static void TapTrain(int theme)
+    {
+        CourseUIRotation.Instance.ShowTrainObj[theme].GetComponent<Button>().onClick.Invoke();
     }
 
     /// <summary>The text of a prompt id (config/ErrCord/ErrCode).</summary>

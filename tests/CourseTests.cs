@@ -119,12 +119,10 @@ public class CourseTests
         Engine.RunSeconds(2);
         Assert.Equal(3, Parts().Length);
         c.Sliderprogress.value = 1;
-        c.SliderValueChange();
         Assert.Equal("1/3", c.Progresstext.text);
         Assert.Single(Parts());
         Engine.RunSeconds(1);
         c.Sliderprogress.value = 3;
-        c.SliderValueChange();
         Assert.Equal("3/3", c.Progresstext.text);
         GameObject[] parts = Parts().OrderBy(p => p.transform.localPosition.x).ToArray();
         Assert.Equal(new[] { new Vector3(-0.25f, 2.4f, 1.5f), new Vector3(0, 0, 0), new Vector3(2.5f, 1.2f, 0) }, parts.Select(p => p.transform.localPosition));

@@ -92,7 +92,7 @@ public class DownloadTests
         App.Until(() => App.Shown<LevelChenge>() != null);
         App.Shown<LevelChenge>().chooseLevel(1);
         App.Until(() => App.Shown<AnimController>() != null);
-        CourseUIRotation.Instance.OnClickTheme(101);
+        App.TapTrain(101);
         App.Until(() => Tile(1012) != null && Tile(1012).Course_State == CourseICOstate.Eunm_Lock);
         App.Until(() => Tile(1011).Course_State == CourseICOstate.Enum_NeedDown);
         Tile(1012).Onclick();
@@ -137,7 +137,7 @@ public class DownloadTests
     {
         CourseDownManager.Instance.ClearAllDown();   // as in a new process: no course downloading or downloaded
         App.LogIn(a);
-        CourseUIRotation.Instance.OnClickTheme(theme);
+        App.TapTrain(theme);
         App.Until(() => Tile(course) != null && Tile(course).Course_State != CourseICOstate.Enum_None);
         return Tile(course);
     }

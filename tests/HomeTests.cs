@@ -67,7 +67,7 @@ public class HomeTests
             using (ZipArchive zip = ZipFile.Open(bundle, ZipArchiveMode.Create)) zip.CreateEntry("th101_title.png");
         }
         App.LogIn(a);
-        CourseUIRotation.Instance.OnClickTheme(101);
+        App.TapTrain(101);
         App.Until(() => Tiles().Length == 3);
         Assert.Equal(new[] { 1011, 1012, 1013 }, Tiles());
         Assert.True(TrainCarrige.instance.ShowObj.activeSelf);
@@ -82,14 +82,14 @@ public class HomeTests
         Assert.False(TrainCarrige.instance.ShowObj.activeSelf);
         Assert.True(CourseUIRotation.Instance.MenuList.activeSelf);
         Assert.True(UI_GameobjectRoot.instance.MainHomePage.activeSelf);
-        CourseUIRotation.Instance.OnClickTheme(102);
+        App.TapTrain(102);
         App.Until(() => Tiles().Length == 2);
         Assert.Equal(new[] { 1021, 1022 }, Tiles());
         Assert.Equal(1, Singleton<JM_Player>.Instance.NowSelectThemeIndex);
 
         TrainCarrige.instance.OnClickBack();
         Singleton<NetBaseDataManager>.Instance.SeverPort = "1";
-        CourseUIRotation.Instance.OnClickTheme(101);
+        App.TapTrain(101);
         App.Until(() => Tiles().Length == 3);
         Assert.True(App.Logged("Connection refused"));
         TrainCarrige.instance.OnClickBack();
@@ -137,7 +137,8 @@ public class HomeTests
         Assert.False(panel.LoginScrusse.activeSelf);
     }
 
-    // J32: settings set the home volume (0 shows the muted icon) and Wi-Fi-only downloads; closing
+    // J32: the volume slider and the mute icon set the home volume (0 shows the muted icon), and
+    // Wi-Fi-only downloads; closing
     // saves Set.xx, which the next start reads again.
     [Fact]
     public void SettingsAreAppliedSavedAndReadAtNextStart()
@@ -145,12 +146,14 @@ public class HomeTests
         App.LogIn(App.NewAccount(1));
         SetScript set = OpenSettings();
         set.VoiceSlider.value = 0f;
-        set.SliderValueChange();
         Assert.Same(set.VoiceCloseSprit, set.VoiceICo.sprite);
         set.VoiceSlider.value = 0.5f;
-        set.SliderValueChange();
         Assert.Same(set.VoiceOnSprit, set.VoiceICo.sprite);
         Assert.Equal(0.5f, HomapegeAudioManager.instance.Asourse1.volume);
+        set.OnClickVoiceIco();
+        Assert.Equal(0f, HomapegeAudioManager.instance.Asourse1.volume);
+        Assert.Equal(0f, Singleton<ProjectDef>.Instance.VoiceValue);
+        set.VoiceSlider.value = 0.5f;
         set.ChooseWIFI.isOn = false;
         set.OnChooseWifiButton();
         set.OnClose();
@@ -167,14 +170,23 @@ public class HomeTests
         def.VoiceValue = 1f;
     }
 
-    // J34: Back does nothing while a prompt is open, closes the top registered panel (the carriage),
-    // and with nothing registered shows the exit panel, whose exit quits.
+    // J34: Back closes the profile panel; after a log-out from it and a new login, Back does nothing
+    // while a prompt is open, closes the top registered panel (the carriage), and with nothing
+    // registered shows the exit panel, whose exit quits.
     [Fact]
     public void BackClosesTheTopPanelThenOffersExit()
     {
-        App.LogIn(App.NewAccount(1));
+        Account a = App.NewAccount(1);
+        App.LogIn(a);
+        App.OpenProfile();
+        Back();
+        Assert.True(UI_GameobjectRoot.instance.MainHomePage.activeSelf);
+        Assert.Null(App.Shown<ExitPanle>());
+        Engine.RunSeconds(1);
+        App.OpenProfile().OnClickLoginButton();
+        App.LogIn(a);
         Singleton<NetBaseDataManager>.Instance.SeverPort = "1";
-        CourseUIRotation.Instance.OnClickTheme(102);
+        App.TapTrain(102);
         App.Until(() => GMPrompts.Instance.MainObj.activeSelf);
         Assert.Equal(App.Text(524), GMPrompts.Instance.ShowText.text);
         Back();

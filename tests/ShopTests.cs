@@ -283,7 +283,7 @@ public class ShopTests
 
     static void OpenCarriage(int theme)
     {
-        CourseUIRotation.Instance.OnClickTheme(theme);
+        App.TapTrain(theme);
         App.Until(() => TrainCarrige.instance.ShowObj.activeSelf);
     }
 

@@ -499,8 +499,9 @@ namespace UnityStandIn
         }
     }
 
-    // The .prefab text format (see CONVENTIONS.md): one component a line, "TypeName field=value ...",
-    // "@inactive" for an inactive root; then null Unity-object fields get placeholders.
+    // The .prefab text format: one component a line, "TypeName field=value ...", "@inactive" for an
+    // inactive root; then null Unity-object fields get placeholders. "field.event=Method" binds the
+    // event of the object in that field (a slider's onValueChanged) to a method of the line's component.
     internal static class PrefabBuilder
     {
         sealed class Pending
@@ -508,6 +509,7 @@ namespace UnityStandIn
             public readonly Dictionary<string, int> counts = new Dictionary<string, int>();
             public readonly HashSet<string> off = new HashSet<string>();
             public readonly HashSet<string> none = new HashSet<string>();
+            public readonly List<string[]> binds = new List<string[]>();
         }
 
         static readonly Dictionary<string, Type> typeCache = new Dictionary<string, Type>();
@@ -555,6 +557,8 @@ namespace UnityStandIn
                 pending.TryGetValue(built[i], out p);
                 Fill(built[i], built, p);
             }
+            foreach (KeyValuePair<Component, Pending> pair in pending)
+                foreach (string[] bind in pair.Value.binds) Bind(pair.Key, bind);
             root.activeSelfField = !inactive;
             if (!asset)
             {
@@ -598,6 +602,12 @@ namespace UnityStandIn
 
         static void SetMember(Component c, string key, string value, Pending p, string where)
         {
+            int dot = key.IndexOf('.');
+            if (dot > 0)
+            {
+                p.binds.Add(new[] { key.Substring(0, dot), key.Substring(dot + 1), value, where });
+                return;
+            }
             FieldInfo f = c.GetType().GetField(key, BindingFlags.Public | BindingFlags.Instance);
             PropertyInfo prop = f == null ? c.GetType().GetProperty(key, BindingFlags.Public | BindingFlags.Instance) : null;
             Type mt = f != null ? f.FieldType : prop != null && prop.CanWrite ? prop.PropertyType : null;
@@ -631,6 +641,17 @@ namespace UnityStandIn
             {
                 Debug.LogError("Prefab " + where + ": can't set " + c.GetType().Name + "." + key + " = " + value + " (" + e.Message + ")");
             }
+        }
+
+        static void Bind(Component c, string[] bind)
+        {
+            FieldInfo f = c.GetType().GetField(bind[0], BindingFlags.Public | BindingFlags.Instance);
+            object holder = f == null ? null : f.GetValue(c);
+            PropertyInfo e = holder == null ? null : holder.GetType().GetProperty(bind[1], BindingFlags.Public | BindingFlags.Instance);
+            MethodInfo m = c.GetType().GetMethod(bind[2], BindingFlags.Public | BindingFlags.Instance, null, Type.EmptyTypes, null);
+            UnityEngine.Events.UnityEventBase ev = e == null ? null : e.GetValue(holder) as UnityEngine.Events.UnityEventBase;
+            if (ev == null || m == null) Debug.LogError("Prefab " + bind[3] + ": can't bind " + bind[0] + "." + bind[1] + " to " + c.GetType().Name + "." + bind[2]);
+            else ev.persistent.Add(new KeyValuePair<Object, MethodInfo>(c, m));
         }
 
         // Unity-object fields still null get placeholders; strings, arrays/lists of serialisable

@@ -750,6 +750,15 @@ namespace UnityStandIn
                 return true;
             }
             Type vt = v.GetType();
+            UnityEngine.Events.UnityEventBase ev = v as UnityEngine.Events.UnityEventBase;
+            if (ev != null)
+            {
+                UnityEngine.Events.UnityEventBase ne = (UnityEngine.Events.UnityEventBase)Activator.CreateInstance(vt);
+                foreach (KeyValuePair<Object, MethodInfo> call in ev.persistent)
+                    ne.persistent.Add(new KeyValuePair<Object, MethodInfo>((Object)Remap(call.Key, map), call.Value));
+                result = ne;
+                return true;
+            }
             if (vt.IsGenericType && vt.GetGenericTypeDefinition() == typeof(List<>))
             {
                 IList src = (IList)v;

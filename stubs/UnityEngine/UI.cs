@@ -1,5 +1,38 @@
-// Stand-in for Unity's UI components (UnityEngine.UI; they hold their values, no events, nothing draws); written from the game's calls, not from Unity's code.
+// Stand-in for Unity's UI components (UnityEngine.UI; they hold their values and raise the events the game uses, nothing draws); written from the game's calls, not from Unity's code.
+using System.Collections.Generic;
+using System.Reflection;
+using UnityEngine.Events;
 using UnityEngine.EventSystems;
+
+namespace UnityEngine.Events
+{
+    public delegate void UnityAction();
+
+    public abstract class UnityEventBase
+    {
+        // Persistent calls (a prefab's bindings: a component and its method without arguments); Instantiate
+        // copies them onto the clone's components. Listeners added at run time are not copied.
+        internal List<KeyValuePair<Object, MethodInfo>> persistent = new List<KeyValuePair<Object, MethodInfo>>();
+        internal List<UnityAction> listeners = new List<UnityAction>();
+
+        internal void Call()
+        {
+            foreach (KeyValuePair<Object, MethodInfo> call in persistent.ToArray()) call.Value.Invoke(call.Key, null);
+            foreach (UnityAction call in listeners.ToArray()) call();
+        }
+    }
+
+    public class UnityEvent : UnityEventBase
+    {
+        public void AddListener(UnityAction call) { listeners.Add(call); }
+
+        public void Invoke() { Call(); }
+    }
+
+    public abstract class UnityEvent<T0> : UnityEventBase
+    {
+    }
+}
 
 namespace UnityEngine.EventSystems
 {
@@ -84,6 +117,11 @@ namespace UnityEngine.UI
 
     public class Button : Selectable
     {
+        public class ButtonClickedEvent : UnityEvent { }
+
+        ButtonClickedEvent clicked = new ButtonClickedEvent();
+
+        public ButtonClickedEvent onClick { get { return clicked; } }
     }
 
     public class Toggle : Selectable
@@ -95,14 +133,23 @@ namespace UnityEngine.UI
 
     public class Slider : Selectable
     {
+        public class SliderEvent : UnityEvent<float> { }
+
         float sliderValue;
         float max = 1f;
+        SliderEvent valueChanged = new SliderEvent();
 
-        // Kept between 0 and maxValue, as a slider does.
+        // Kept between 0 and maxValue, as a slider does; a change raises onValueChanged.
         public float value
         {
             get { return sliderValue; }
-            set { sliderValue = value < 0f ? 0f : value > max ? max : value; }
+            set
+            {
+                float v = value < 0f ? 0f : value > max ? max : value;
+                if (v == sliderValue) return;
+                sliderValue = v;
+                valueChanged.Call();
+            }
         }
 
         public float maxValue
@@ -111,9 +158,11 @@ namespace UnityEngine.UI
             set
             {
                 max = value;
-                if (sliderValue > max) sliderValue = max;
+                if (sliderValue > max) this.value = max;
             }
         }
+
+        public SliderEvent onValueChanged { get { return valueChanged; } }
     }
 
     public class ScrollRect : UIBehaviour
