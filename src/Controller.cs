@@ -145,6 +145,13 @@ public class Controller : MonoBehaviour
             Temobj.SetActive(true);
         }
         ShowProgress(0);
+        // Modules are built before the first step, as ShowMoDe does; HideTem_obj hides the parts.
+        IsHiden = false;
+        foreach (ModuleData moduleItem in LoadStepBaseDataManager.Instance.GetAllModuleData().Values)
+        {
+            if (!AllModelObjData.ContainsKey(moduleItem.ModuleID))
+                GetModudelObj(moduleItem.ModuleID, ShowModel.instance.ModeContainer.transform);
+        }
         HideTem_obj();
         ShowModel.instance.ModeContainer.transform.localRotation = Quaternion.Euler(new Vector3(0, 0, 0));
         Tem_objTweener.Clear();

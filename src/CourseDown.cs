@@ -139,6 +139,7 @@ public class CourseDown
                 NowStream.Flush();
                 NowStream.Dispose();
                 Singleton<CourseDownManager>.Instance.DowningID.Remove(Nowdata.ID);
+                Singleton<CourseDownManager>.Instance.StartNextCourseDown();
                 return;
             }
 

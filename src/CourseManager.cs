@@ -236,14 +236,15 @@ public class CourseManager : MonoBehaviour
             ShowknowledgeManager.instance.PublickLastStepButton.SetActive(true);
         }
         JM_Camera.instance.SetCameraCanMove(false);
-        // Level 2 uses the P lesson types; other levels start directly at Step3.
+        // Level 2 uses the P lesson types; other levels go Step1 (background), Step2 (mascot,
+        // dialogue), then Step3.
         if (Singleton<JM_Player>.Instance.NowLevelID == 2)
         {
             LoadPKnowLedge();
         }
         else
         {
-            Step3();
+            Step1();
         }
     }
     void LoadPKnowLedge()
@@ -329,7 +330,6 @@ public class CourseManager : MonoBehaviour
             if (tmp.KType[i] == knowledgeType.ShowMascotAnim)
             {
                 ShowMascotAnim(tmp.AssetPath[i], true);
-                Step2ing = true;
             }
             if (tmp.KType[i] == knowledgeType.ShowDialogue)
             {

@@ -96,8 +96,7 @@ public class PreschoolCourseQuestion : MonoBehaviour
 		int count = this.PreschoolScriptData.Count;
 		if (count > this.NowReadIndex)
 		{
-			this.PreschoolScriptData[this.NowReadIndex].ReadNowText(new downloadManager.LoadAllOK(this.ReadVoiceEnd));
-			this.NowReadIndex++;
+			this.PreschoolScriptData[this.NowReadIndex++].ReadNowText(new downloadManager.LoadAllOK(this.ReadVoiceEnd));
 		}
 	}
 }

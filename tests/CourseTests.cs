@@ -14,8 +14,8 @@ using Xunit;
 public class CourseTests
 {
     // J16: the course's knowledge rows before the first step are shown in order (the whole model
-    // flying in and spinning, a dialogue with a voice, the part grid, a video that Skip ends), then
-    // the model view starts at step 0.
+    // flying in and spinning, a background picture fading in and a dialogue with a voice, the part
+    // grid with the mascot, a video that Skip ends), then the model view starts at step 0.
     [Fact]
     public void KnowledgeSequenceRunsInOrder()
     {
@@ -25,13 +25,17 @@ public class CourseTests
         Assert.Equal(3, Parts().Length);
 
         k.GetTouch();
-        App.Until(() => k.DialogTextObj.activeSelf);
+        App.Until(() => k.GetScreenTouchObj.activeSelf);
+        Assert.Equal("farm", k.ScreenBG.sprite.name);
+        Assert.Equal(1f, k.ScreenBG.color.a);
+        Assert.True(k.DialogTextObj.activeSelf);
         Assert.Equal("Let-us-build-a-duck", k.DialogText.text);
         App.Until(() => AudioManager.Instance.Asourse4.clip != null && AudioManager.Instance.Asourse4.clip.name == "quack");
         Assert.Null(ShowModel.instance.ModeContainer.GetComponent<Rotation>());
 
         k.GetTouch();
         App.Until(() => k.ShowModelGranulePanle.activeSelf);
+        Assert.True(k.MascotObj.activeSelf);
         Assert.Equal(new[] { "1", "2" }, Engine.FindAll<ModuleIcoScript>().Where(i => Engine.Active(i.gameObject)).Select(i => i.ModelCount.text).OrderBy(t => t));
 
         k.OnClickNext();
@@ -45,12 +49,13 @@ public class CourseTests
         Assert.Empty(Parts());
     }
 
-    // J17: on level 2 the mascot greets, then a picture question reads its title and answers; a
-    // wrong answer plays the wrong sound and stays, the right one plays its voice and moves on.
+    // J17: on level 2 the mascot greets, then a picture question reads its title and answers (one
+    // without a voice); a wrong answer plays the wrong sound and stays, the right one plays its voice
+    // and moves on. The model is then built to its end and earns one star.
     [Fact]
     public void PreschoolQuestionTakesTheRightAnswer()
     {
-        Play(2, 201, 2011);
+        Account a = Play(2, 201, 2011);
         ShowknowledgeManager k = ShowknowledgeManager.instance;
         App.Until(() => k.MaskBG.activeSelf);
         Assert.True(k.PRoleAnim.gameObject.activeSelf);
@@ -59,6 +64,8 @@ public class CourseTests
         Assert.Equal("Which-brick-is-red", k.PreschoolScript.ShowTitleText.text);
         PreschoolCourseQuestionitem[] answers = Engine.FindAll<PreschoolCourseQuestionitem>().Where(i => Engine.Active(i.gameObject)).OrderBy(i => i.ShowText.text).ToArray();
         Assert.Equal(new[] { "Blue-brick", "Red-brick" }, answers.Select(i => i.ShowText.text));
+        App.Until(() => AudioManager.Instance.Asourse4.clip != null && AudioManager.Instance.Asourse4.clip.name == "q_red");
+        Engine.RunSeconds(1);
 
         answers[0].Onclick();
         Assert.Equal("answer_wrong", AudioManager.Instance.Asourse4.clip.name);
@@ -71,6 +78,19 @@ public class CourseTests
         Assert.Equal("q_red", AudioManager.Instance.Asourse4.clip.name);
         Assert.False(k.PreschoolScript.gameObject.activeSelf);
         Assert.Equal("0/2", Controller.Instance.Progresstext.text);
+        Assert.Empty(Parts());
+
+        Controller.Instance.OnClickGoNext();
+        App.Until(() => Parts().Length == 1);
+        Controller.Instance.OnClickGoNext();
+        App.Until(() => Parts().Length == 2);
+        Engine.RunSeconds(1);
+        Assert.Equal("2/2", Controller.Instance.Progresstext.text);
+        Assert.Equal(new[] { new Vector3(0, 0, 0), new Vector3(0, 1.2f, 0) }, Parts().Select(p => p.transform.localPosition).OrderBy(v => v.y));
+        Controller.Instance.OnClickGoNext();
+        App.Until(() => CourseEnd.instance.ContentObj.activeSelf);
+        Engine.RunSeconds(2);
+        Assert.Equal(1, a.Stars);
     }
 
     // J18: Next and Back move one step (a step's knowledge row first: a picture question answered
@@ -172,6 +192,7 @@ public class CourseTests
     {
         ShowknowledgeManager k = ShowknowledgeManager.instance;
         k.GetTouch();
+        App.Until(() => k.GetScreenTouchObj.activeSelf);
         k.GetTouch();
         App.Until(() => k.ShowModelGranulePanle.activeSelf);
         k.OnClickNext();

@@ -41,13 +41,13 @@ public class DownloadTests
     }
 
     // J14: a tap while the package downloads pauses it (the chunk in flight is dropped, the .jm file
-    // keeps the position); the next tap resumes from there and gives the same bytes. A failed
-    // download shows prompt 537 and the tile may be tapped again. A guest's tiles after the first
-    // are locked and ask for a login (507).
+    // keeps the position) and the course waiting behind it starts; the next tap resumes from there
+    // and gives the same bytes. A failed download shows prompt 537 and the tile may be tapped again.
+    // A guest's tiles after the first are locked and ask for a login (507).
     [Fact]
     public void PauseResumeFailureAndGuestLock()
     {
-        ChooseCourseButton tile = OpenTile(NewAccount(1), 101, 1011);
+        ChooseCourseButton tile = OpenTile(NewAccount(1), 101, 1011), cow = Tile(1012);
         ManualResetEventSlim reached = new ManualResetEventSlim(), release = new ManualResetEventSlim();
         App.Server.BeforeFile = (request, range) =>
         {
@@ -57,10 +57,13 @@ public class DownloadTests
         {
             tile.Onclick();
             Wait(() => reached.IsSet);
+            cow.Onclick();
+            Engine.RunSeconds(1);
+            Assert.Equal(CourseICOstate.Enum_WaitDown, cow.Course_State);
             tile.Onclick();
             Assert.Equal(CourseICOstate.Enum_NeedDown, tile.Course_State);
             release.Set();
-            Wait(() => CourseDownManager.Instance.DowningID.Count == 0);
+            Wait(() => Done(cow) && CourseDownManager.Instance.DowningID.Count == 0);
             string zip = Def.GetLocalCourseCompressAssetPath(1011, "C1011");
             long total = new FileInfo(ServerFile("Course/C1011.zip")).Length;
             Assert.Equal(307200, new FileInfo(zip).Length);
