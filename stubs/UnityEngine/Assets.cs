@@ -649,7 +649,7 @@ namespace UnityStandIn
             object holder = f == null ? null : f.GetValue(c);
             PropertyInfo e = holder == null ? null : holder.GetType().GetProperty(bind[1], BindingFlags.Public | BindingFlags.Instance);
             MethodInfo m = c.GetType().GetMethod(bind[2], BindingFlags.Public | BindingFlags.Instance, null, Type.EmptyTypes, null);
-            UnityEngine.Events.UnityEventBase ev = e == null ? null : e.GetValue(holder) as UnityEngine.Events.UnityEventBase;
+            UnityEngine.Events.UnityEvent ev = e == null ? null : e.GetValue(holder) as UnityEngine.Events.UnityEvent;
             if (ev == null || m == null) Debug.LogError("Prefab " + bind[3] + ": can't bind " + bind[0] + "." + bind[1] + " to " + c.GetType().Name + "." + bind[2]);
             else ev.persistent.Add(new KeyValuePair<Object, MethodInfo>(c, m));
         }

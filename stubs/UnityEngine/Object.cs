@@ -750,10 +750,10 @@ namespace UnityStandIn
                 return true;
             }
             Type vt = v.GetType();
-            UnityEngine.Events.UnityEventBase ev = v as UnityEngine.Events.UnityEventBase;
+            UnityEngine.Events.UnityEvent ev = v as UnityEngine.Events.UnityEvent;
             if (ev != null)
             {
-                UnityEngine.Events.UnityEventBase ne = (UnityEngine.Events.UnityEventBase)Activator.CreateInstance(vt);
+                UnityEngine.Events.UnityEvent ne = new UnityEngine.Events.UnityEvent();
                 foreach (KeyValuePair<Object, MethodInfo> call in ev.persistent)
                     ne.persistent.Add(new KeyValuePair<Object, MethodInfo>((Object)Remap(call.Key, map), call.Value));
                 result = ne;

@@ -8,29 +8,20 @@ namespace UnityEngine.Events
 {
     public delegate void UnityAction();
 
-    public abstract class UnityEventBase
+    public class UnityEvent
     {
         // Persistent calls (a prefab's bindings: a component and its method without arguments); Instantiate
         // copies them onto the clone's components. Listeners added at run time are not copied.
         internal List<KeyValuePair<Object, MethodInfo>> persistent = new List<KeyValuePair<Object, MethodInfo>>();
-        internal List<UnityAction> listeners = new List<UnityAction>();
+        List<UnityAction> listeners = new List<UnityAction>();
 
-        internal void Call()
+        public void AddListener(UnityAction call) { listeners.Add(call); }
+
+        public void Invoke()
         {
             foreach (KeyValuePair<Object, MethodInfo> call in persistent.ToArray()) call.Value.Invoke(call.Key, null);
             foreach (UnityAction call in listeners.ToArray()) call();
         }
-    }
-
-    public class UnityEvent : UnityEventBase
-    {
-        public void AddListener(UnityAction call) { listeners.Add(call); }
-
-        public void Invoke() { Call(); }
-    }
-
-    public abstract class UnityEvent<T0> : UnityEventBase
-    {
     }
 }
 
@@ -117,11 +108,9 @@ namespace UnityEngine.UI
 
     public class Button : Selectable
     {
-        public class ButtonClickedEvent : UnityEvent { }
+        UnityEvent clicked = new UnityEvent();
 
-        ButtonClickedEvent clicked = new ButtonClickedEvent();
-
-        public ButtonClickedEvent onClick { get { return clicked; } }
+        public UnityEvent onClick { get { return clicked; } }
     }
 
     public class Toggle : Selectable
@@ -133,11 +122,9 @@ namespace UnityEngine.UI
 
     public class Slider : Selectable
     {
-        public class SliderEvent : UnityEvent<float> { }
-
         float sliderValue;
         float max = 1f;
-        SliderEvent valueChanged = new SliderEvent();
+        UnityEvent valueChanged = new UnityEvent();
 
         // Kept between 0 and maxValue, as a slider does; a change raises onValueChanged.
         public float value
@@ -148,7 +135,7 @@ namespace UnityEngine.UI
                 float v = value < 0f ? 0f : value > max ? max : value;
                 if (v == sliderValue) return;
                 sliderValue = v;
-                valueChanged.Call();
+                valueChanged.Invoke();
             }
         }
 
@@ -162,7 +149,7 @@ namespace UnityEngine.UI
             }
         }
 
-        public SliderEvent onValueChanged { get { return valueChanged; } }
+        public UnityEvent onValueChanged { get { return valueChanged; } }
     }
 
     public class ScrollRect : UIBehaviour
