@@ -83,6 +83,13 @@ public class GiftPanelEvent : MonoBehaviour
                 OnClickExit();
             };
         }
+        else
+        {
+            // A reply lacking one of the four keys redeemed nothing here.
+            Tip = Singleton<ErrCodeManager>.Instance.GetErrCodeData(502).Con;
+            OKButton.interactable = true;
+            GMPrompts.Instance.Show(Tip);
+        }
     }
     public void OnClickExit()
     {

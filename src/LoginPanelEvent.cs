@@ -86,6 +86,9 @@ public class LoginPanelEvent : MonoBehaviour
             return;
         }
         TempMobileNumber = MobilePhone.text;
+        // Set before the request, as the guest login sets Visitor, so the reply is read as this
+        // account's and a guest's state is not overwritten when its reply comes.
+        Singleton<JM_Player>.Instance.NowLoginstate = LoginState.Successful;
         Dictionary<string, string> dic = new Dictionary<string, string>();
         dic.Add("userMobile", MobilePhone.text);
         dic.Add("userPassWD", Security.AESEncrypt(Security.MD5Encrypt(Password.text), MobilePhone.text + Singleton<ProjectDef>.Instance.AesMobilePhoneKeyEndPassword));
@@ -122,7 +125,6 @@ public class LoginPanelEvent : MonoBehaviour
         }
         if(loginResult=="Loginsucceed")
         {
-            Singleton<JM_Player>.Instance.NowLoginstate = LoginState.Successful;
             OnClose();
             if (EVE != null)
             {

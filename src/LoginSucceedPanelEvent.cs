@@ -14,6 +14,8 @@ public class LoginSucceedPanelEvent : MonoBehaviour
     public Button ModificationName;
     public Button RegisterButton;
     public Button LoginButton;
+    // The name sent by the pending rename request.
+    string SentName;
     //注销
     public void OnClickLoginButton()
     {
@@ -162,7 +164,8 @@ public class LoginSucceedPanelEvent : MonoBehaviour
         //查看数据库里用户是否匹配
         var fore = new System.Collections.Generic.Dictionary<string, string>();
         fore.Add("userID", playerID.ToString());
-        fore.Add("userNewName", Name.text);
+        SentName = Name.text;
+        fore.Add("userNewName", SentName);
 
         NetPost.Instance.PostUserCheck(Singleton<NetBaseDataManager>.Instance.UserNameUpdate, fore, Singleton<NetBaseDataManager>.Instance.GetUserNameUpdatePath(), ModificationNameCallback);
     }
@@ -192,7 +195,7 @@ public class LoginSucceedPanelEvent : MonoBehaviour
             if (texts["resultCode"] == "1") //判断Key所对应的Value值是否等于  1 
             {
                 // The local name changes only after the server reports success.
-                Singleton<JM_Player>.Instance.playerInfoData.P_Name = Name.text;
+                Singleton<JM_Player>.Instance.playerInfoData.P_Name = SentName;
                 Singleton<JM_Player>.Instance.playerInfoData.SaveDataToLocal();
                 GMPrompts.Instance.Show(
                          Singleton<ErrCodeManager>.Instance.GetErrCodeData(506).Con,

@@ -92,9 +92,9 @@ public class MenuEvent : MonoBehaviour
         }
         CanShow = true;
         SetStartNum(Singleton<JM_Player>.Instance.playerInfoData.UserAllStarCount);
-        // This stops a new coroutine instance, not the one already running, so an earlier
-        // MainObjActive can still fire after this call.
-        StopCoroutine(MainObjActive(0));
+        // Stops an earlier MainObjActive still waiting (the only coroutine here), so the menu is
+        // shown once.
+        StopAllCoroutines();
         StartCoroutine(MainObjActive(delay));
     }
 

@@ -29,8 +29,8 @@ public class ModifiPasswordPanelEvent : MonoBehaviour {
         // Must run after the fields are cleared, so a cooldown still running from an earlier visit
         // disables the send button and resumes the countdown display.
         CheckShortMessageCountDown();
-        // Registers the back action under key 2; every exit path removes that key again in
-        // OnClickExitButton.
+        // Registers the back action under key 2; OnClickExitButton removes it, and the switch to
+        // the information panel hands the key to that panel.
         Singleton<AppExitManager>.Instance.Add(2, OnClickExitButton);
     }
     //设置参数
@@ -247,6 +247,8 @@ public class ModifiPasswordPanelEvent : MonoBehaviour {
         GameObject go = Singleton<JM_UIObjectManager>.Instance.GetUIObjectByName("ModificationInformationPanel");
         go.transform.SetParent(UI_GameobjectRoot.instance.LoginSystem.transform);
         go.SetActive(true);
+        // Back now closes the information panel, not this hidden one.
+        Singleton<AppExitManager>.Instance.Add((int)ModuleID.ModifyInformationPanel, go.GetComponent<ModifiInforPanelEvent>().OnClickExitButton);
         gameObject.SetActive(false);
     }
 

@@ -209,9 +209,9 @@ public class NetPostKeyDictionary : Singleton<NetPostKeyDictionary>
                // compared in its squeezed form.
                string Name=tempSprit[0].Replace("\"", string.Empty).Replace("\\", string.Empty).Replace('\"',' ').Replace(" ", string.Empty);
                string Value= tempSprit[1].Replace("\\", string.Empty).Replace('\"', ' ').Replace(" ", string.Empty);
-                // Keys not in the whitelist are ignored. A key repeated in one message makes
-                // Dictionary.Add throw.
-                if (Data.IndexOf(Name) >= 0)
+                // Keys not in the whitelist are ignored. A key repeated in one message keeps its
+                // first value.
+                if (Data.IndexOf(Name) >= 0 && !tempList.ContainsKey(Name))
                 {
                     tempList.Add(Name, Value);
                 }

@@ -50,7 +50,7 @@ public class PlayerInfo
         get { return P_Credit; }
         set
         {
-            if (value > 0)
+            if (value >= 0)
                 P_Credit = value;
         }
     }

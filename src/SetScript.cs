@@ -19,7 +19,8 @@ public class SetScript : MonoBehaviour
     public Toggle ChooseSceenToScreen;
     public GameObject ExitLoginButton;
 
-    bool VoiceToggle;
+    // True while the sound is on, so the first tap mutes.
+    bool VoiceToggle = true;
     float Tem_VoiceValue;
 
     void Show()
@@ -51,8 +52,8 @@ public class SetScript : MonoBehaviour
     //Voice Icon
     public void OnClickVoiceIco()
     {
-        // VoiceToggle starts false, so the first tap mutes; unmuting restores the value saved by
-        // the last mute, which is 0 if there was none.
+        // VoiceToggle starts true, so the first tap mutes and keeps the volume; unmuting restores
+        // the value saved by the last mute.
         VoiceToggle = !VoiceToggle;
         if (VoiceToggle)
         {

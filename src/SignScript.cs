@@ -249,6 +249,12 @@ public class SignScript : MonoBehaviour
         // under the menu once the last star lands.
         MenuEvent.instance.StartButton.transform.SetParent(Effobj.transform);
         StartCount = StarArray[Singleton<JM_Player>.Instance.playerInfoData.UserStarNowIndex - 1];
+        // With no star to fly, FlyEnd never runs, so the button goes back and the panel closes here.
+        if (StartCount <= 0)
+        {
+            MenuEvent.instance.StartButton.transform.SetParent(MenuEvent.instance.MenuManObj.transform);
+            base.gameObject.SetActive(false);
+        }
         for (int i = 0; i < StartCount; i++)
         {
 						GameObject uIObjectByName = Singleton<JM_UIObjectManager>.Instance.GetUIObjectByName("eff_star");

@@ -8,11 +8,12 @@ public class UmengManager : MonoBehaviour {
         Umeng.Analytics.onResume(Umeng.Analytics.AppKey, Umeng.Analytics.ChannelId);
     }
     /// <summary>
-    /// Assumes the first pause callback is a pause; each call flips between pause and resume.
+    /// Unity passes true when the app pauses and false when it resumes (also once at start).
     /// </summary>
     private bool isPause = true;
-    private void OnApplicationPause()
+    private void OnApplicationPause(bool pauseStatus)
     {
+        isPause = pauseStatus;
         if (isPause)
         {
             Umeng.Analytics.onPause();
@@ -21,7 +22,6 @@ public class UmengManager : MonoBehaviour {
         {
             Umeng.Analytics.onResume(Umeng.Analytics.AppKey, Umeng.Analytics.ChannelId);
         }
-        isPause = !isPause;
     }
     private void OnApplicationQuit()
     {

@@ -153,6 +153,9 @@ public class HomeTests
         set.OnClickVoiceIco();
         Assert.Equal(0f, HomapegeAudioManager.instance.Asourse1.volume);
         Assert.Equal(0f, Singleton<ProjectDef>.Instance.VoiceValue);
+        set.OnClickVoiceIco();                              // unmute: the volume comes back
+        Assert.Equal(0.5f, HomapegeAudioManager.instance.Asourse1.volume);
+        Assert.Same(set.VoiceOnSprit, set.VoiceICo.sprite);
         set.VoiceSlider.value = 0.5f;
         set.ChooseWIFI.isOn = false;
         set.OnChooseWifiButton();

@@ -8,12 +8,18 @@ using Xunit;
 [Collection("App")]
 public class LoginTests
 {
-    // J2: a wrong password shows its message; the right one saves the profile and opens Homepage.
+    // J2: a guest login without a server and a wrong password show their messages; the right one
+    // saves the profile and opens Homepage.
     [Fact]
     public void LogInOpensHomepage()
     {
         Account a = App.NewAccount(1);
         LoginPanelEvent panel = LoginPanel();
+        Singleton<NetBaseDataManager>.Instance.SeverPort = "1";
+        panel.OnClickVisitLogin();
+        App.Until(() => panel.HelpMobilePhone.text != string.Empty);
+        Assert.Equal("抱歉，连接服务器失败～！", panel.HelpMobilePhone.text);
+        Singleton<NetBaseDataManager>.Instance.SeverPort = App.Server.Port + string.Empty;
         Type(panel, a.Mobile, "abc999");
         App.Until(() => panel.HelpPassword.text != string.Empty);
         Assert.Equal("同学，你的密码输入错误～！", panel.HelpPassword.text);

@@ -32,6 +32,11 @@ public class RuleTests
         Assert.False(d.ContainsKey("unknownKey"));
         Assert.False(d.ContainsKey("userVIPDeadLine"));
         Assert.Empty(Singleton<NetPostKeyDictionary>.Instance.AnalyzeMessage(null));
+        // A list of objects flattens into repeated keys: the first value stays.
+        d = Singleton<NetPostKeyDictionary>.Instance.AnalyzeMessage(
+            "{\"resultCode\":\"1\",\"orderInfoList\":[{\"orderNo\":\"A1\",\"goodsID\":\"7\"},{\"orderNo\":\"A2\",\"goodsID\":\"8\"}]}");
+        Assert.Equal("1", d["resultCode"]);
+        Assert.Equal("7", d["goodsID"]);
     }
 
     [Fact]

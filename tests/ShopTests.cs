@@ -85,6 +85,7 @@ public class ShopTests
     public void PayReportsTheOrderState()
     {
         Account a = NewAccount(1);
+        a.Points = 30;
         SetAddress(a);
         App.LogIn(a);
         OpenCarriage(101);
@@ -97,8 +98,10 @@ public class ShopTests
         Assert.Equal(new[] { 301, 3, 2 }, new[] { pay.GoodsId, pay.TraType, pay.PayChannel });
         Assert.True(App.Logged("Call StartPay({\"orderNo\":\"" + pay.OrderNo));
         Assert.Contains("Paytype=2", File.ReadAllText(Def.GetSetConfigPath()));
+        a.Points = 0;                                       // all credit spent meanwhile
         GMPrompts.Instance.OnChooseOK();
         App.Until(() => GMPrompts.Instance.ShowText.text == App.Text(556));
+        Assert.Equal(0, Singleton<JM_Player>.Instance.playerInfoData.P_Credit);
 
         GMPrompts.Instance.OnChooseOK();
         Checkout().OnClickStartPay();

@@ -38,9 +38,9 @@ namespace NetTime {
 
             }
             catch (System.Net.WebException) {
-                TimeStype = (DateTime.Now - new DateTime(1970,1,1,8,0,0,0)).TotalMilliseconds;
+                TimeStype = (DateTime.UtcNow - new DateTime(1970,1,1,0,0,0,0)).TotalMilliseconds;
             } catch (Exception) {
-                TimeStype = (DateTime.Now - new DateTime(1970, 1, 1, 8, 0, 0, 0)).TotalMilliseconds;
+                TimeStype = (DateTime.UtcNow - new DateTime(1970, 1, 1, 0, 0, 0, 0)).TotalMilliseconds;
             } finally {
                 //关闭本次连接
                 if (response != null) { response.Close(); }
