@@ -70,8 +70,8 @@ public class AppMainStart : MonoBehaviour {
                 InitSence();
                 return;
             }
-            // Execution still continues past the prompt and requests the level list.
             GMPrompts.Instance.Show(Singleton<ErrCodeManager>.Instance.GetErrCodeData(524).Con, null, null, false, CheckVn, false);
+            return;
         }
 
         local_ver = NewestVersion;

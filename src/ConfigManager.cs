@@ -1,6 +1,7 @@
 using UnityEngine;
 using System.Collections.Generic;
 using System;
+using System.Globalization;
 //此类为读取配置文件和存贮配置文件的方法的集合
 /// <summary>
 /// 此类为 AudioBaseData初始化的集合( 音乐数据基表 )
@@ -236,7 +237,7 @@ public class Course_PublickModelManager : Singleton<Course_PublickModelManager>
                 maps.LoadStreamText(loadpath);
                 break;
             case TextType.StringText:
-                maps.LoadStreamText(_Content);
+                maps.LoadStringText(_Content);
                 break;
         }
         if (maps == null)
@@ -324,7 +325,7 @@ public class CourseDataManager : Singleton<CourseDataManager>
         string str = data.ID + "\t" + data.Name + "\t" + data.V_ICOAsset + "\t" + data.ICOAssetName + "\t" + data.V_MainAsset + "\t" +
             data.MainAssetName + "\t" + SetstringByArray("*", data.V_Video,null) + "\t" + SetstringByArray("*", null, data.VideoPath) + "\t" + SetstringByArray("*",null, data.NeedModel) + "\t" +
             SetstringByArray("*", null, data.NeedModelICO) + "\t" + data.Desc + "\t" + data.Ico + "\t" + data.IcoPress + "\t" + data.NameICo + "\t" + data.StepCount + "\t" + 
-            data.OldMoney + "\t" + data.NowMoney + "\t" + curupdate;
+            data.OldMoney.ToString(CultureInfo.InvariantCulture) + "\t" + data.NowMoney.ToString(CultureInfo.InvariantCulture) + "\t" + curupdate;
 
         return str;
     }
@@ -383,7 +384,7 @@ public class CourseDataManager : Singleton<CourseDataManager>
 				maps.LoadStreamText(loadpath);
 				break;
             case TextType.StringText:
-                maps.LoadStreamText(_Content);
+                maps.LoadStringText(_Content);
                 break;
 		}
         
@@ -482,7 +483,7 @@ public class CourseBaseData
     public CourseBaseData() { }
     public void Init(TableFile Tab,int Row)
     {
-        // Rows from a table with fewer than 17 columns leave every field at its default, so ID
+        // Rows from a table with fewer than 16 columns leave every field at its default, so ID
         // stays 0 and the loaders skip the row.
         if (Tab.Column < 16)
         {

@@ -2,6 +2,7 @@ using UnityEngine;
 using System.IO;
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 
 /// <summary>
 /// One queued line write for TableFile.Addlist.
@@ -129,8 +130,8 @@ public class TableFile
 
         string[] AR_strColumn = AR_strRow[0].Split(SpColumn.ToCharArray());
 
-        // Once nColumn is set it is kept, so a later load of a wider text throws IndexOutOfRange
-        // at cell assignment.
+        // Once nColumn is set it is kept; cells past it, in this line or a wider later one, are
+        // dropped.
         if (nColumn == 0)
             nColumn = AR_strColumn.Length;
         strContent = new string[nRow, nColumn];
@@ -143,7 +144,7 @@ public class TableFile
             // all-empty row, not a null one.
             AR_strRow[nSR] = AR_strRow[nSR].Replace("\r", string.Empty);
             AR_strColumn = AR_strRow[nSR].Split(SpColumn.ToCharArray());
-            for (int nSC = 0; nSC < AR_strColumn.Length; nSC++)
+            for (int nSC = 0; nSC < AR_strColumn.Length && nSC < nColumn; nSC++)
             {
                 strContent[nSR, nSC] = AR_strColumn[nSC];
 
@@ -165,10 +166,9 @@ public class TableFile
     {
         if (strContent == null)
             return strDefault;
-        // Bounds use >, so an index equal to Row or Column is let through and throws; negative
-        // indexes also throw.
-        if (_Row > Row ||
-            _Column > Column)
+        // An index at or past Row or Column gives the default; negative indexes throw.
+        if (_Row >= Row ||
+            _Column >= Column)
         {
             return strDefault;
         }
@@ -184,8 +184,8 @@ public class TableFile
     {
         if (strContent == null)
             return nDefault;
-        if (_Row > Row ||
-            _Column > Column)
+        if (_Row >= Row ||
+            _Column >= Column)
         {
             return nDefault;
         }
@@ -203,8 +203,8 @@ public class TableFile
     {
         if (strContent == null)
             return nDefault;
-        if (_Row > Row ||
-            _Column > Column)
+        if (_Row >= Row ||
+            _Column >= Column)
         {
             return nDefault;
         }
@@ -220,8 +220,8 @@ public class TableFile
     {
         if (strContent == null)
             return fDefault;
-        if (_Row > Row ||
-            _Column > Column)
+        if (_Row >= Row ||
+            _Column >= Column)
         {
             return fDefault;
         }
@@ -230,15 +230,15 @@ public class TableFile
         {
             return fDefault;
         }
-        return float.Parse(strContent[_Row, _Column]);
+        return float.Parse(strContent[_Row, _Column], CultureInfo.InvariantCulture);
     }
 
     public ushort GetUShort(int _Row, int _Column, ushort uDefault = 0)
     {
         if (strContent == null)
             return uDefault;
-        if (_Row > Row ||
-            _Column > Column)
+        if (_Row >= Row ||
+            _Column >= Column)
         {
             return uDefault;
         }
@@ -253,8 +253,8 @@ public class TableFile
     {
         if (strContent == null)
             return byDefault;
-        if (_Row > Row ||
-            _Column > Column)
+        if (_Row >= Row ||
+            _Column >= Column)
         {
             return byDefault;
         }
@@ -270,8 +270,8 @@ public class TableFile
     {
         if (strContent == null)
             return bDefault;
-        if (_Row > Row ||
-            _Column > Column)
+        if (_Row >= Row ||
+            _Column >= Column)
         {
             return bDefault;
         }
@@ -312,7 +312,7 @@ public class TableFile
     }
     /// <summary>
     /// Replaces the first line whose text before the first Markrow equals mark, else appends
-    /// content. A missing file is created with content alone.
+    /// content. A missing file is created with content as its one line.
     /// </summary>
     static bool AddOrReplaceLineString(TabReplaceLine data)
     {
@@ -323,7 +323,7 @@ public class TableFile
 
         if (!File.Exists(data.Path))
         {
-            File.WriteAllText(data.Path, data.content);
+            File.WriteAllText(data.Path, data.content + Environment.NewLine);
             ISBasy = false;
             StartNextReplace();
             return true;

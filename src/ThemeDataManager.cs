@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Globalization;
 using UnityEngine;
 
 
@@ -59,13 +60,12 @@ public class ThemeDataManager:Singleton<ThemeDataManager>
         return true;
     }
     /// <summary>
-    /// Returns a tab-separated row for persisting the theme. ThemeTime is written twice and
-    /// OldMoney not at all, so the column positions differ from what Init reads at 9 and 10.
+    /// Returns a tab-separated row for persisting the theme, in the column order Init reads.
     /// </summary>
     public string AddOrReplaceData(ThemeBaseData data)
     {
         Data[data.ID] = data;
-        string ThemeString = data.ID + "\t" + data.Ver_ICOAsset + "\t" + data.ICOAssetName + "\t" + data.Name + "\t" + data.Desc + "\t" + data.mainIco + "\t" + data.LightMainIco + "\t" + data.ShowTitleIco + "\t" + data.ThemeTime+ "\t" + data.ThemeTime+ "\t" + data.NowMoney;
+        string ThemeString = data.ID + "\t" + data.Ver_ICOAsset + "\t" + data.ICOAssetName + "\t" + data.Name + "\t" + data.Desc + "\t" + data.mainIco + "\t" + data.LightMainIco + "\t" + data.ShowTitleIco + "\t" + data.ThemeTime+ "\t" + data.OldMoney.ToString(CultureInfo.InvariantCulture) + "\t" + data.NowMoney.ToString(CultureInfo.InvariantCulture);
         return ThemeString;
     }
 

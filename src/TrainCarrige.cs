@@ -1,6 +1,7 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
+using System.Globalization;
 using UnityEngine;
 using UnityEngine.UI;
 using DG.Tweening;
@@ -214,14 +215,14 @@ public class TrainCarrige : MonoBehaviour
                 H++;
             }
             //总计贴背景的长度
-            float B_BGCount = (H - 3) * (CourseIcoWidth + CourseIcoSpance / 2);
+            float B_BGCount = (H - 3) * (CourseIcoWidth + CourseIcoSpance);
             // A non-zero remainder means the last background tile is only partly covered, so one
             // more whole tile is added below.
             float B_BG_Bing = B_BGCount % AddBGLangth;
             // This takes the whole number of tiles by cutting the text of the quotient at the
             // decimal point; with B_BGCount 2500 and AddBGLangth 1000 the text is "2.5" and the
             // count is 2.
-            string[] AA = ((B_BGCount / AddBGLangth) + string.Empty).Split('.');
+            string[] AA = (B_BGCount / AddBGLangth).ToString(CultureInfo.InvariantCulture).Split('.');
             int a_B_BGCount = int.Parse(AA[0]);
           
             if (B_BG_Bing > 0)

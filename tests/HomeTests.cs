@@ -1,3 +1,4 @@
+using System.Globalization;
 using System.IO;
 using System.IO.Compression;
 using System.Linq;
@@ -26,7 +27,8 @@ public class HomeTests
     }
 
     // J12: the catalogue is fetched, saved and shown as one train per theme; with the server gone the
-    // saved copy is used, and with no copy either prompt 524 asks to retry.
+    // saved copy is used, and with no copy either prompt 524 asks to retry, with home left unbuilt
+    // until its OK loads the catalogue.
     [Fact]
     public void HomeLoadsTheLevelCatalogue()
     {
@@ -50,11 +52,17 @@ public class HomeTests
         App.Until(() => GMPrompts.Instance.MainObj.activeSelf);
         Assert.Equal(App.Text(524), GMPrompts.Instance.ShowText.text);
         Assert.Empty(Singleton<ThemeDataManager>.Instance.GetAllData());
+        Engine.RunSeconds(1);
+        Assert.Null(App.Shown<AnimController>());
+        Singleton<NetBaseDataManager>.Instance.SeverPort = App.Server.Port + string.Empty;
+        GMPrompts.Instance.OnChooseOK();
+        App.Until(() => App.Shown<AnimController>() != null);
+        Assert.Equal(new[] { 101, 102 }, CourseUIRotation.Instance.ShowTrainObj.Keys.ToArray());
     }
 
     // J13: tapping a theme's train fetches, saves and records its course list, and the carriage lays
     // out one tile per course, with the blackboard from the theme's icon bundle; back returns home;
-    // without the server the saved list is used.
+    // without the server the saved list is used; seven courses lay out on a comma-decimal device.
     [Fact]
     public void TappingAThemeTrainOpensItsCarriage()
     {
@@ -93,6 +101,29 @@ public class HomeTests
         App.Until(() => Tiles().Length == 3);
         Assert.True(App.Logged("Connection refused"));
         TrainCarrige.instance.OnClickBack();
+
+        // Seven courses (four columns, so background tiles are added) on a comma-decimal device.
+        CultureInfo culture = CultureInfo.CurrentCulture;
+        Theme vehicles = App.Server.Data.Themes.First(t => t.Id == 102);
+        try
+        {
+            CultureInfo.CurrentCulture = new CultureInfo("de-DE");
+            for (int id = 1023; id <= 1027; id++)
+                App.Server.Data.Courses.Add(new Course { ThemeId = 102, Id = id, Row = id + "|C" + id + "|1|CI" + id + "|1|C" + id + "|||||Build|i|ip|n|5|0|0|0" });
+            vehicles.Version++;
+            Singleton<NetBaseDataManager>.Instance.SeverPort = App.Server.Port + string.Empty;
+            TrainCarrige.instance.CourseIcoWidth = 300;
+            TrainCarrige.instance.CourseIcoSpance = 100;
+            TrainCarrige.instance.AddBGLangth = 1000;
+            App.TapTrain(102);
+            App.Until(() => Tiles().Length == 7);
+        }
+        finally
+        {
+            CultureInfo.CurrentCulture = culture;
+            App.Server.Data.Courses.RemoveAll(c => c.Id > 1022 && c.Id < 1030);
+            vehicles.Version--;
+        }
     }
 
     // J33: the profile opens only behind the child lock: a short swipe does nothing, one of 200 px passes.

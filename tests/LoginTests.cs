@@ -79,15 +79,17 @@ public class LoginTests
         Assert.Equal("Login", Engine.LoadedScene);
     }
 
-    // J1's other replies: none (offline login from the profile, which stays) and client too old
-    // (prompt 530, whose OK opens the store page).
+    // J1's other replies: none (offline login from the profile, which stays; home, with no saved
+    // catalogue, asks to retry with prompt 524) and client too old (prompt 530, whose OK opens the
+    // store page).
     [Fact]
     public void AutoLoginOfflineAndUpdateRequired()
     {
         Account a = App.NewAccount(1);
         App.LogIn(a);
         ColdStart(withServer: false);
-        App.Until(() => Engine.LoadedScene == "Homepage" && App.Shown<AnimController>() != null);
+        App.Until(() => Engine.LoadedScene == "Homepage" && Engine.Active(GMPrompts.Instance.MainObj));
+        Assert.Equal(App.Text(524), GMPrompts.Instance.ShowText.text);
         PlayerInfo p = Singleton<JM_Player>.Instance.playerInfoData;
         Assert.Equal((2, a.Id), (p.P_LoginState, p.P_ID));
         Assert.True(File.Exists(Singleton<DownloadDef>.Instance.GetUserInfoPath()));

@@ -1,3 +1,4 @@
+using System.Globalization;
 using System.IO;
 using Xunit;
 
@@ -47,9 +48,56 @@ public class RuleTests
         Assert.Equal(3, t.GetInt(3, 0));
         Assert.False(new TableFile().LoadStringText(string.Empty));
 
+        Assert.Equal("def", t.GetString(4, 0, "def"));
+        Assert.Equal(7f, t.GetFloat(0, 3, 7f));
+        t = new TableFile();
+        Assert.True(t.LoadStringText("1|a~2|b|c", "|", "~"));
+        Assert.Equal("b", t.GetString(1, 1));
+
         string path = Path.Combine(Path.GetTempPath(), Path.GetRandomFileName(), "t.txt").Replace('\\', '/');
         Assert.False(new TableFile().LoadStreamText(path));
         Assert.True(File.Exists(path));
+
+        string vn = Path.Combine(Path.GetDirectoryName(path), "vn.txt").Replace('\\', '/');
+        TableFile.Addlist(vn, "1", "1*5", "*");
+        TableFile.Addlist(vn, "2", "2*6", "*");
+        Assert.Equal(new[] { "1*5", "2*6" }, File.ReadAllLines(vn));
+    }
+
+    // Catalogue rows (themes, courses, shared assets) load from text and round-trip through the rows
+    // the app saves, on a device whose decimal separator is a comma.
+    [Fact]
+    public void CatalogueRowsLoadAndRoundTrip()
+    {
+        CultureInfo culture = CultureInfo.CurrentCulture;
+        try
+        {
+            CultureInfo.CurrentCulture = new CultureInfo("de-DE");
+            ThemeDataManager themes = new ThemeDataManager();
+            Assert.True(themes.LoadStringtext("7\t1\tTH7\tName\tDesc\tm\tl\tt\t1473836234\t12.5"));
+            ThemeBaseData theme = themes.GetThemeBaseDara(7);
+            Assert.Equal(12.5f, theme.OldMoney);
+            theme.NowMoney = 9.5f;
+            Assert.True(themes.LoadStringtext(themes.AddOrReplaceData(theme)));
+            theme = themes.GetThemeBaseDara(7);
+            Assert.Equal("1473836234", theme.ThemeTime);
+            Assert.Equal(12.5f, theme.OldMoney);
+            Assert.Equal(9.5f, theme.NowMoney);
+
+            CourseDataManager courses = new CourseDataManager();
+            Assert.True(courses.loadData(string.Empty, TextType.StringText, null, "1011\tDuck\t1\tCI1011\t1\tC1011\t1\tduck.mp4\tb\tb_1\tDesc\ti\tip\tn\t3\t12.5\t9.5\t0"));
+            Assert.True(courses.loadData(string.Empty, TextType.StringText, null, courses.AddOrReplace(courses.GetCourseBaseDara(1011))));
+            Assert.Equal("Duck", courses.GetCourseBaseDara(1011).Name);
+            Assert.Equal(12.5f, courses.GetCourseBaseDara(1011).OldMoney);
+
+            Course_PublickModelManager shared = new Course_PublickModelManager();
+            shared.LoadData(string.Empty, TextType.StringText, null, "brick_2x4\nbrick_2x2");
+            Assert.Equal(new[] { "brick_2x4", "brick_2x2" }, shared.PublickAssetBoundel.Keys);
+        }
+        finally
+        {
+            CultureInfo.CurrentCulture = culture;
+        }
     }
 
     [Fact]
