@@ -58,7 +58,7 @@ public class CourseDown
             {
                 Debug.Log("Err    " + data.DownPath + "   Not Find");
                 Singleton<CourseDownManager>.Instance.AllCourseDownList.Remove(Nowdata.ID);
-                Singleton<CourseDownManager>.Instance.DownedCourse.Add(Nowdata.ID);
+                Singleton<CourseDownManager>.Instance.DownErr = true;
                 Singleton<CourseDownManager>.Instance.DowningID.Remove(Nowdata.ID);
                 Singleton<CourseDownManager>.Instance.StartNextCourseDown();
                 return false;
@@ -93,7 +93,7 @@ public class CourseDown
                 
                 //分段下载
                 int endPos;
-                if ((data.StartPos + (int)Singleton<DownloadDef>.Instance.PointDownLoadMaxLength) > data.AllLength)
+                if ((data.StartPos + (int)Singleton<DownloadDef>.Instance.PointDownLoadMaxLength) >= data.AllLength)
                 {
                     PointDownEnd = true;
                     endPos = data.AllLength;
@@ -158,6 +158,10 @@ public class CourseDown
                 }
 
                 int realReadLen = NowStream.Read(readBT, 0, readBT.Length);
+                if (realReadLen <= 0)
+                {
+                    throw new IOException("closed at " + readIndex + " of " + Tem_DownBT.Length);
+                }
                 for (int i = readIndex; i < (realReadLen + readIndex); i++)
                 {
                     Tem_DownBT[i] = readBT[i - readIndex];

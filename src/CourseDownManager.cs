@@ -139,6 +139,7 @@ public class CourseDownManager : Singleton<CourseDownManager> {
         catch
         {
             Debug.Log("Err    " + _path + "   Not Find");
+            DownErr = true;
         }
 
         return int.Parse(_resultL + string.Empty);

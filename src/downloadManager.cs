@@ -82,14 +82,18 @@ public class downloadManager : MonoBehaviour
 	#region 公共资源
 
 	/// <summary>
-	/// A course that is already registered gets its callback at once and is not loaded again.
+	/// A course that is already registered is not loaded again: it gets its callback at once, or,
+	/// while its files still load, when they are done (in place of the earlier caller's).
 	/// </summary>
 	public void LoadPublickAsset(int courseid,PublickAsset data)
 		{
 		//公共资源，如果已经在其他地方被调用了，则直接调用code
 		if(PublickAssetData.ContainsKey(courseid))
 			{
-			data.LoadAllCallBack();
+			if(PublickAssetData[courseid].data.Count>0)
+				PublickAssetData[courseid].LoadAllCallBack=data.LoadAllCallBack;
+			else
+				data.LoadAllCallBack();
 				return;
 			}
 

@@ -47,6 +47,19 @@ public class CourseTests
         Assert.False(k.PlayMoviePanle.activeSelf);
         Assert.Equal("0/3", Controller.Instance.Progresstext.text);
         Assert.Empty(Parts());
+
+        // Shared bundles asked for again while they still load: the new caller is called back once
+        // they are loaded, not at once.
+        PublickAsset first = new PublickAsset(), again = new PublickAsset();
+        first.data.Add(Singleton<DownloadDef>.Instance.GetLocalCourseAssetBoundlePath(1011, "duckshared"));
+        first.LoadAllCallBack = delegate { };
+        int called = 0;
+        again.LoadAllCallBack = delegate { called++; };
+        downloadManager.instance.LoadPublickAsset(-1011, first);
+        downloadManager.instance.LoadPublickAsset(-1011, again);
+        Assert.Equal(0, called);
+        App.Until(() => called == 1);
+        Assert.Empty(first.data);
     }
 
     // J17: on level 2 the mascot greets, then a picture question reads its title and answers (one

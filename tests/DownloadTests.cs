@@ -38,16 +38,31 @@ public class DownloadTests
         Assert.Equal(File.ReadAllBytes(ServerFile("Course/C1011.zip")), File.ReadAllBytes(Def.GetLocalCourseCompressAssetPath(1011, "C1011")));
         Assert.False(File.Exists(Def.GetLocalCourseRootPath(1011) + "/C1011.jm"));
         Assert.True(File.Exists(Def.GetLocalCourseAssetBoundlePath(1011, "DetailStep")));
+
+        // A video of exactly one chunk ends with its last chunk: no resume file is left.
+        byte[] video = File.ReadAllBytes(ServerFile("Video/V1012.mp4"));
+        try
+        {
+            File.WriteAllBytes(ServerFile("Video/V1012.mp4"), new byte[307200]);
+            ChooseCourseButton cow = Tile(1012);
+            cow.Onclick();
+            Wait(() => Done(cow));
+            Assert.Equal(307200, new FileInfo(Def.GetLocalVideoPath("V1012.mp4")).Length);
+            Assert.False(File.Exists(Def.GetLocalVideoPath("V1012.jm")));
+        }
+        finally { File.WriteAllBytes(ServerFile("Video/V1012.mp4"), video); }
     }
 
     // J14: a tap while the package downloads pauses it (the chunk in flight is dropped, the .jm file
     // keeps the position) and the course waiting behind it starts; the next tap resumes from there
-    // and gives the same bytes. A failed download shows prompt 537 and the tile may be tapped again.
+    // and gives the same bytes. A failed download (a size request that fails, for a part icon or the
+    // package, a chunk that fails or ends short) shows prompt 537 and the tile may be tapped again.
     // A guest's tiles after the first are locked and ask for a login (507).
     [Fact]
     public void PauseResumeFailureAndGuestLock()
     {
         ChooseCourseButton tile = OpenTile(NewAccount(1), 101, 1011), cow = Tile(1012);
+        byte[] whole = File.ReadAllBytes(ServerFile("Course/C1011.zip"));
         ManualResetEventSlim reached = new ManualResetEventSlim(), release = new ManualResetEventSlim();
         App.Server.BeforeFile = (request, range) =>
         {
@@ -74,19 +89,23 @@ public class DownloadTests
             Assert.Equal(File.ReadAllBytes(ServerFile("Course/C1011.zip")), File.ReadAllBytes(zip));
 
             tile = OpenTile(NewAccount(1), 101, 1011);
-            App.Server.BeforeFile = (request, range) =>
+            Fails(tile, (request, range) => { if (request.StartsWith("HEAD") && request.Contains("/ModelICO/")) throw new IOException("no size"); });
+            Fails(tile, (request, range) => { if (request.StartsWith("HEAD") && request.EndsWith("C1011.zip")) throw new IOException("no size"); });
+            Fails(tile, (request, range) =>
             {
                 if (request.EndsWith("C1011.zip") && range != null) throw new IOException("disk gone");
-            };
-            tile.Onclick();
-            Wait(() => GMPrompts.Instance.MainObj.activeSelf);
-            Assert.Equal(App.Text(537), GMPrompts.Instance.ShowText.text);
-            Assert.Equal(CourseICOstate.Enum_NeedDown, tile.Course_State);
+            });
+            // The answer for the last chunk ends short (the package shrank on the server).
+            Fails(tile, (request, range) =>
+            {
+                if (range == "bytes=614400-" + whole.Length) File.WriteAllBytes(ServerFile("Course/C1011.zip"), whole.Take(whole.Length - 1000).ToArray());
+            });
         }
         finally
         {
             App.Server.BeforeFile = null;
             release.Set();
+            File.WriteAllBytes(ServerFile("Course/C1011.zip"), whole);
         }
 
         App.Start();
@@ -111,6 +130,19 @@ public class DownloadTests
         Assert.True(Homepage.Instance.MaskImg.gameObject.activeSelf);
         App.Until(() => Engine.LoadedScene == "3Dlegao");
         Assert.Equal(1011, Singleton<JM_Player>.Instance.NowCourseID);
+    }
+
+    // A tap whose download fails on the server's side: prompt 537, the tile may be tapped again and
+    // the course is not counted as downloaded.
+    static void Fails(ChooseCourseButton tile, Action<string, string> server)
+    {
+        App.Server.BeforeFile = server;
+        tile.Onclick();
+        Wait(() => GMPrompts.Instance.MainObj.activeSelf);
+        Assert.Equal(App.Text(537), GMPrompts.Instance.ShowText.text);
+        Assert.Equal(CourseICOstate.Enum_NeedDown, tile.Course_State);
+        Assert.DoesNotContain(1011, CourseDownManager.Instance.DownedCourse);
+        GMPrompts.Instance.OnClose();
     }
 
     /// <summary>A fresh account, with the server and its course files made.</summary>

@@ -62,6 +62,24 @@ public class RuleTests
         Assert.Equal("E10ADC3949BA59ABBE56E057F20F883E", Security.MD5Encrypt("123456"));
     }
 
+    // A course package unzips into a folder named with or without a trailing separator, files in
+    // subfolders included when the zip has no entry for the folder.
+    [Fact]
+    public void PackageUnzipsIntoItsFolder()
+    {
+        string dir = Path.Combine(Path.GetTempPath(), Path.GetRandomFileName());
+        Directory.CreateDirectory(dir);
+        string zip = Path.Combine(dir, "C.zip");
+        using (System.IO.Compression.ZipArchive z = System.IO.Compression.ZipFile.Open(zip, System.IO.Compression.ZipArchiveMode.Create))
+        {
+            using (StreamWriter w = new StreamWriter(z.CreateEntry("a.txt").Open())) w.Write("a");
+            using (StreamWriter w = new StreamWriter(z.CreateEntry("sub/b.txt").Open())) w.Write("b");
+        }
+        Lib.FileCompression.Decompress(zip, Path.Combine(dir, "out"));
+        Assert.Equal("a", File.ReadAllText(Path.Combine(dir, "out", "a.txt")));
+        Assert.Equal("b", File.ReadAllText(Path.Combine(dir, "out", "sub", "b.txt")));
+    }
+
     [Fact]
     public void PlayerInfoListsParse()
     {

@@ -84,8 +84,6 @@ namespace Lib
             //如果目录不存在，则创建之
             if (!Directory.Exists(targetPath))
                 Directory.CreateDirectory(targetPath);
-            // Entry names are appended with no separator, so targetPath should end with one; "out"
-            // plus "a.txt" gives "outa.txt".
             FileName = targetPath;
 
             ZipEntry theEntry = null;
@@ -105,7 +103,7 @@ namespace Lib
                     if (theEntry.Name == String.Empty)
                         continue;
 
-                    string entryPath = Path.GetFullPath(FileName + theEntry.Name);
+                    string entryPath = Path.GetFullPath(Path.Combine(FileName, theEntry.Name));
                     // Entries that resolve outside the root, e.g. through "../", are skipped.
                     if (!entryPath.StartsWith(rootPath, StringComparison.Ordinal))
                         continue;
@@ -118,8 +116,8 @@ namespace Lib
                     }
                     else
                     {
-                        // Parent folders are not created here; a file entry in a folder with no
-                        // directory entry before it makes File.Create throw.
+                        // A file entry may come with no directory entry before it.
+                        Directory.CreateDirectory(Path.GetDirectoryName(entryPath));
                         using (FileStream streamWriter = File.Create(entryPath))
                         {
                             while (true)
