@@ -101,8 +101,8 @@ public class CourseManager : MonoBehaviour
     public void LoadTemAssetOK()
     {
         Tem_loadCallbackCouint++;
-        // >= rather than == so extra callbacks cannot stall or repeat the start beyond the first
-        // trigger.
+        // Each queued load reports once, loaded or failed, and only while ShowKnow is false, so the
+        // start runs once, after the last load.
         if (Tem_loadCallbackCouint >= loadAllCount)
         {
             StartShowKnowLedge();
@@ -351,15 +351,8 @@ public class CourseManager : MonoBehaviour
         int count = tmp.knowledgeCount;
         // Touch is enabled before lessons run; a movie turns it off again.
         ShowknowledgeManager.instance.GetScreenTouchObj.SetActive(true);
-        for (int i = 0; i < count; i++)
-        {
-            SetKnowLedge(tmp.KType[i], tmp.AssetPath[i]);
-        }
-    }
-    void SetKnowLedge(knowledgeType type, string path)
-    {
-        // The rotation added for an all-round view is removed before any next lesson so the model
-        // does not keep spinning.
+        // The rotation added for an all-round view is removed before the next lesson's entries run,
+        // so the model does not keep spinning.
         if (ShowedAllView)
         {
             Rotation tmprot = ShowModel.instance.ModeContainer.GetComponent<Rotation>();
@@ -367,6 +360,13 @@ public class CourseManager : MonoBehaviour
                 Destroy(tmprot);
             ShowedAllView = false;
         }
+        for (int i = 0; i < count; i++)
+        {
+            SetKnowLedge(tmp.KType[i], tmp.AssetPath[i]);
+        }
+    }
+    void SetKnowLedge(knowledgeType type, string path)
+    {
         switch (type)
         {
             case knowledgeType.Movie:

@@ -19,6 +19,7 @@ public class JM_ABGameobjectPack
             if (LoadIng == false)
             { 
                 CallbackCB.Add(CB);
+                LoadIng = true;
                 downloadManager.instance.Down(downpath, DownReturnObj);
                 
             }
@@ -63,6 +64,7 @@ public class JM_ABGameobjectPack
             GetFree(loadpath, CallbackCB[i]);
         }
         CallbackCB.Clear();
+        LoadIng = false;
         Singleton<JM_GameobjectManager>.Instance.AddTemObj(loadpath, ModelObj);
         if (CourseManager.instance.ShowKnow == false)
         {

@@ -29,7 +29,7 @@ public class JM_ABGameobjmanager : Singleton<JM_ABGameobjmanager>
     {
         Loadpath = Singleton<DownloadDef>.Instance.GetDownLocalModelPath(Loadpath);
 
-        if (Data.ContainsKey(Loadpath)==false || Data[Loadpath].ModelObj!=null)
+        if (Data.ContainsKey(Loadpath)==false)
         {
             JM_ABGameobjectPack Tem_AB_Gameobj = new JM_ABGameobjectPack();
             Tem_AB_Gameobj.GetFree(Loadpath,null);

@@ -43,10 +43,16 @@ public class JM_ABObjectPack
     private void downcallback(DownCallBackData db)
     {
         int conunt = callbackdata.Count;
-        if (db == null)
+        if (db == null || db.assetBount == null)
         {
             callbackdata.Clear();
+            DownIng = false;
             Debug.LogError(TemPath + "    null");
+            // The course's load count still takes this load, so the lessons do not wait for it.
+            if (CourseManager.instance.ShowKnow == false)
+            {
+                CourseManager.instance.LoadTemAssetOK();
+            }
             return;
         }
         Tem_obj = db.assetBount.mainAsset;

@@ -30,6 +30,7 @@ public class JM_GameobjectManager : Singleton<JM_GameobjectManager>
         else
         {
             JM_GameobjectPack Tem_GameobjectPack = new JM_GameobjectPack();
+            Data[Name] = Tem_GameobjectPack;
             return Tem_GameobjectPack.GetFree(ModelPath + Name);
         }
     }

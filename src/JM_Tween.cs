@@ -143,6 +143,7 @@ public class JM_Tween  {
     /// </summary>
     public static Tweener SetDoSliderValue(Slider slider, float startvalue, float Endvalue, float Chengetime, float delay, Ease easytype = Ease.Unset,TweenCallback OnStart = null, TweenCallback onCompletet = null, TweenCallback OnKill = null) {
         Tweener tween = null;
+        slider.value = startvalue;
         tween = DOTween.To(() => slider.value, x => slider.value = x, Endvalue, Chengetime);
         tween.SetUpdate(true);
         tween.SetDelay(delay);
@@ -162,6 +163,7 @@ public class JM_Tween  {
 
     public static Tweener DoCameraSize(Camera Tagvalue, float startvalue, float Endvalue, float Chengetime, float delay, Ease easytype = Ease.Unset, TweenCallback OnStart = null, TweenCallback onCompletet = null, TweenCallback OnKill = null) {
         Tweener tween = null;
+        Tagvalue.orthographicSize = startvalue;
         tween = DOTween.To(() => Tagvalue.orthographicSize, x => Tagvalue.orthographicSize = x, Endvalue, Chengetime);
         tween.SetUpdate(true);
         tween.SetDelay(delay);
@@ -209,6 +211,7 @@ public class JM_Tween  {
         DOTween.Kill(Img);
         Img.fillAmount = startvalue;
         tween = DOTween.To(() => Img.fillAmount, x => Img.fillAmount = x, Endvalue, Changetime);
+        tween.SetTarget(Img);
         tween.SetUpdate(true);
         tween.SetDelay(delay);
         tween.SetEase(easytype);

@@ -423,11 +423,11 @@ public class ShowknowledgeManager : MonoBehaviour
         SetObjActive(PublickPanle, true);
         Controller.Instance.ShowMoDe();
         JM_Camera.instance.SetCameraCanMove(true);
-        // Each call adds another Rotation component, and the speed settings are applied only to
-        // the first one GetComponent returns.
-        ShowModel.instance.ModeContainer.AddComponent<Rotation>();
-        ShowModel.instance.ModeContainer.GetComponent<Rotation>().m_FinallySpeed = m_FinallySpeed;
-        ShowModel.instance.ModeContainer.GetComponent<Rotation>().m_TimeSpeedCurve = m_TimeSpeedCurve;
+        // The speed settings go to the Rotation added here; CourseManager removes it before the next
+        // lesson.
+        Rotation rot = ShowModel.instance.ModeContainer.AddComponent<Rotation>();
+        rot.m_FinallySpeed = m_FinallySpeed;
+        rot.m_TimeSpeedCurve = m_TimeSpeedCurve;
     }
     #endregion
 

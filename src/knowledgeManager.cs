@@ -121,10 +121,9 @@ public class knowledgeManager:Singleton<knowledgeManager>
             }
         }
         int templyfps = 24;
-        // Frames are converted per whole 24-frame block: 30 frames add 1000 ms, 23 add nothing, so
-        // frames are summed before dividing.
-        starttime = tempCurSecond * 1000 + (tempCurFps / templyfps) * 1000;
-        endtime = tempEndsecond * 1000 + (tempEndFps / templyfps) * 1000;
+        // Frames are summed, then turned into milliseconds at 24 a second: 30 frames add 1250 ms.
+        starttime = tempCurSecond * 1000 + tempCurFps * 1000 / templyfps;
+        endtime = tempEndsecond * 1000 + tempEndFps * 1000 / templyfps;
         endtime += starttime;
     }
 

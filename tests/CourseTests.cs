@@ -14,8 +14,9 @@ using Xunit;
 public class CourseTests
 {
     // J16: the course's knowledge rows before the first step are shown in order (the whole model
-    // flying in and spinning, a background picture fading in and a dialogue with a voice, the part
-    // grid with the mascot, a video that Skip ends), then the model view starts at step 0.
+    // flying in and spinning while a voice plays, a background picture fading in and a dialogue with
+    // a voice, the part grid with the mascot, a video that Skip ends), then the model view starts at
+    // step 0.
     [Fact]
     public void KnowledgeSequenceRunsInOrder()
     {
@@ -23,6 +24,10 @@ public class CourseTests
         ShowknowledgeManager k = ShowknowledgeManager.instance;
         Assert.NotNull(ShowModel.instance.ModeContainer.GetComponent<Rotation>());
         Assert.Equal(3, Parts().Length);
+        App.Until(() => AudioManager.Instance.Asourse4.clip != null && AudioManager.Instance.Asourse4.clip.name == "look");
+        Engine.RunSeconds(1);
+        Assert.NotNull(ShowModel.instance.ModeContainer.GetComponent<Rotation>());
+        Assert.False(Same(Quaternion.Euler(0, 0, 0), ShowModel.instance.ModeContainer.transform.localRotation));
 
         k.GetTouch();
         App.Until(() => k.GetScreenTouchObj.activeSelf);
@@ -174,6 +179,28 @@ public class CourseTests
         App.Until(() => Engine.FindAll<ChooseCourseButton>().Any(t => t.CourseID == 1011 && t.Course_State == CourseICOstate.Eunm_Play));
     }
 
+    // J16: with a part's model and icon missing on the device the course still starts, the model is
+    // asked for once, and the part grid leaves that part out.
+    [Fact]
+    public void MissingPartFilesStillStartTheCourse()
+    {
+        string model = null;
+        Play(1, 101, 1011, () =>
+        {
+            model = Singleton<DownloadDef>.Instance.GetDownLocalModelPath("brick_2x2");
+            File.Delete(model);
+            File.Delete(Singleton<DownloadDef>.Instance.GetLocalModelICOPath("brick_2x2_4"));
+        });
+        Engine.RunSeconds(1);
+        lock (App.Log) Assert.Single(App.Log, l => l.Contains("DownErr") && l.Contains(model));
+        ShowknowledgeManager k = ShowknowledgeManager.instance;
+        k.GetTouch();
+        App.Until(() => k.GetScreenTouchObj.activeSelf);
+        k.GetTouch();
+        App.Until(() => k.ShowModelGranulePanle.activeSelf);
+        Assert.Equal(new[] { "2" }, Engine.FindAll<ModuleIcoScript>().Where(i => Engine.Active(i.gameObject) && Under(i.transform, k.ModelGranuleObjContent)).Select(i => i.ModelCount.text));
+    }
+
     // Through the knowledge rows, autoplay to the last step, then Next: the course-end panel.
     static void Finish()
     {
@@ -302,11 +329,13 @@ public class CourseTests
         return t;
     }
 
-    /// <summary>Logs in with a new account of the level, downloads the course and taps Play.</summary>
-    static Account Play(int level, int theme, int course)
+    /// <summary>Logs in with a new account of the level, downloads the course, runs beforePlay and taps Play.</summary>
+    static Account Play(int level, int theme, int course, Action beforePlay = null)
     {
         Account a = DownloadTests.NewAccount(level);
-        DownloadTests.Download(a, theme, course).Onclick();
+        ChooseCourseButton tile = DownloadTests.Download(a, theme, course);
+        if (beforePlay != null) beforePlay();
+        tile.Onclick();
         App.Until(() => Engine.LoadedScene == "3Dlegao");
         App.Until(() => CourseManager.instance != null && CourseManager.instance.ShowKnow);
         return a;

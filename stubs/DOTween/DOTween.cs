@@ -27,7 +27,7 @@ namespace DG.Tweening
         public TweenCallback onComplete;
         public TweenCallback onKill;
 
-        internal object target;          // the Transform of a shortcut tween; null for DOTween.To
+        internal object target;          // the Transform of a shortcut tween, or the one SetTarget gives
         internal float delay;
         internal float duration;
         internal float elapsed;
@@ -77,7 +77,7 @@ namespace DG.Tweening
             foreach (Tween t in alive.ToArray()) TweenExtensions.Kill(t);
         }
 
-        // Kills the tweens made on this target (shortcut tweens only: DOTween.To tweens have no target).
+        // Kills the tweens made on this target (shortcut tweens, and DOTween.To tweens given it by SetTarget).
         public static void Kill(object target)
         {
             foreach (Tween t in alive.ToArray())
@@ -196,6 +196,13 @@ namespace DG.Tweening
         public static T SetAutoKill<T>(this T t, bool autoKillOnCompletion) where T : Tween
         {
             if (t != null && !t.started) t.autoKill = autoKillOnCompletion;
+            return t;
+        }
+
+        // The target that DOTween.Kill(target) finds the tween by.
+        public static T SetTarget<T>(this T t, object target) where T : Tween
+        {
+            if (t != null) t.target = target;
             return t;
         }
     }
