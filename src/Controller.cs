@@ -65,7 +65,7 @@ public class Controller : MonoBehaviour
 
     private GameObject NowStepObj;  //现在当前步骤生成的零件
     /// <summary>
-    /// Holds the tweens of the last forward step. Stepping back onto the step after it kills them,
+    /// Holds the tweens of the last step shown. Stepping to the step before or after it kills them,
     /// so parts still flying in do not keep moving while the step is undone.
     /// </summary>
     private StepGameObjData ForwardTweenerdata = new StepGameObjData();
@@ -218,9 +218,9 @@ public class Controller : MonoBehaviour
             //缓冲距离
             Vector3 MoveOffset = (RanPos).normalized * UnityEngine.Random.Range(0, IncreaseLengthRandomRange + 1);
             Vector3 beforePos = CenterPos + (RanPos + MoveOffset);
-            // The part's assembled spot is captured before it is moved away to its start point,
-            // and it becomes the tween's target.
-            Vector3 Imgpos = item.transform.position;
+            // The part's assembled spot in its module is captured before it is moved away to its
+            // start point, and it becomes the tween's local target.
+            Vector3 Imgpos = item.transform.localPosition;
             item.transform.position = beforePos;
             Tweener ProgressAnimTwenner = item.transform.DOLocalMove(Imgpos, ArriveTime).SetEase(EasyType);
             Tem_objTweener.Add(ProgressAnimTwenner);
@@ -810,9 +810,9 @@ public class Controller : MonoBehaviour
                 }
             case CombineTypeEunm.Combine_Step:
 
-                // Tweens stored for the step after this one are killed only when this is that
-                // step's direct successor.
-                if (StepID == ForwardTweenerdata.StepID + 1)//如果前冲步骤是按钮向返回时的步骤
+                // Tweens stored for a neighbouring step are killed when this is that step's direct
+                // successor going forward or its direct predecessor going back.
+                if (StepID == ForwardTweenerdata.StepID + (down ? 1 : -1))//如果前冲步骤是按钮向返回时的步骤
                 {
                     for (int i = 0, count = ForwardTweenerdata.tweenerdata.Count; i < count; i++)
                     {
@@ -1004,6 +1004,8 @@ public class Controller : MonoBehaviour
                         ModelContainerobj.transform.localPosition = Vector3.zero;
                         ModelContainerobj.transform.localRotation = Quaternion.Euler(Vector3.zero);
                         ModelContainerobj.transform.localScale = Vector3.one;
+                        // A part with no model was skipped when the module was built.
+                        if (!AllModelData[CurrentData.ModuleID].ContainsKey(_data.DetailStepID)) continue;
                         GameObject obj = AllModelData[CurrentData.ModuleID][_data.DetailStepID];
                         UpdateNowStepObjShader(obj);
                         // Each part starts 100 units along its Direction from its final spot and
@@ -1047,6 +1049,7 @@ public class Controller : MonoBehaviour
         StepData LastModeldata = LoadStepBaseDataManager.Instance.GetStepDataByID(StepID + 1);
         if (LastModeldata == null || LastModeldata.CombineType != CombineTypeEunm.Combine_Step) return;
         StepBaseData _data = LoadStepBaseDataManager.Instance.GetStepData(LastModeldata.Data[0]);
+        if (!AllModelData[LastModeldata.ModuleID].ContainsKey(_data.DetailStepID)) return;
         GameObject obj = AllModelData[LastModeldata.ModuleID][_data.DetailStepID];
         obj.transform.localPosition = _data.EndPos;
         obj.SetActive(true);
@@ -1188,7 +1191,7 @@ public class Controller : MonoBehaviour
 
 
                 // Parts of the current module are keyed by step ID. Those after SID are hidden,
-                // and those up to SID are shown assembled.
+                // and those up to SID are shown assembled. A part with no model has no entry.
                 for (int i = endsteped; i >= starsteped; i--)
                 {
                     if (i > SID)
@@ -1198,7 +1201,7 @@ public class Controller : MonoBehaviour
                             NowScreenobjData[i].SetActive(false);
                         }
                     }
-                    else
+                    else if (NowScreenobjData.ContainsKey(i))
                     {
                         StepBaseData _data = LoadStepBaseDataManager.Instance.GetStepData(i);
                         GameObject obj = NowScreenobjData[i];
@@ -1590,8 +1593,9 @@ public class Controller : MonoBehaviour
     private void UpdateProgressimg()
     {
         float v = float.Parse(NowStepID + "") / TotalStep;
-        // The split relies on the float printing with a '.' decimal separator and no exponent.
-        string[] datai = ((ProgressSprit.Length - 1) * v + "").Split('.');
+        // The float is printed with the invariant '.' decimal separator, whatever the device's
+        // locale; the split relies on it printing with no exponent.
+        string[] datai = ((ProgressSprit.Length - 1) * v).ToString(System.Globalization.CultureInfo.InvariantCulture).Split('.');
         int imgindex = int.Parse(datai[0]);
         if (datai.Length > 1)
         {

@@ -16,8 +16,8 @@ public class ControllerClickEvent : MonoBehaviour {
     public Transform NextStep;
     public Transform AllViewGoBack;
     /// <summary>
-    /// movepos is the slide distance. Going back reverses each offset, so one MoveTime and movepos
-    /// must serve both directions.
+    /// movepos is the slide distance. Going back undoes the distance slid so far, so one MoveTime
+    /// serves both directions.
     /// </summary>
     public float MoveTime;
 
@@ -82,8 +82,8 @@ public class ControllerClickEvent : MonoBehaviour {
         ISAllView = true;
         Controller.Instance.OnClickBGModelMask();
 
-        // Each panel slides off in its own direction and deactivates when done. Going back applies
-        // the opposite offset from wherever the panel now is.
+        // Each panel slides off in its own direction and deactivates when done. Going back undoes
+        // the distance slid so far, from wherever the panel now is.
         Vector3 StartPos = Tran_ShowMoreModle.localPosition;
         JM_Tween.SetTweenPos(Tran_ShowMoreModle.gameObject, MoveTime, 0f, StartPos, new Vector3(StartPos.x, StartPos.y + movepos, StartPos.z), DG.Tweening.Ease.Linear, true, null, delegate
         {
@@ -139,7 +139,9 @@ public class ControllerClickEvent : MonoBehaviour {
 
     /// <summary>
     /// Every tween in the game is killed first, so panels stop mid-slide and their current
-    /// positions become the new starting points.
+    /// positions become the new starting points. The panels all slide together, so each goes back
+    /// by the distance Tran_AllView has moved from AllViewStartPos, also when tapped again during
+    /// the slide back.
     /// </summary>
     public void OnClickAllViewGoBack()
     {
@@ -147,6 +149,7 @@ public class ControllerClickEvent : MonoBehaviour {
         // This is a global kill. It also stops the settings button tween and any other running
         // DOTween animation, not just these panels.
         DOTween.Kill();
+        float slid = Tran_AllView.localPosition.x - AllViewStartPos.x;
         // Panels are reactivated before tweening back, because the slide-out callbacks deactivated
         // them.
         Tran_ShowMoreModle.gameObject.SetActive(true);
@@ -158,28 +161,28 @@ public class ControllerClickEvent : MonoBehaviour {
         NextStep.gameObject.SetActive(true);
 
         Vector3 StartPos = Tran_ShowMoreModle.localPosition;
-        JM_Tween.SetTweenPos(Tran_ShowMoreModle.gameObject, MoveTime, 0f, StartPos, new Vector3(StartPos.x, StartPos.y - movepos, StartPos.z), DG.Tweening.Ease.Linear, true);
+        JM_Tween.SetTweenPos(Tran_ShowMoreModle.gameObject, MoveTime, 0f, StartPos, new Vector3(StartPos.x, StartPos.y - slid, StartPos.z), DG.Tweening.Ease.Linear, true);
 
         StartPos = Tran_ShowAllModule.transform.localPosition;
-        JM_Tween.SetTweenPos(Tran_ShowAllModule.gameObject, MoveTime, 0f, StartPos, new Vector3(StartPos.x, StartPos.y - movepos, StartPos.z), DG.Tweening.Ease.Linear, true);
+        JM_Tween.SetTweenPos(Tran_ShowAllModule.gameObject, MoveTime, 0f, StartPos, new Vector3(StartPos.x, StartPos.y - slid, StartPos.z), DG.Tweening.Ease.Linear, true);
 
         StartPos = Tran_AllView.transform.localPosition;
-        JM_Tween.SetTweenPos(Tran_AllView.gameObject, MoveTime, 0f, StartPos, new Vector3(StartPos.x - movepos, StartPos.y, StartPos.z), DG.Tweening.Ease.Linear, true);
+        JM_Tween.SetTweenPos(Tran_AllView.gameObject, MoveTime, 0f, StartPos, new Vector3(StartPos.x - slid, StartPos.y, StartPos.z), DG.Tweening.Ease.Linear, true);
 
         StartPos = Tran_PlayButton.transform.localPosition;
-        JM_Tween.SetTweenPos(Tran_PlayButton.gameObject, MoveTime, 0f, StartPos, new Vector3(StartPos.x, StartPos.y + movepos, StartPos.z), DG.Tweening.Ease.Linear, true);
+        JM_Tween.SetTweenPos(Tran_PlayButton.gameObject, MoveTime, 0f, StartPos, new Vector3(StartPos.x, StartPos.y + slid, StartPos.z), DG.Tweening.Ease.Linear, true);
 
         StartPos = Tran_Scroll.transform.localPosition;
-        JM_Tween.SetTweenPos(Tran_Scroll.gameObject, MoveTime, 0f, StartPos, new Vector3(StartPos.x , StartPos.y + movepos, StartPos.z ), DG.Tweening.Ease.Linear, true);
+        JM_Tween.SetTweenPos(Tran_Scroll.gameObject, MoveTime, 0f, StartPos, new Vector3(StartPos.x , StartPos.y + slid, StartPos.z ), DG.Tweening.Ease.Linear, true);
 
         StartPos = LastStep.transform.localPosition;
-        JM_Tween.SetTweenPos(LastStep.gameObject, MoveTime, 0f, StartPos, new Vector3(StartPos.x + movepos, StartPos.y, StartPos.z), DG.Tweening.Ease.Linear, true);
+        JM_Tween.SetTweenPos(LastStep.gameObject, MoveTime, 0f, StartPos, new Vector3(StartPos.x + slid, StartPos.y, StartPos.z), DG.Tweening.Ease.Linear, true);
 
         StartPos = NextStep.transform.localPosition;
-        JM_Tween.SetTweenPos(NextStep.gameObject, MoveTime, 0f, StartPos, new Vector3(StartPos.x - movepos, StartPos.y, StartPos.z), DG.Tweening.Ease.Linear, true);
+        JM_Tween.SetTweenPos(NextStep.gameObject, MoveTime, 0f, StartPos, new Vector3(StartPos.x - slid, StartPos.y, StartPos.z), DG.Tweening.Ease.Linear, true);
 
         StartPos = AllViewGoBack.transform.localPosition;
-        JM_Tween.SetTweenPos(AllViewGoBack.gameObject, MoveTime, 0f, StartPos, new Vector3(StartPos.x + movepos, StartPos.y, StartPos.z), DG.Tweening.Ease.Linear, true, null, delegate
+        JM_Tween.SetTweenPos(AllViewGoBack.gameObject, MoveTime, 0f, StartPos, new Vector3(StartPos.x + slid, StartPos.y, StartPos.z), DG.Tweening.Ease.Linear, true, null, delegate
            {
                CallbackSetGameActive(AllViewGoBack.gameObject, false);
            }, null);

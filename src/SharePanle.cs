@@ -173,6 +173,8 @@ public class SharePanle : MonoBehaviour
 
         // JPG quality 20 keeps the file small for sharing.
         downloadManager.instance.SaveByteData(Singleton<DownloadDef>.Instance.GetShareSaveImgPath(), _tex.EncodeToJPG(20), System.IO.FileMode.CreateNew);
+        // The shot is on disk now; its texture is freed so each share does not keep one.
+        Destroy(_tex);
         JM_Tween.SetRectTranfromTweenPos(sharepanle, 0.15f,0,EndPos,StartPos,Ease.Unset,null,null,null);
 
 
@@ -200,7 +202,7 @@ public class SharePanle : MonoBehaviour
     public void OnlickCancleBeat()
     {
         // Cancelling a snapshot resumes the live feed; cancelling the live feed closes the panel
-        // and drops the camera texture, so the next open asks for it again.
+        // and frees the camera texture, so the next open asks for it again.
         if (GetTextureFlag)
         {
             Camtex.Play();
@@ -217,6 +219,7 @@ public class SharePanle : MonoBehaviour
             if (Camtex != null)
             {
                 Camtex.Stop();
+                Destroy(Camtex);
             }
             CanPlaying = false;
             Camtex = null;

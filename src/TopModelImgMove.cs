@@ -381,6 +381,8 @@ public class TopModelImgMove : MonoBehaviour
             {
                 if (stepdata.CombineType == CombineTypeEunm.Combine_Module)
                 {
+                    // A merged-module step has no part picture: the search moves on past it.
+                    tempStepId = ISNext ? tempStepId + 1 : tempStepId - 1;
                     continue;
                 }
                 else

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.IO;
 using System.IO.Compression;
 using System.Linq;
@@ -14,15 +15,18 @@ using Xunit;
 public class CourseTests
 {
     // J16: the course's knowledge rows before the first step are shown in order (the whole model
-    // flying in and spinning, a background picture fading in and a dialogue with a voice, the part
-    // grid with the mascot, a video that Skip ends), then the model view starts at step 0.
+    // flying in to its places in a container away from the origin and spinning, a background
+    // picture fading in and a dialogue with a voice, the part grid with the mascot, a video that
+    // Skip ends), then the model view starts at step 0.
     [Fact]
     public void KnowledgeSequenceRunsInOrder()
     {
-        Play(1, 101, 1011);
+        Play(1, 101, 1011, () => ShowModel.instance.ModeContainer.transform.position = new Vector3(0, -20, 0));
         ShowknowledgeManager k = ShowknowledgeManager.instance;
         Assert.NotNull(ShowModel.instance.ModeContainer.GetComponent<Rotation>());
         Assert.Equal(3, Parts().Length);
+        Engine.RunSeconds(1);
+        Assert.Equal(new[] { new Vector3(-0.25f, 2.4f, 1.5f), new Vector3(0, 0, 0), new Vector3(2.5f, 1.2f, 0) }, Parts().Select(p => p.transform.localPosition).OrderBy(v => v.x));
 
         k.GetTouch();
         App.Until(() => k.GetScreenTouchObj.activeSelf);
@@ -94,15 +98,26 @@ public class CourseTests
     }
 
     // J18: Next and Back move one step (a step's knowledge row first: a picture question answered
-    // right), autoplay runs to the last step, the slider and Repeat rebuild a step; by the last
-    // step every part stands at the position and rotation its table row gives.
+    // right; a device locale with a decimal comma), autoplay runs to the last step, the slider and
+    // Repeat rebuild a step; by the last step every part stands at the position and rotation its
+    // table row gives. Back while the full view slides out, tapped again as it slides back, brings
+    // each control home.
     [Fact]
     public void BuildingTheModelStepByStep()
     {
         Play(1, 101, 1011);
         ToTheModel();
         Controller c = Controller.Instance;
-        c.OnClickGoNext();
+        CultureInfo culture = CultureInfo.CurrentCulture;
+        try
+        {
+            CultureInfo.CurrentCulture = new CultureInfo("de-DE");
+            c.OnClickGoNext();
+        }
+        finally
+        {
+            CultureInfo.CurrentCulture = culture;
+        }
         Assert.Equal("1/3", c.Progresstext.text);
         Assert.Equal("duck", c.ModelName.text);
         App.Until(() => Parts().Length == 1);
@@ -149,6 +164,44 @@ public class CourseTests
         Assert.True(Same(Quaternion.Euler(0, 90, 0), parts[0].transform.localRotation));
         Assert.True(Same(Quaternion.Euler(0, 0, 0), parts[1].transform.localRotation));
         Assert.True(Same(Quaternion.Euler(0, 0, 0), parts[2].transform.localRotation));
+
+        ControllerClickEvent v = ControllerClickEvent.Instance;
+        Transform[] controls = { v.Tran_ShowMoreModle, v.Tran_ShowAllModule, v.Tran_AllView, v.Tran_PlayButton, v.Tran_Scroll, v.LastStep, v.NextStep, v.AllViewGoBack };
+        Vector3[] home = controls.Select(t => t.localPosition).ToArray();
+        v.OnClickLookAllView();
+        Engine.RunSeconds(0.1f);
+        v.OnClickAllViewGoBack();
+        Engine.RunSeconds(0.1f);
+        v.OnClickAllViewGoBack();
+        Engine.RunSeconds(1);
+        Assert.Equal(home, controls.Select(t => t.localPosition));
+    }
+
+    // J18 on a course whose catalogue lists the model of only some parts (the pig: a body of two
+    // listed bricks, a head joined to it, then a tail, head and tail of an unlisted brick): Next,
+    // Back and the slider move through the steps showing the parts that have a model, and the top
+    // bar opens past the join step to the part after it.
+    [Fact]
+    public void StepsWithPartsWithoutModels()
+    {
+        Play(1, 101, 1013);
+        App.Until(() => ShowknowledgeManager.instance.Show3DUI.activeSelf);
+        Controller c = Controller.Instance;
+        c.Sliderprogress.value = 2;
+        Assert.Equal(2, Parts().Length);
+        c.OnClickGoNext();
+        c.OnClickGoNext();
+        Assert.Equal("3/5", c.Progresstext.text);
+        TopModelImgMove.instance.OnClockSwitck();
+        Assert.True(TopModelImgMove.instance.ISOpen);
+        Engine.RunSeconds(1);
+        c.OnClickGoBack();
+        Assert.Equal("2/5", c.Progresstext.text);
+        Engine.RunSeconds(1);
+        Assert.Equal(2, Parts().Length);
+        c.Sliderprogress.value = 3;
+        Assert.Equal("3/5", c.Progresstext.text);
+        Assert.Empty(Parts());
     }
 
     // J19: Next on the last step ends the course: the first finish records it on the server and
@@ -302,12 +355,16 @@ public class CourseTests
         return t;
     }
 
-    /// <summary>Logs in with a new account of the level, downloads the course and taps Play.</summary>
-    static Account Play(int level, int theme, int course)
+    /// <summary>
+    /// Logs in with a new account of the level, downloads the course and taps Play; inScene sets up
+    /// the course scene before the course loads.
+    /// </summary>
+    static Account Play(int level, int theme, int course, Action inScene = null)
     {
         Account a = DownloadTests.NewAccount(level);
         DownloadTests.Download(a, theme, course).Onclick();
         App.Until(() => Engine.LoadedScene == "3Dlegao");
+        if (inScene != null) inScene();
         App.Until(() => CourseManager.instance != null && CourseManager.instance.ShowKnow);
         return a;
     }
