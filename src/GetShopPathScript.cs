@@ -200,9 +200,10 @@ public class GetShopPathScript : MonoBehaviour {
         else
         {
             // With no close callback a success prompt appears; the local consignee data is updated
-            // whether or not there is a callback.
+            // only for the default address (type 1), not for an order's own address.
             if(EVE==null)
             GMPrompts.Instance.Show(Singleton<ErrCodeManager>.Instance.GetErrCodeData(525).Con);
+            if (AdressType == 1)
                 Singleton<JM_Player>.Instance.playerInfoData.SetConsigneeData(Text_ConsigneeName.text, Text_ConsigneeTel.text, Text_ConsigneePath.text);
         }
         OnClose();

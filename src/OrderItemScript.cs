@@ -67,28 +67,35 @@ public class OrderItemScript : MonoBehaviour {
                 NewAsset = false;
             }
         }
-        downloadManager.instance.Down(path, DownOK);
+        // The callback keeps this order's cache path, icon name and NewAsset, as a reused card may
+        // be initialised with another order before the download ends.
+        string _localpath = LocalDatapath;
+        string _iconame = ICOName;
+        bool _newAsset = NewAsset;
+        downloadManager.instance.Down(path, delegate(DownCallBackData db) { DownOK(db, _localpath, _iconame, _newAsset); });
         
     }
     /// <summary>
-    /// On a failed download the card keeps its previous sprite. When the asset is not in the bundle
-    /// the sprite also stays, but it is still resized to that old sprite.
+    /// On a failed download the card keeps its previous sprite. When the asset is not in the bundle,
+    /// or the card has since been given another icon, the sprite also stays, but it is still resized
+    /// to that old sprite.
     /// </summary>
-    void DownOK(DownCallBackData db)
+    void DownOK(DownCallBackData db, string _localpath, string _iconame, bool _newAsset)
     {
         if (db == null || db.assetBount == null)
         {
-            Debug.Log("ICO Not Find      "+ICOName);
+            Debug.Log("ICO Not Find      "+_iconame);
             return;
         }
-        if (NewAsset)
+        if (_newAsset)
         {
             // The cache is written before the asset is loaded, so a bundle saved here can lack the
             // icon name.
-            downloadManager.instance.SaveByteData(LocalDatapath, db.DownData,FileMode.Create);
+            downloadManager.instance.SaveByteData(_localpath, db.DownData,FileMode.Create);
         }
-        Texture2D bg = (Texture2D)db.assetBount.LoadAsset(ICOName);
-        if (bg != null)
+        Texture2D bg = (Texture2D)db.assetBount.LoadAsset(_iconame);
+        // The sprite is set only while the card still shows an order with this icon.
+        if (bg != null && _iconame == ICOName)
         {
             Sprite bgSprite = Sprite.Create(bg, new Rect(0f, 0f, bg.width, bg.height), new Vector2(0.5f, 0.5f));
             ICO.sprite = bgSprite;

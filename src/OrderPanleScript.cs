@@ -61,7 +61,12 @@ public class OrderPanleScript : MonoBehaviour {
 
     public void Show()
     {
-        gameObject.SetActive(true);
+        // Turning an inactive panel on runs OnEnable, which shows it and requests the orders once.
+        if (!gameObject.activeSelf)
+        {
+            gameObject.SetActive(true);
+            return;
+        }
         MainObj.gameObject.SetActive(true);
         JM_Tween.SetRectTranfromTweenPos(MainObj, 0.3f,0, Vector3.right * 1500, Vector3.zero, Ease.InElastic);
         InitData();

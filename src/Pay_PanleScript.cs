@@ -141,11 +141,15 @@ public class Pay_PanleScript : MonoBehaviour
         if (tisub.ContainsKey("traState"))
         {
             //Check Credit
-            int tem = Singleton<JM_Player>.Instance.playerInfoData.PCredit;
-            // TryParse sets tem to 0 when userPoint is not a number, so the player's credit is
-            // reset and not kept.
-            int.TryParse(tisub["userPoint"], out tem);
-            Singleton<JM_Player>.Instance.playerInfoData.PCredit = tem;
+            // Without userPoint the player's credit is kept as it is.
+            if (tisub.ContainsKey("userPoint"))
+            {
+                int tem = Singleton<JM_Player>.Instance.playerInfoData.PCredit;
+                // TryParse sets tem to 0 when userPoint is not a number, so the player's credit is
+                // reset and not kept.
+                int.TryParse(tisub["userPoint"], out tem);
+                Singleton<JM_Player>.Instance.playerInfoData.PCredit = tem;
+            }
 
             // Throws when traState is not a number. Each state shows its own message; only state 2
             // also names the goods and sends event 7.

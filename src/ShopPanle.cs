@@ -180,17 +180,20 @@ public class ShopPanle : MonoBehaviour
     {
          Dictionary<string, string> msgArr =Singleton<NetPostKeyDictionary>.Instance.AnalyzeMessage(message);
          // The reply is accepted if either list key is present. Any other reply shows error prompt
-         // 538 and leaves the current tiles as they are.
+         // 538 and leaves the current tiles as they are. The list is read by the key the reply
+         // holds, and its tiles are built only while their tab is still the chosen one.
          if(msgArr.ContainsKey("goodsInfoList")||msgArr.ContainsKey("commodityInfoList"))
          {
-            switch(Goods_type)
+            switch(msgArr.ContainsKey("goodsInfoList") ? GoodsType.NormalGoods_InShop : GoodsType.Credit)
             {
                 case GoodsType.NormalGoods_InShop:
                 Singleton<GoodsDataManager>.Instance.LoadInit(msgArr["goodsInfoList"],GoodsType.NormalGoods_InShop,Singleton<DownloadDef>.Instance.MessageColumnSprit,Singleton<DownloadDef>.Instance.MessageRowSprit);
+                if(Goods_type==GoodsType.NormalGoods_InShop)
                 InitNormalShopItem();
                 break;
                 case GoodsType.Credit:
                 Singleton<GoodsDataManager>.Instance.LoadInit(msgArr["commodityInfoList"],GoodsType.Credit,Singleton<DownloadDef>.Instance.MessageColumnSprit,Singleton<DownloadDef>.Instance.MessageRowSprit);
+                if(Goods_type==GoodsType.Credit)
                 InitCreditItem();
                 break;
             }

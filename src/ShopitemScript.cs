@@ -67,26 +67,31 @@ public class ShopitemScript : MonoBehaviour {
         {
             NewAsset = false;
         }
-        downloadManager.instance.Down(_path, DownOK);
+        // The callback keeps the item and NewAsset of this call, as a reused tile may be
+        // initialised with another item before the download ends.
+        GoodsBaseData _data = data;
+        bool _newAsset = NewAsset;
+        downloadManager.instance.Down(_path, delegate(DownCallBackData db) { DownOK(db, _data, _newAsset); });
     }
-    private void DownOK(DownCallBackData db)
+    private void DownOK(DownCallBackData db, GoodsBaseData _data, bool _newAsset)
     {
         // On a failed download the icon stays hidden.
         if (db == null || db.assetBount == null)
         {
-            Debug.Log("ICO Not Find      " + data.icopackagename);
+            Debug.Log("ICO Not Find      " + _data.icopackagename);
             return;
         }
-        if (NewAsset)
+        if (_newAsset)
         {
             // 保存文件到本地
-            downloadManager.instance.SaveByteData(Singleton<DownloadDef>.Instance.GetLocalShopIcoAssetData(data.G_ID, data.icopackagename, data.icoversion), db.DownData, System.IO.FileMode.Create);
+            downloadManager.instance.SaveByteData(Singleton<DownloadDef>.Instance.GetLocalShopIcoAssetData(_data.G_ID, _data.icopackagename, _data.icoversion), db.DownData, System.IO.FileMode.Create);
         }
 
         //载入图
-        Texture2D _ico = (Texture2D)db.assetBount.LoadAsset(data.icoNames[0]);
+        Texture2D _ico = (Texture2D)db.assetBount.LoadAsset(_data.icoNames[0]);
 
-        if (_ico != null)
+        // The icon is shown only while the tile still holds the item it was fetched for.
+        if (_ico != null && _data == data)
         {
             Sprite _sp = Sprite.Create(_ico, new Rect(0, 0, _ico.width, _ico.height), new Vector2(0.5f, 0.5f));
             ICO.sprite = _sp;

@@ -32,7 +32,12 @@ public class ShopTests
         App.Until(() => Prices().SequenceEqual(new[] { "6", "28" }));
         shop.OnExchangeItem(1);
         App.Until(() => Prices().SequenceEqual(new[] { "99", "99", "299", "19" }));
+        // Tiles reused for the credit packs before the goods icon arrives save it as the goods' own.
+        shop.OnExchangeItem(3);
         App.Until(() => File.Exists(Def.GetLocalShopIcoAssetData(301, "G301", 1)));
+        Assert.False(File.Exists(Def.GetLocalShopIcoAssetData(401, "CR401", 1)));
+        shop.OnExchangeItem(1);
+        Engine.RunSeconds(0.5f);
         Assert.Equal(1, All<ShopitemScript>().Count(t => t.ICO.gameObject.activeSelf));
     }
 
@@ -111,7 +116,7 @@ public class ShopTests
     }
 
     // J24: the default address from the profile refuses a short phone (541) and saves a good one
-    // (525); an order's own address is saved from its detail panel.
+    // (525); an order's own address is saved from its detail panel and leaves the default one.
     [Fact]
     public void DeliveryAddressesAreSaved()
     {
@@ -143,6 +148,11 @@ public class ShopTests
         Order o = App.Server.Orders.Single(x => x.UserId == a.Id);
         Assert.Equal("Leo|13900000003|3-Brick-Road", o.Name + "|" + o.Mobile + "|" + o.Address);
         Assert.Equal("Leo", o.Shipments[0].Name);
+        GMPrompts.Instance.OnChooseOK();
+        Engine.RunSeconds(0.5f);
+        profile.OnClickExpressAdress();
+        path = Shown<GetShopPathScript>();
+        Assert.Equal("mia|2-brick-road", path.Text_ConsigneeName.text + "|" + path.Text_ConsigneePath.text);
     }
 
     // J25: the orders panel shows one card per order, a theme order with its theme's icon fetched
@@ -167,6 +177,13 @@ public class ShopTests
         Assert.Equal(App.Text(545), row.Text_ExpressNum.text);
         Assert.Equal("Mia", row.Text_Name.text);
         Assert.False(detail.RenewButton.activeSelf);
+        // Shown again once closed (as after a renewal), the panel lists each order once.
+        detail.OnClose();
+        OrderPanleScript.Instance.OnClose();
+        Engine.RunSeconds(1f);
+        OrderPanleScript.Instance.Show();
+        Engine.RunSeconds(2f);
+        Assert.Equal(2, All<OrderItemScript>().Length);
 
         App.Start();
         App.Until(() => App.Shown<LoginPanelEvent>() != null);
