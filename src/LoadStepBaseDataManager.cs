@@ -57,8 +57,8 @@ public class LoadStepBaseDataManager : Singleton<LoadStepBaseDataManager>
     Vector3 Tem_ModRot;
     float Tem_ModPosY;
     /// <summary>
-    /// Part steps of the module currently being read; cleared at "start" and copied into ModuleData
-    /// at "end".
+    /// Part steps of the module currently being read; cleared by Load and at "start", and copied
+    /// into ModuleData at "end".
     /// </summary>
     List<StepData> Tem_StepData = new List<StepData>();
     /// <summary>
@@ -282,6 +282,11 @@ public class LoadStepBaseDataManager : Singleton<LoadStepBaseDataManager>
             int length = M_ModuleData[ModuleID].Data[i].Data.Count;
             for (int j = 0; j < length; j++)
             {
+                // Parts with a negative colour ID are steps without an entry in Data.
+                if (!Data.ContainsKey(M_ModuleData[ModuleID].Data[i].Data[j]))
+                {
+                    continue;
+                }
                 StepBaseData Basedata = Data[M_ModuleData[ModuleID].Data[i].Data[j]];
                 int CurrentCount = Tem_ClassifyDatas.Count;
                 if (CurrentCount <= 0)
@@ -401,8 +406,6 @@ public class LoadStepBaseDataManager : Singleton<LoadStepBaseDataManager>
         List<int> Datas = new List<int>();
         foreach (StepData step in M_StepData.Values)
         {
-            // Throws for a step whose KnowLedge was never assigned, unless StepData sets it to a
-            // default array.
             if (step.KnowLedge.Length > 0)
             {
                 Datas.Add(step.StepID);
@@ -431,6 +434,7 @@ public class LoadStepBaseDataManager : Singleton<LoadStepBaseDataManager>
         M_ModuleData.Clear();
         M_StepData.Clear();
         CombineModuleData.Clear();
+        Tem_StepData.Clear();
         ISFirstKnowLdge = true;
 
         switch (type)
@@ -467,8 +471,6 @@ public class LoadStepBaseDataManager : Singleton<LoadStepBaseDataManager>
                 case "0":
                     string Lastcon = tab.GetString(i, 1, string.Empty).Replace(" ", string.Empty).ToLower();
                     string content = tab.GetString(i, 2, string.Empty).Replace(" ", string.Empty).ToLower();
-                    SetMoudle(Lastcon);
-                    SetMoudle(content);
                     int m_c = Tem_KnowLedge.Count;
                     if (ISFirstKnowLdge)
                     {
@@ -482,6 +484,10 @@ public class LoadStepBaseDataManager : Singleton<LoadStepBaseDataManager>
                     }
                     Tem_KnowLedge.Clear();
                     ISFirstKnowLdge = false;
+                    // The marks come after the learn rows are given out, as a join mark makes a new
+                    // step.
+                    SetMoudle(Lastcon);
+                    SetMoudle(content);
                     break;
                 // A part row. Negative ColorID rows are left out of Data but still become a step
                 // and use up a step ID.
@@ -496,6 +502,7 @@ public class LoadStepBaseDataManager : Singleton<LoadStepBaseDataManager>
                     LastStepImgID = data.DetailStepID;
                     StepData step = new StepData();
                     step.StepID = data.DetailStepID;
+                    step.KnowLedge = new int[0];
                     step.Data.Add(data.DetailStepID);
                     step.CombineType = CombineTypeEunm.Combine_Step;
                     step.ModuleID = NowModuleID;
@@ -713,8 +720,7 @@ public class LoadStepBaseDataManager : Singleton<LoadStepBaseDataManager>
                 if (fouindex > secindex)
                 {
                     int fiveindex = con.IndexOf(")", thindex + 1);
-                    // This length includes the closing ')', unlike the first two groups.
-                    string content2 = con.Substring(fouindex + 1, fiveindex - fouindex);
+                    string content2 = con.Substring(fouindex + 1, fiveindex - fouindex - 1);
                     SetTem_ModValue(content2);
                 }
             }
@@ -750,9 +756,11 @@ public class LoadStepBaseDataManager : Singleton<LoadStepBaseDataManager>
         bool y1 = false;
         bool z1 = false;
         int index = con.IndexOf("(") + 1;
-        // The -1 also drops the last character before ')'. Axes that are not given take their
-        // value from ProjectDef.ModelCameraRot.
-        con = con.Substring(index, con.IndexOf(")") - index - 1).ToLower();
+        // The group arrives without its parentheses from SetConfigScaleRotPos; the text runs to
+        // ')' if there is one. Axes that are not given take their value from
+        // ProjectDef.ModelCameraRot.
+        int eindex = con.IndexOf(")");
+        con = con.Substring(index, (eindex < 0 ? con.Length : eindex) - index).ToLower();
         string[] conlist = con.Split("/".ToCharArray());
         for (int i = conlist.Length, j = 0; j < i; j++)
         {
@@ -840,6 +848,7 @@ public class LoadStepBaseDataManager : Singleton<LoadStepBaseDataManager>
         data.ModuleID = NowModuleID - 1;
         data.CombineType = Type;
         data.StepID = NowStepID;
+        data.KnowLedge = new int[0];
         List<int> newdata = new List<int>();
         for (int i = 0; i < NowStepDatas.Count; i++)
         {
@@ -949,8 +958,9 @@ public class LoadStepBaseDataManager : Singleton<LoadStepBaseDataManager>
     }
 
     /// <summary>
-    /// Uses only the first part of each step in the listed modules. Unknown module IDs are skipped.
-    /// Returns zero with _MinY 0 for an empty list.
+    /// Uses only the first part of each step in the listed modules. Unknown module IDs and parts
+    /// with a negative colour ID (not in Data) are skipped. Returns zero with _MinY 0 for an empty
+    /// list.
     /// </summary>
     public Vector3 GetModelCenterpos(List<int> data, out float _MinY)
     {
@@ -968,7 +978,10 @@ public class LoadStepBaseDataManager : Singleton<LoadStepBaseDataManager>
                 List<StepData> StepList = M_ModuleData[data[j]].Data;
                 for (int k = StepList.Count, m = 0; m < k; m++)
                 {
-                    Tem_DataList.Add(Data[StepList[m].Data[0]]);
+                    if (Data.ContainsKey(StepList[m].Data[0]))
+                    {
+                        Tem_DataList.Add(Data[StepList[m].Data[0]]);
+                    }
                 }
             }
         }
@@ -986,6 +999,10 @@ public class LoadStepBaseDataManager : Singleton<LoadStepBaseDataManager>
         {
             for (int m = Module_Data.Data[j].Data.Count, n = 0; n < m; n++)
             {
+                if (!Data.ContainsKey(Module_Data.Data[j].Data[n]))
+                {
+                    continue;
+                }
                 StepBaseData stepdata = Data[Module_Data.Data[j].Data[n]];
                 _data.Add(Tem_sum, stepdata);
                 Tem_sum++;

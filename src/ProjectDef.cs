@@ -134,12 +134,12 @@ public class ProjectDef : Singleton<ProjectDef>
 			B=  -Mathf.Asin(m[6])*Mathf.Rad2Deg; //这里很诡异 用面板上的值要加-  不然的话算出就是反的
 			A=  180.0f-B;
 			
-			// B is in degrees but Mathf.Cos expects radians.
-			x=	Mathf.Atan2(m[7]/Mathf.Cos(B),m[8]/Mathf.Cos(B))*Mathf.Rad2Deg;
-			y=	Mathf.Atan2(m[7]/Mathf.Cos(A),m[8]/Mathf.Cos(A))*Mathf.Rad2Deg;
+			// B and A are in degrees; Mathf.Cos takes radians.
+			x=	Mathf.Atan2(m[7]/Mathf.Cos(B/Mathf.Rad2Deg),m[8]/Mathf.Cos(B/Mathf.Rad2Deg))*Mathf.Rad2Deg;
+			y=	Mathf.Atan2(m[7]/Mathf.Cos(A/Mathf.Rad2Deg),m[8]/Mathf.Cos(A/Mathf.Rad2Deg))*Mathf.Rad2Deg;
 			
-			Final_x=	Mathf.Atan2(m[3]/Mathf.Cos(B),m[0]/Mathf.Cos(B))*Mathf.Rad2Deg;
-			Final_z=	Mathf.Atan2(m[3]/Mathf.Cos(A),m[0]/Mathf.Cos(A))*Mathf.Rad2Deg;
+			Final_x=	Mathf.Atan2(m[3]/Mathf.Cos(B/Mathf.Rad2Deg),m[0]/Mathf.Cos(B/Mathf.Rad2Deg))*Mathf.Rad2Deg;
+			Final_z=	Mathf.Atan2(m[3]/Mathf.Cos(A/Mathf.Rad2Deg),m[0]/Mathf.Cos(A/Mathf.Rad2Deg))*Mathf.Rad2Deg;
 		}else
 		{
 			Final_x=0;
@@ -163,8 +163,7 @@ public class ProjectDef : Singleton<ProjectDef>
 
 	public Quaternion GetRotate( Matrix4x4 m)
 	{
-		// This trace skips m00 and uses m11 to m33.
-		float trace =	m.m11+m.m22+m.m33;
+		float trace =	m.m00+m.m11+m.m22;
 
 		float[] s={0,0,0,0};
 		int i,j, k;
@@ -182,9 +181,10 @@ public class ProjectDef : Singleton<ProjectDef>
 		{
 			_s = Mathf.Sqrt( trace + 1 );
 			K = _s * 0.5f;
-			x = (m.m23 - m.m32) *_s ;
-			y = (m.m31 - m.m13 ) *_s;
-			z = (m.m12 - m.m21 ) * _s;
+			_s = 0.5f / _s;
+			x = (m.m21 - m.m12) *_s ;
+			y = (m.m02 - m.m20 ) *_s;
+			z = (m.m10 - m.m01 ) * _s;
 		}
 		else 
 		{			
@@ -203,7 +203,7 @@ public class ProjectDef : Singleton<ProjectDef>
 			// 重新创建对角矩阵
 			j = nxt[i];
 			k = nxt[j];
-			_s = Mathf.Sqrt( GetMatix(m,i,i) - GetMatix(m,j,j) + GetMatix(m,k,k) + 1);
+			_s = Mathf.Sqrt( GetMatix(m,i,i) - GetMatix(m,j,j) - GetMatix(m,k,k) + 1);
 			
 			s[i] = _s * 0.5f;
 			
@@ -212,9 +212,9 @@ public class ProjectDef : Singleton<ProjectDef>
 			if(_s != 0) 
 				_s = 0.5f / _s;
 			
-			s[3 ] = (GetMatix(m,j,k) - GetMatix(m,k,j)) * _s;
-			s[j]=(GetMatix(m,i,j) - GetMatix(m,j,i)) *_s;
-			s[k]=(GetMatix(m,i,k) - GetMatix(m,k,i)) * _s;
+			s[3 ] = (GetMatix(m,k,j) - GetMatix(m,j,k)) * _s;
+			s[j]=(GetMatix(m,i,j) + GetMatix(m,j,i)) *_s;
+			s[k]=(GetMatix(m,i,k) + GetMatix(m,k,i)) * _s;
 			
 			x = s[0];
 			y = s[1];

@@ -43,7 +43,7 @@ public class StepBaseData
 		{
 			return;
 		}
-		// Every axis is negated from the table. Cells containing "e" (exponent form) read as 0.
+		// Every axis is negated from the table. Cells containing "e" or "E" (exponent form) read as 0.
 		EndPos = new Vector3(-GetFloatvalue(_tab.GetString(Row, 2, string.Empty)), -GetFloatvalue(_tab.GetString(Row, 3, string.Empty)), -GetFloatvalue(_tab.GetString(Row, 4, string.Empty)));
 		int length = ProjectDef.Instance.RotateMatrixLength;
 		float[] data = new float[length];
@@ -67,7 +67,7 @@ public class StepBaseData
     /// <returns></returns>
     public float GetFloatvalue(string Content)
     {
-        if (Content.IndexOf("e") > 0)
+        if (Content.ToLower().IndexOf("e") > 0)
         {
             return 0;
         }

@@ -217,19 +217,20 @@ public class CourseTests
     }
 
     // Step table: part rows (colour, position negated and cut to 2 decimals, exponent cells as 0,
-    // rotation matrix, model name, insert direction), negative colours as steps without a part,
-    // learn rows before the first step and after a step, the camera and scene rows; with no module
-    // end mark every step is module 1.
+    // rotation matrix, model name, insert direction), negative colours as steps without a part
+    // (left out when a module's parts are counted or centred), learn rows before the first step and
+    // after a step, the camera and scene rows; with no module end mark every step is module 1, also
+    // when the table is loaded again.
     [Fact]
     public void StepTablePartLearnCameraAndSceneRows()
     {
-        LoadStepBaseDataManager t = LoadTable(
-            "scene Farm\nlearn 7\na (1,2,3) (10,20,30) 99\n"
+        string table = "scene Farm\nlearn 7\na (1,2,3) (10,20,30) 99\n"
             + "1 2 1.239 -2 3e-05 1 0 0 0 1 0 0 0 1 brick_2x4.prefab x\n"
             + "learn 0 8\n"
             + "1 -1 0 0 0 1 0 0 0 1 0 0 0 1 gap.prefab -y\n"
             + "1 3 0 0 0 0 0 1 0 1 0 -1 0 0 plate_1x4.fbx -1\n"
-            + "1 3 0 0 0 1 0 0 0 1 0 0 0 1 plate_1x4.fbx sideways\n");
+            + "1 3 1.5E-06 0 0 1 0 0 0 1 0 0 0 1 plate_1x4.fbx sideways\n";
+        LoadStepBaseDataManager t = LoadTable(table);
         Assert.Equal(4, t.AllStepCount);
         Assert.Equal(new[] { 1, 3, 4 }, t.GetAllStepBaseData().Keys.OrderBy(i => i));
         StepBaseData first = t.GetStepData(1), third = t.GetStepData(3);
@@ -249,11 +250,17 @@ public class CourseTests
         Assert.Equal(99f, t.CameraDiffuseData.CameraMaxDis);
         Assert.Equal("Farm", t.ScenceName);
         Assert.Equal(new[] { 1, 2, 3, 4 }, t.GetModuleData(1).Data.Select(d => d.StepID));
+        Assert.Equal(new[] { 1 }, t.GetLearnStepList());
+        Assert.Equal(new[] { "brick_2x4 1", "plate_1x4 2" }, t.GetModelClassify(1).Select(c => c.ModelName + " " + c.ModelCount));
+        float minY;
+        Assert.Equal(new Vector3(-0.615f, 1, 0), t.GetModelCenterpos(new List<int> { 1 }, out minY));
+        Assert.Equal(new[] { 1, 2, 3, 4 }, LoadTable(table).GetModuleData(1).Data.Select(d => d.StepID));
     }
 
     // Step table: module marks name and close modules (the end mark's position and scale go to the
     // module's last step); a join mark makes a step of its own that moves the first module by its
-    // offset onto the second; modules stay apart before the join and form one group from it on.
+    // offset onto the second, with its own pos, rot and scale groups, and learn rows before it go to
+    // the step before it; modules stay apart before the join and form one group from it on.
     [Fact]
     public void StepTableModulesAndJoins()
     {
@@ -265,7 +272,8 @@ public class CourseTests
             + "0 mod_start-head\n"
             + "1 4 0 0 0 1 0 0 0 1 0 0 0 1 brick_2x2.prefab y\n"
             + "0 mod_end<(pos=3)\n"
-            + "0 mod<1(10/0/-5)<2\n");
+            + "learn 9\n"
+            + "0 mod<1(10/0/-5)(pos=1)(rot:y=30)(scale=2)<2\n");
         Assert.Equal(4, t.AllStepCount);
         Assert.Equal("body", t.GetModuleData(1).ModuleName);
         Assert.Equal(new[] { 1, 2 }, t.GetModuleData(1).Data.Select(d => d.StepID));
@@ -279,6 +287,11 @@ public class CourseTests
         Assert.Equal(CombineTypeEunm.Combine_Module, join.CombineType);
         Assert.Equal(new[] { 1, 2 }, join.Data);
         Assert.Equal(new Vector3(10, 0, -5), join.ModMovePos);
+        Assert.Equal(1f, join.ModPosY);
+        Assert.Equal(2f, join.ModScale);
+        Assert.Equal(new Vector3(0, 30, 0), join.ModRot);
+        Assert.Equal(new[] { 9 }, t.GetStepDataByID(3).KnowLedge);
+        Assert.Equal(new[] { 3 }, t.GetLearnStepList());
         Dictionary<int, StepData> joined;
         Assert.Equal(new[] { "1", "2" }, t.GetScaleModelconfig(3, out joined).Select(g => string.Join(",", g)));
         Assert.Equal(new[] { "1,2" }, t.GetScaleModelconfig(4, out joined).Select(g => string.Join(",", g)));

@@ -1,4 +1,6 @@
+using System;
 using System.IO;
+using UnityEngine;
 using Xunit;
 
 // The rules the jobs rest on that need no frame loop.
@@ -82,5 +84,43 @@ public class RuleTests
         Assert.Equal(new[] { 3, 5 }, Singleton<JM_Player>.Instance.ShopCourse.ToArray());
         p.SetUserCourseRecord("7*0*8*");
         Assert.Equal(new[] { 7, 8 }, Singleton<JM_Player>.Instance.UserCourseRecord.ToArray());
+    }
+
+    // A part row's rotation matrix: to Euler angles by the standard decomposition R = Rz Ry Rx
+    // (both asin solutions), and to a quaternion (positive trace, and each pivot axis).
+    [Fact]
+    public void RotationMatrixToEulerAndQuaternion()
+    {
+        ProjectDef d = Singleton<ProjectDef>.Instance;
+        foreach (Vector3 e in new[] { new Vector3(10, -40, 20), new Vector3(20, 30, -60) })
+        {
+            float[] m = Zyx(e), back = Zyx(d.GetRotateByMatrix(m));
+            for (int i = 0; i < 9; i++) Assert.True(Math.Abs(m[i] - back[i]) < 1e-4f);
+        }
+        foreach (Vector3 e in new[] { new Vector3(10, 20, 30), new Vector3(160, 10, 0), new Vector3(10, 160, 20), new Vector3(20, 10, 170) })
+        {
+            Quaternion q = Quaternion.Euler(e), r = d.GetRotate(Rotation(q));
+            Assert.True(Math.Abs(Math.Abs(q.x * r.x + q.y * r.y + q.z * r.z + q.w * r.w) - 1) < 1e-4f);
+        }
+    }
+
+    // Row by row, R = Rz(e.z) * Ry(e.y) * Rx(e.x), angles in degrees.
+    static float[] Zyx(Vector3 e)
+    {
+        double x = e.x * Math.PI / 180, y = e.y * Math.PI / 180, z = e.z * Math.PI / 180;
+        double cx = Math.Cos(x), sx = Math.Sin(x), cy = Math.Cos(y), sy = Math.Sin(y), cz = Math.Cos(z), sz = Math.Sin(z);
+        return Array.ConvertAll(new[] { cy * cz, sx * sy * cz - cx * sz, cx * sy * cz + sx * sz,
+            cy * sz, sx * sy * sz + cx * cz, cx * sy * sz - sx * cz, -sy, sx * cy, cx * cy }, v => (float)v);
+    }
+
+    // Unity's rotation matrix of q (column vectors: m * v rotates v).
+    static Matrix4x4 Rotation(Quaternion q)
+    {
+        return new Matrix4x4
+        {
+            m00 = 1 - 2 * (q.y * q.y + q.z * q.z), m01 = 2 * (q.x * q.y - q.w * q.z), m02 = 2 * (q.x * q.z + q.w * q.y),
+            m10 = 2 * (q.x * q.y + q.w * q.z), m11 = 1 - 2 * (q.x * q.x + q.z * q.z), m12 = 2 * (q.y * q.z - q.w * q.x),
+            m20 = 2 * (q.x * q.z - q.w * q.y), m21 = 2 * (q.y * q.z + q.w * q.x), m22 = 1 - 2 * (q.x * q.x + q.y * q.y), m33 = 1
+        };
     }
 }
