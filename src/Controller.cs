@@ -1004,8 +1004,9 @@ public class Controller : MonoBehaviour
                         ModelContainerobj.transform.localPosition = Vector3.zero;
                         ModelContainerobj.transform.localRotation = Quaternion.Euler(Vector3.zero);
                         ModelContainerobj.transform.localScale = Vector3.one;
-                        // A part with no model was skipped when the module was built.
-                        if (!AllModelData[CurrentData.ModuleID].ContainsKey(_data.DetailStepID)) continue;
+                        // A part with no model was skipped when the module was built; a negative
+                        // colour ID row has no part at all.
+                        if (_data == null || !AllModelData[CurrentData.ModuleID].ContainsKey(_data.DetailStepID)) continue;
                         GameObject obj = AllModelData[CurrentData.ModuleID][_data.DetailStepID];
                         UpdateNowStepObjShader(obj);
                         // Each part starts 100 units along its Direction from its final spot and
@@ -1049,7 +1050,7 @@ public class Controller : MonoBehaviour
         StepData LastModeldata = LoadStepBaseDataManager.Instance.GetStepDataByID(StepID + 1);
         if (LastModeldata == null || LastModeldata.CombineType != CombineTypeEunm.Combine_Step) return;
         StepBaseData _data = LoadStepBaseDataManager.Instance.GetStepData(LastModeldata.Data[0]);
-        if (!AllModelData[LastModeldata.ModuleID].ContainsKey(_data.DetailStepID)) return;
+        if (_data == null || !AllModelData[LastModeldata.ModuleID].ContainsKey(_data.DetailStepID)) return;
         GameObject obj = AllModelData[LastModeldata.ModuleID][_data.DetailStepID];
         obj.transform.localPosition = _data.EndPos;
         obj.SetActive(true);
@@ -1359,6 +1360,8 @@ public class Controller : MonoBehaviour
             for (int j = 0; j < modulecount; j++)
             {
                 StepBaseData _data = LoadStepBaseDataManager.Instance.GetStepData(moduledata.Data[i].Data[j]);
+                // A part row with a negative colour ID is a step with no part data.
+                if (_data == null) continue;
                 GameObject pobj = JM_GameobjectManager.Instance.GetGameObjectByModelName(_data.ModelName, false);
                 if (pobj == null) continue;
                 // All parts share LegoMaterial, and colour comes from vertex colours. Writing mesh
@@ -1669,7 +1672,9 @@ public class Controller : MonoBehaviour
 
             for (int j = 0; j < modulecount; j++)
             {
-                currentStepDatas.Add(LoadStepBaseDataManager.Instance.GetStepData(moduledata.Data[j].StepID));
+                // A part row with a negative colour ID has no part data to centre on.
+                if (LoadStepBaseDataManager.Instance.GetStepData(moduledata.Data[j].StepID) != null)
+                    currentStepDatas.Add(LoadStepBaseDataManager.Instance.GetStepData(moduledata.Data[j].StepID));
 
             }
         }

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.Linq;
 using UnityEngine;
 
@@ -534,14 +535,14 @@ public class LoadStepBaseDataManager : Singleton<LoadStepBaseDataManager>
                     string[] Tem_Pos = Poss.Split(',');
                     if (Tem_Pos.Length == 3)
                     {
-                        Pos = new Vector3(float.Parse(Tem_Pos[0]), float.Parse(Tem_Pos[1]), float.Parse(Tem_Pos[2]));
+                        Pos = new Vector3(float.Parse(Tem_Pos[0], CultureInfo.InvariantCulture), float.Parse(Tem_Pos[1], CultureInfo.InvariantCulture), float.Parse(Tem_Pos[2], CultureInfo.InvariantCulture));
                     }
                     string Rots = tab.GetString(i, 2, string.Empty).Replace("(", string.Empty);
                     Rots = Rots.Replace(")", string.Empty);
                     string[] Tem_Rot = Rots.Split(',');
                     if (Tem_Rot.Length == 3)
                     {
-                        Rot = new Vector3(float.Parse(Tem_Rot[0]), float.Parse(Tem_Rot[1]), float.Parse(Tem_Rot[2]));
+                        Rot = new Vector3(float.Parse(Tem_Rot[0], CultureInfo.InvariantCulture), float.Parse(Tem_Rot[1], CultureInfo.InvariantCulture), float.Parse(Tem_Rot[2], CultureInfo.InvariantCulture));
                     }
                     float dis = tab.GetFloat(i, 3, 0f);
                     CameraDiffuseData.CameraPos = Pos;
@@ -673,7 +674,7 @@ public class LoadStepBaseDataManager : Singleton<LoadStepBaseDataManager>
                     string[] pStrlist = pstr.Split(Materiaxmark);
                     for (int i = 0; i < ModelMovePosData.Length; i++)
                     {
-                        ModelMovePosData[i] = float.Parse(pStrlist[i]);
+                        ModelMovePosData[i] = float.Parse(pStrlist[i], CultureInfo.InvariantCulture);
                     }
                     longstr = Tem_Lastdata[2];
                     NowStepDatas.Add(int.Parse(longstr));
@@ -771,7 +772,7 @@ public class LoadStepBaseDataManager : Singleton<LoadStepBaseDataManager>
                 string[] valuelist = conlist[j].Split("=".ToCharArray());
                 if (valuelist.Length == 2)
                 {
-                    float.TryParse(valuelist[1], out x);
+                    float.TryParse(valuelist[1], NumberStyles.Float, CultureInfo.InvariantCulture, out x);
                 }
                 x1 = true;
             }
@@ -780,7 +781,7 @@ public class LoadStepBaseDataManager : Singleton<LoadStepBaseDataManager>
                 string[] valuelist = conlist[j].Split("=".ToCharArray());
                 if (valuelist.Length == 2)
                 {
-                    float.TryParse(valuelist[1], out y);
+                    float.TryParse(valuelist[1], NumberStyles.Float, CultureInfo.InvariantCulture, out y);
                 }
                 y1 = true;
             }
@@ -789,7 +790,7 @@ public class LoadStepBaseDataManager : Singleton<LoadStepBaseDataManager>
                 string[] valuelist = conlist[j].Split("=".ToCharArray());
                 if (valuelist.Length == 2)
                 {
-                    float.TryParse(valuelist[1], out z);
+                    float.TryParse(valuelist[1], NumberStyles.Float, CultureInfo.InvariantCulture, out z);
                 }
                 z1 = true;
             }
@@ -819,7 +820,7 @@ public class LoadStepBaseDataManager : Singleton<LoadStepBaseDataManager>
         string[] valuelist = con.Split("=".ToCharArray());
         if (valuelist.Length == 2)
         {
-            float.TryParse(valuelist[1], out y);
+            float.TryParse(valuelist[1], NumberStyles.Float, CultureInfo.InvariantCulture, out y);
         }
         Tem_ModPosY = y;
     }
@@ -829,7 +830,7 @@ public class LoadStepBaseDataManager : Singleton<LoadStepBaseDataManager>
         string[] valuelist = con.Split("=".ToCharArray());
         if (valuelist.Length == 2)
         {
-            float.TryParse(valuelist[1], out y);
+            float.TryParse(valuelist[1], NumberStyles.Float, CultureInfo.InvariantCulture, out y);
         }
         Tem_ModScale = y;
     }

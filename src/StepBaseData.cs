@@ -1,3 +1,4 @@
+using System.Globalization;
 using UnityEngine;
 
 /// <summary>
@@ -85,7 +86,7 @@ public class StepBaseData
                 }
             }
         }
-        return float.Parse(Tem_con[0] + Tem_str);
+        return float.Parse(Tem_con[0] + Tem_str, CultureInfo.InvariantCulture);
     }
     private Vector3 GetRot(string con)
     {

@@ -379,9 +379,10 @@ public class TopModelImgMove : MonoBehaviour
             }
             else
             {
-                if (stepdata.CombineType == CombineTypeEunm.Combine_Module)
+                if (stepdata.CombineType == CombineTypeEunm.Combine_Module || Singleton<LoadStepBaseDataManager>.Instance.GetStepData(stepdata.Data[0]) == null)
                 {
-                    // A merged-module step has no part picture: the search moves on past it.
+                    // A merged-module step, or a part row with a negative colour ID, has no part
+                    // picture: the search moves on past it.
                     tempStepId = ISNext ? tempStepId + 1 : tempStepId - 1;
                     continue;
                 }

@@ -195,30 +195,36 @@ public class CourseTests
     }
 
     // J18 on a course whose catalogue lists the model of only some parts (the pig: a body of two
-    // listed bricks, a head joined to it, then a tail, head and tail of an unlisted brick): Next,
-    // Back and the slider move through the steps showing the parts that have a model, and the top
-    // bar opens past the join step to the part after it.
+    // listed bricks around a gap row (negative colour), a head joined to it, then a tail, head and
+    // tail of an unlisted brick): the course starts, Next, Back and the slider move through the
+    // steps showing the parts that have a model, and the top bar opens past the join step to the
+    // part after it.
     [Fact]
     public void StepsWithPartsWithoutModels()
     {
         Play(1, 101, 1013);
         App.Until(() => ShowknowledgeManager.instance.Show3DUI.activeSelf);
         Controller c = Controller.Instance;
-        c.Sliderprogress.value = 2;
+        c.Sliderprogress.value = 1;
+        c.OnClickGoNext();
+        Assert.Equal("2/6", c.Progresstext.text);
+        Assert.Single(Parts());
+        c.OnClickGoNext();
         Assert.Equal(2, Parts().Length);
         c.OnClickGoNext();
         c.OnClickGoNext();
-        Assert.Equal("3/5", c.Progresstext.text);
+        Assert.Equal("4/6", c.Progresstext.text);
         TopModelImgMove.instance.OnClockSwitck();
         Assert.True(TopModelImgMove.instance.ISOpen);
         Engine.RunSeconds(1);
         c.OnClickGoBack();
-        Assert.Equal("2/5", c.Progresstext.text);
+        Assert.Equal("3/6", c.Progresstext.text);
         Engine.RunSeconds(1);
         Assert.Equal(2, Parts().Length);
-        c.Sliderprogress.value = 3;
-        Assert.Equal("3/5", c.Progresstext.text);
+        c.Sliderprogress.value = 4;
+        Assert.Equal("4/6", c.Progresstext.text);
         Assert.Empty(Parts());
+        Assert.False(App.Logged("Exception"));
     }
 
     // J19: Next on the last step ends the course: the first finish records it on the server and
@@ -394,7 +400,8 @@ public class CourseTests
         Assert.Equal(0f, minY);
     }
 
-    // The step table as a course bundle gives it: the bundle's main text, 16 space-separated columns.
+    // The step table as a course bundle gives it: the bundle's main text, 16 space-separated columns,
+// read under a comma-decimal culture.
     static LoadStepBaseDataManager LoadTable(string text)
     {
         string file = Path.Combine(App.NewFolder("table"), "DetailStep.assetbundle");
@@ -403,7 +410,11 @@ public class CourseTests
         WWW www = new WWW("file://" + file);
         Assert.True(Engine.RunUntil(() => www.isDone, 5));
         LoadStepBaseDataManager t = Singleton<LoadStepBaseDataManager>.Instance;
-        t.Load(string.Empty, TextType.AssetBoundText, 16, www.assetBundle.mainAsset as TextAsset);
+        // Read on a comma-decimal device: the table's dot decimals still read as written.
+        CultureInfo culture = CultureInfo.CurrentCulture;
+        CultureInfo.CurrentCulture = new CultureInfo("de-DE");
+        try { t.Load(string.Empty, TextType.AssetBoundText, 16, www.assetBundle.mainAsset as TextAsset); }
+        finally { CultureInfo.CurrentCulture = culture; }
         return t;
     }
 
