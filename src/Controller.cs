@@ -576,7 +576,8 @@ public class Controller : MonoBehaviour
             // again, and the step counter, lowered by the first half, is restored.
             if (ModelJoinIng)  //如果处于插入阶段
             {
-                List<int> dateID = LoadStepBaseDataManager.Instance.GetModelDepend(CurrentData.ModuleID - 1, StepID);
+                // The join's Data[1] modules, which its first half brought from their camera slot.
+                List<int> dateID = LoadStepBaseDataManager.Instance.GetModelDepend(LoadStepBaseDataManager.Instance.GetStepDataByID(StepID + 2).Data[1], StepID + 2);
                 // The join data is read from StepID + 2, because NowStepID was lowered once by the
                 // first half and once more by this Back press.
                 StepData NextStepdata = LoadStepBaseDataManager.Instance.GetStepDataByID(StepID + 2);

@@ -197,8 +197,8 @@ public class CourseTests
     // J18 on a course whose catalogue lists the model of only some parts (the pig: a body of two
     // listed bricks around a gap row (negative colour), a head joined to it, then a tail, head and
     // tail of an unlisted brick): the course starts, Next, Back and the slider move through the
-    // steps showing the parts that have a model, and the top bar opens past the join step to the
-    // part after it.
+    // steps showing the parts that have a model, the top bar opens past the join step to the part
+    // after it, and Back between the join's two halves undoes the first.
     [Fact]
     public void StepsWithPartsWithoutModels()
     {
@@ -224,6 +224,11 @@ public class CourseTests
         c.Sliderprogress.value = 4;
         Assert.Equal("4/6", c.Progresstext.text);
         Assert.Empty(Parts());
+        c.OnClickGoNext();                                  // the join's first half, then Back
+        Engine.RunSeconds(1);
+        c.OnClickGoBack();
+        Engine.RunSeconds(1);
+        Assert.Equal("3/6", c.Progresstext.text);
         Assert.False(App.Logged("Exception"));
     }
 
