@@ -35,14 +35,13 @@ public class ShopPanle : MonoBehaviour
 
 	public void ReflushCredit() 
 	{
-		JM_Player poiBase=Singleton<JM_Player>.Instance;
         // A negative balance is written back as 0 before it is shown, so the stored value changes
         // too.
         if(Singleton<JM_Player>.Instance.playerInfoData.PCredit<0)
         {
             Singleton<JM_Player>.Instance.playerInfoData.PCredit=0;
         }
-		UserCredit.text=poiBase.playerInfoData.PCredit+"";
+		UserCredit.text=Singleton<JM_Player>.Instance.playerInfoData.PCredit+"";
         // The icon moves left as the text widens. A 60-unit wide text puts it at x = 350.
         CreditObj.anchoredPosition3D=new Vector3(410-UserCredit.preferredWidth,-318,0);
 	}
@@ -178,21 +177,21 @@ public class ShopPanle : MonoBehaviour
     
     void Message(string message)
     {
-         Dictionary<string, string> msgArr =Singleton<NetPostKeyDictionary>.Instance.AnalyzeMessage(message);
+         Dictionary<string, string> reply =Singleton<NetPostKeyDictionary>.Instance.AnalyzeMessage(message);
          // The reply is accepted if either list key is present. Any other reply shows error prompt
          // 538 and leaves the current tiles as they are. The list is read by the key the reply
          // holds, and its tiles are built only while their tab is still the chosen one.
-         if(msgArr.ContainsKey("goodsInfoList")||msgArr.ContainsKey("commodityInfoList"))
+         if(reply.ContainsKey("goodsInfoList")||reply.ContainsKey("commodityInfoList"))
          {
-            switch(msgArr.ContainsKey("goodsInfoList") ? GoodsType.NormalGoods_InShop : GoodsType.Credit)
+            switch(reply.ContainsKey("goodsInfoList") ? GoodsType.NormalGoods_InShop : GoodsType.Credit)
             {
                 case GoodsType.NormalGoods_InShop:
-                Singleton<GoodsDataManager>.Instance.LoadInit(msgArr["goodsInfoList"],GoodsType.NormalGoods_InShop,Singleton<DownloadDef>.Instance.MessageColumnSprit,Singleton<DownloadDef>.Instance.MessageRowSprit);
+                Singleton<GoodsDataManager>.Instance.LoadInit(reply["goodsInfoList"],GoodsType.NormalGoods_InShop,Singleton<DownloadDef>.Instance.MessageColumnSprit,Singleton<DownloadDef>.Instance.MessageRowSprit);
                 if(Goods_type==GoodsType.NormalGoods_InShop)
                 InitNormalShopItem();
                 break;
                 case GoodsType.Credit:
-                Singleton<GoodsDataManager>.Instance.LoadInit(msgArr["commodityInfoList"],GoodsType.Credit,Singleton<DownloadDef>.Instance.MessageColumnSprit,Singleton<DownloadDef>.Instance.MessageRowSprit);
+                Singleton<GoodsDataManager>.Instance.LoadInit(reply["commodityInfoList"],GoodsType.Credit,Singleton<DownloadDef>.Instance.MessageColumnSprit,Singleton<DownloadDef>.Instance.MessageRowSprit);
                 if(Goods_type==GoodsType.Credit)
                 InitCreditItem();
                 break;
@@ -264,13 +263,12 @@ public class ShopPanle : MonoBehaviour
     
     public void OnClickAddPayCredit()
     {
-        OnExchangeItem(3);
+        OnExchangeItem((int)ShopChooseType.Cridet);
     }
 
     private void HideAllShopItem()
     {
-        int _count = ShopItemObj.Count;
-        for (int i = 0; i < _count; i++)
+        for (int i = 0; i < ShopItemObj.Count; i++)
         {
             ShopItemObj[i].SetActive(false);              
         }
