@@ -97,8 +97,7 @@ public class OrderItemScript : MonoBehaviour {
         // The sprite is set only while the card still shows an order with this icon.
         if (bg != null && _iconame == ICOName)
         {
-            Sprite bgSprite = Sprite.Create(bg, new Rect(0f, 0f, bg.width, bg.height), new Vector2(0.5f, 0.5f));
-            ICO.sprite = bgSprite;
+            ICO.sprite = Sprite.Create(bg, new Rect(0f, 0f, bg.width, bg.height), new Vector2(0.5f, 0.5f));
         }
         ICO.rectTransform.SetSizeWithCurrentAnchors(RectTransform.Axis.Horizontal, ICO.sprite.rect.width);
         ICO.rectTransform.SetSizeWithCurrentAnchors(RectTransform.Axis.Vertical, ICO.sprite.rect.height);

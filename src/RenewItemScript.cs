@@ -41,8 +41,7 @@ public class RenewItemScript : MonoBehaviour {
         }
         // Takes the first icon name from the product's list.
         Texture2D bg = (Texture2D)db.assetBount.LoadAsset(data.icoNames[0]);
-        Sprite bgSprite = Sprite.Create(bg, new Rect(0f, 0f, bg.width, bg.height), new Vector2(0.5f, 0.5f));
-        ICO.sprite = bgSprite;
+        ICO.sprite = Sprite.Create(bg, new Rect(0f, 0f, bg.width, bg.height), new Vector2(0.5f, 0.5f));
         db.assetBount.Unload(false);
     }
     public void OnClickPay()

@@ -93,8 +93,7 @@ public class ShopitemScript : MonoBehaviour {
         // The icon is shown only while the tile still holds the item it was fetched for.
         if (_ico != null && _data == data)
         {
-            Sprite _sp = Sprite.Create(_ico, new Rect(0, 0, _ico.width, _ico.height), new Vector2(0.5f, 0.5f));
-            ICO.sprite = _sp;
+            ICO.sprite = Sprite.Create(_ico, new Rect(0, 0, _ico.width, _ico.height), new Vector2(0.5f, 0.5f));
             ICO.gameObject.SetActive(true);
         }
         // Unload(false) frees the bundle but keeps the loaded texture that the sprite uses.
