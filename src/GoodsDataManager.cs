@@ -1,4 +1,3 @@
-using System;
 using System.Collections.Generic;
 
 
@@ -61,12 +60,11 @@ public class GoodsBaseData
 
        tempNump = 0;
         int.TryParse(tab.GetString(row, 15, string.Empty), out tempNump);
-        // Integer division truncates the raw price: 1999 becomes 19 and 50 becomes 0. The Convert
-        // call does not round.
-        RMB_now =Convert.ToInt32( tempNump/100);             //RMB现价
+        // Integer division truncates the raw price: 1999 becomes 19 and 50 becomes 0.
+        RMB_now =tempNump/100;             //RMB现价
         tempNump = 0;
         int.TryParse(tab.GetString(row, 16, string.Empty), out tempNump);
-        RMB_old = Convert.ToInt32(tempNump / 100);             //RMB原价
+        RMB_old = tempNump / 100;             //RMB原价
 
 
     }
@@ -85,12 +83,12 @@ public class GoodsBaseData
 
          tempNump  = 0;
         int.TryParse(tab.GetString(_row,2,string.Empty),out tempNump);
-        RMB_now= Convert.ToInt32(tempNump / 100);
+        RMB_now= tempNump / 100;
 
         // tempNump is not reset here, so if column 3 fails to parse, RMB_old takes the value
         // parsed from column 2.
         int.TryParse(tab.GetString(_row,3,string.Empty),out tempNump);
-        RMB_old = Convert.ToInt32(tempNump / 100);
+        RMB_old = tempNump / 100;
 
         GValue= tab.GetInt(_row,4,0);
         GState = tab.GetInt(_row, 5, 0);
@@ -139,7 +137,7 @@ public class GoodsDataManager:Singleton<GoodsDataManager>
         TableFile tb = new TableFile();
         tb.LoadStringText(con, _SPColumn, _SPnRow);
         Dictionary<int, GoodsBaseData> tempAddData = new Dictionary<int, GoodsBaseData>();
-        for(int i=0,start=tb.Row;i< start;i++)
+        for(int i=0,rows=tb.Row;i< rows;i++)
         {
             GoodsBaseData tempData = new GoodsBaseData();
             if (type == GoodsType.Credit) tempData.InitCredit(tb, i);

@@ -48,14 +48,14 @@ public class OrderDataManager:Singleton<OrderDataManager>
     public void Load(string message)
     {
         Data.Clear();
-        TableFile tt = new TableFile();
-        tt.LoadStringText(message, Singleton<DownloadDef>.Instance.MessageColumnSprit, Singleton<DownloadDef>.Instance.MessageRowSprit);
-        if (tt == null) return;
+        TableFile table = new TableFile();
+        table.LoadStringText(message, Singleton<DownloadDef>.Instance.MessageColumnSprit, Singleton<DownloadDef>.Instance.MessageRowSprit);
+        if (table == null) return;
 
-        for (int i=0,start=tt.Row;i< start;i++)
+        for (int i=0,rows=table.Row;i< rows;i++)
         {
             OrderBaseData tempdata = new OrderBaseData();
-            tempdata.Init(tt, i);
+            tempdata.Init(table, i);
             if (tempdata.OrderID > 0) Data[tempdata.OrderID] = tempdata;
         }
 
