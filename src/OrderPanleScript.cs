@@ -41,14 +41,14 @@ public class OrderPanleScript : MonoBehaviour {
     /// </summary>
     public void OnClose()
     {
-        ShopPanle tmp = LastObj.GetComponent<ShopPanle>();
-        if (tmp != null)
+        ShopPanle shop = LastObj.GetComponent<ShopPanle>();
+        if (shop != null)
         {
-            bool ctoall = tmp.CloseToHomePage;
+            bool closeToHomePage = shop.CloseToHomePage;
         
             LastObj.SetActive(true);
            
-            tmp.SetCloseToHomepage(ctoall);
+            shop.SetCloseToHomepage(closeToHomePage);
         }
         else
         {
@@ -83,10 +83,10 @@ public class OrderPanleScript : MonoBehaviour {
     }
     void Back(string message)
     {
-        Dictionary<string, string> dates = Singleton<NetPostKeyDictionary>.Instance.AnalyzeMessage(message);
-        if (dates.ContainsKey("orderInfoList"))
+        Dictionary<string, string> reply = Singleton<NetPostKeyDictionary>.Instance.AnalyzeMessage(message);
+        if (reply.ContainsKey("orderInfoList"))
         {
-            Singleton<OrderDataManager>.Instance.Load(dates["orderInfoList"]);
+            Singleton<OrderDataManager>.Instance.Load(reply["orderInfoList"]);
             
             InitThemeGoodsData();
         }
@@ -102,7 +102,7 @@ public class OrderPanleScript : MonoBehaviour {
     /// </summary>
     void InitThemeGoodsData()
     {
-        NetForm nf_A = new NetForm();
+        NetForm missingThemes = new NetForm();
         NetForm nf = new NetForm();
 
         string ThemeKeys = null;
@@ -111,11 +111,11 @@ public class OrderPanleScript : MonoBehaviour {
         {
             if (data.Ordertype == OrderType.Enum_CanNotRenew&&Singleton<ThemeDataManager>.Instance.GetThemeBaseDara(data.OrderValue) == null)
             {
-                nf_A.data[data.OrderValue + string.Empty] = data.OrderValue + string.Empty;
+                missingThemes.data[data.OrderValue + string.Empty] = data.OrderValue + string.Empty;
            
             }
         }
-        foreach (string val in nf_A.data.Keys)
+        foreach (string val in missingThemes.data.Keys)
         {
             ThemeKeys += val+"|";
 

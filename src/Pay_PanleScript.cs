@@ -136,24 +136,24 @@ public class Pay_PanleScript : MonoBehaviour
     }
     void StateBack(string messg)
     {
-        Dictionary<string, string> tisub = Singleton<NetPostKeyDictionary>.Instance.AnalyzeMessage(messg);
+        Dictionary<string, string> reply = Singleton<NetPostKeyDictionary>.Instance.AnalyzeMessage(messg);
         // Replies without traState show a generic error and skip the credit update.
-        if (tisub.ContainsKey("traState"))
+        if (reply.ContainsKey("traState"))
         {
             //Check Credit
             // Without userPoint the player's credit is kept as it is.
-            if (tisub.ContainsKey("userPoint"))
+            if (reply.ContainsKey("userPoint"))
             {
-                int tem = Singleton<JM_Player>.Instance.playerInfoData.PCredit;
-                // TryParse sets tem to 0 when userPoint is not a number, so the player's credit is
+                int credit = Singleton<JM_Player>.Instance.playerInfoData.PCredit;
+                // TryParse sets credit to 0 when userPoint is not a number, so the player's credit is
                 // reset and not kept.
-                int.TryParse(tisub["userPoint"], out tem);
-                Singleton<JM_Player>.Instance.playerInfoData.PCredit = tem;
+                int.TryParse(reply["userPoint"], out credit);
+                Singleton<JM_Player>.Instance.playerInfoData.PCredit = credit;
             }
 
             // Throws when traState is not a number. Each state shows its own message; only state 2
             // also names the goods and sends event 7.
-            int StateID = int.Parse(tisub["traState"]);
+            int StateID = int.Parse(reply["traState"]);
             switch (StateID)
             {
                 case 1:
@@ -202,13 +202,13 @@ public class Pay_PanleScript : MonoBehaviour
     }
     void CreditBack(string mg)
     {
-        Dictionary<string, string> tisub = Singleton<NetPostKeyDictionary>.Instance.AnalyzeMessage(mg);
-        if (tisub.ContainsKey("userPoint"))
+        Dictionary<string, string> reply = Singleton<NetPostKeyDictionary>.Instance.AnalyzeMessage(mg);
+        if (reply.ContainsKey("userPoint"))
         {
             //Check Credit
-            int tem = Singleton<JM_Player>.Instance.playerInfoData.PCredit;
-            int.TryParse(tisub["userPoint"], out tem);
-            Singleton<JM_Player>.Instance.playerInfoData.PCredit = tem;
+            int credit = Singleton<JM_Player>.Instance.playerInfoData.PCredit;
+            int.TryParse(reply["userPoint"], out credit);
+            Singleton<JM_Player>.Instance.playerInfoData.PCredit = credit;
         }
         if (ShopPanle.instance != null)
         {
