@@ -63,7 +63,7 @@ public class RenewItemScript : MonoBehaviour {
     public void MGBakc(string messag){
         
         Dictionary<string, string> message = Singleton<NetPostKeyDictionary>.Instance.AnalyzeMessage(messag);
-        if (message.ContainsKey("resultCode") && message["resultCode"] != "1")
+        if (message.ContainsKey("resultCode") && message["resultCode"] != ((int)NetCode.Success) + string.Empty)
         {
             int Errcode = int.Parse(message["resultCode"]);
             GMPrompts.Instance.Show(Singleton<ErrCodeManager>.Instance.GetErrCodeData(Errcode).Con, null, null, false, null, true);
