@@ -41,8 +41,7 @@ public class RenewItemScript : MonoBehaviour {
         }
         // Takes the first icon name from the product's list.
         Texture2D bg = (Texture2D)db.assetBount.LoadAsset(data.icoNames[0]);
-        Sprite bgSprite = Sprite.Create(bg, new Rect(0f, 0f, bg.width, bg.height), new Vector2(0.5f, 0.5f));
-        ICO.sprite = bgSprite;
+        ICO.sprite = Sprite.Create(bg, new Rect(0f, 0f, bg.width, bg.height), new Vector2(0.5f, 0.5f));
         db.assetBount.Unload(false);
     }
     public void OnClickPay()
@@ -64,7 +63,7 @@ public class RenewItemScript : MonoBehaviour {
     public void MGBakc(string messag){
         
         Dictionary<string, string> message = Singleton<NetPostKeyDictionary>.Instance.AnalyzeMessage(messag);
-        if (message.ContainsKey("resultCode") && message["resultCode"] != "1")
+        if (message.ContainsKey("resultCode") && message["resultCode"] != ((int)NetCode.Success) + string.Empty)
         {
             int Errcode = int.Parse(message["resultCode"]);
             GMPrompts.Instance.Show(Singleton<ErrCodeManager>.Instance.GetErrCodeData(Errcode).Con, null, null, false, null, true);
