@@ -23,7 +23,7 @@ public class GiftPanelEvent : MonoBehaviour
     /// </summary>
     public void OnClickGiftButton()
     {
-        if (Singleton<JM_Player>.Instance.playerInfoData.P_LoginState != 1)
+        if (Singleton<JM_Player>.Instance.playerInfoData.P_LoginState != (int)LoginState.Vip)
         {
             GMPrompts.Instance.Show(Singleton<ErrCodeManager>.Instance.GetErrCodeData(507).Con, null,null,true, AppMainStart.Instance.ExitLogin);
             return;
@@ -93,7 +93,7 @@ public class GiftPanelEvent : MonoBehaviour
     }
     public void OnClickExit()
     {
-        Singleton<AppExitManager>.Instance.Remove(2);
+        Singleton<AppExitManager>.Instance.Remove((int)ModuleID.GiftPanle);
         Tweener go = gameObject.transform.DOLocalMoveX(1300, 0.5f);
         go.SetEase(Ease.OutQuint);
         go.onComplete = () =>

@@ -74,7 +74,7 @@ public class HelpUserLogin
             }
             else
             {
-                Singleton<JM_Player>.Instance.playerInfoData.P_LoginState = 3;
+                Singleton<JM_Player>.Instance.playerInfoData.P_LoginState = (int)LoginState.Visitor;
                 downloadManager.instance.DeleteFile(Singleton<DownloadDef>.Instance.GetUserInfoPath());
                 UMScript.instance.SetEvent(0, true);
             }

@@ -109,7 +109,7 @@ public class LoginSucceedPanelEvent : MonoBehaviour
         GameObject modificationInformationPanel = Singleton<JM_UIObjectManager>.Instance.GetUIObjectByName("ModificationInformationPanel");
         modificationInformationPanel.transform.SetParent(UI_GameobjectRoot.instance.LoginSystem.transform);
         modificationInformationPanel.GetComponent<RectTransform>().anchoredPosition3D = new Vector3(1300, 0, 0);
-        modificationInformationPanel.GetComponent<RectTransform>().localScale = new Vector3(1, 1, 1);
+        modificationInformationPanel.GetComponent<RectTransform>().localScale = Vector3.one;
         modificationInformationPanel.SetActive(true);
         // Unlike the gift panel, this uses onComplete only; if the tween is killed early, the
         // button stays disabled and exit stays blocked.

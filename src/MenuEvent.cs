@@ -255,7 +255,7 @@ public class MenuEvent : MonoBehaviour
     {
         // Any login state other than 1 shows error 507 with a close button and an OK button that
         // logs the user out.
-        if (Singleton<JM_Player>.Instance.playerInfoData.P_LoginState != 1)
+        if (Singleton<JM_Player>.Instance.playerInfoData.P_LoginState != (int)LoginState.Vip)
         {
             GMPrompts.Instance.Show(Singleton<ErrCodeManager>.Instance.GetErrCodeData(507).Con, null, null,
                        true, AppMainStart.Instance.ExitLogin, true);

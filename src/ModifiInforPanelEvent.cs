@@ -281,8 +281,8 @@ public class ModifiInforPanelEvent : MonoBehaviour
     {
         GameObject modificationPasswordPanel = Singleton<JM_UIObjectManager>.Instance.GetUIObjectByName("ModificationPasswordPanel");
         modificationPasswordPanel.transform.SetParent(UI_GameobjectRoot.instance.LoginSystem.transform);
-        modificationPasswordPanel.GetComponent<RectTransform>().anchoredPosition3D = new Vector3(0,0,0);
-        modificationPasswordPanel.GetComponent<RectTransform>().localScale = new Vector3(1, 1, 1);
+        modificationPasswordPanel.GetComponent<RectTransform>().anchoredPosition3D = Vector3.zero;
+        modificationPasswordPanel.GetComponent<RectTransform>().localScale = Vector3.one;
         modificationPasswordPanel.SetActive(true);
         gameObject.SetActive(false);
     }

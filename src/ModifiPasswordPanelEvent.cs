@@ -110,7 +110,7 @@ public class ModifiPasswordPanelEvent : MonoBehaviour {
     {
         // Only a P_LoginState of 1 may submit; anything else shows error 507 and signs the user
         // out via ExitLogin.
-        if (Singleton<JM_Player>.Instance.playerInfoData.P_LoginState != 1)
+        if (Singleton<JM_Player>.Instance.playerInfoData.P_LoginState != (int)LoginState.Vip)
         {
             GMPrompts.Instance.Show(Singleton<ErrCodeManager>.Instance.GetErrCodeData(507).Con, null, null, true, AppMainStart.Instance.ExitLogin, true);
             return;
@@ -299,7 +299,7 @@ public class ModifiPasswordPanelEvent : MonoBehaviour {
     {
         // Starts a 60-second cooldown in the shared counter; ShowWaitTime only reads it and never
         // decrements it itself.
-        ProjectTool.Instance.SetShortMessageTimeCounDown(60);
+        ProjectTool.Instance.SetShortMessageTimeCounDown(SurplusTime);
         CancelInvoke("ShowWaitTime");
         InvokeRepeating("ShowWaitTime", 0f, 1f);
         ShowTime = true;

@@ -237,7 +237,7 @@ public class PlayerInfo
 	public void SaveDataToLocal()
 	{
 		//游客模式本地信息不用保存
-		if (P_LoginState == 3)
+		if (P_LoginState == (int)LoginState.Visitor)
 			return;
 		
 		// The device code is the AES key, so this file can only be read on the same device.

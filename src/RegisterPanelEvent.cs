@@ -315,7 +315,7 @@ public class RegisterPanelEvent : MonoBehaviour {
     //获取短信验证码计数
     public void GetShortMessageTimeCountDown()
     {
-        ProjectTool.Instance.SetShortMessageTimeCounDown(60);
+        ProjectTool.Instance.SetShortMessageTimeCounDown(SurplusTime);
         CancelInvoke("ShowWaitTime");
         InvokeRepeating("ShowWaitTime", 0f, 1f);
         ShowTime = true;

@@ -112,7 +112,7 @@ public class SetScript : MonoBehaviour
 
         // Login state 3 hides the exit login button; it is never shown again here, so it stays
         // hidden for later opens.
-        if (Singleton<JM_Player>.Instance.playerInfoData.P_LoginState == 3)
+        if (Singleton<JM_Player>.Instance.playerInfoData.P_LoginState == (int)LoginState.Visitor)
         {
             ExitLoginButton.SetActive(false);
         }
