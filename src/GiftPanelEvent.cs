@@ -76,9 +76,9 @@ public class GiftPanelEvent : MonoBehaviour
             Singleton<JM_Player>.Instance.playerInfoData.SetVipType = int.Parse(dic["userVIPType"]);
             Singleton<JM_Player>.Instance.playerInfoData.SaveDataToLocal();
             OKButton.interactable = true;
-            Tweener go = gameObject.transform.DOLocalMoveX(1300, 0.5f);
-            go.SetEase(Ease.OutQuint);
-            go.onComplete = () =>
+            Tweener hide = gameObject.transform.DOLocalMoveX(1300, 0.5f);
+            hide.SetEase(Ease.OutQuint);
+            hide.onComplete = () =>
             {
                 OnClickExit();
             };
@@ -94,9 +94,9 @@ public class GiftPanelEvent : MonoBehaviour
     public void OnClickExit()
     {
         Singleton<AppExitManager>.Instance.Remove((int)ModuleID.GiftPanle);
-        Tweener go = gameObject.transform.DOLocalMoveX(1300, 0.5f);
-        go.SetEase(Ease.OutQuint);
-        go.onComplete = () =>
+        Tweener hide = gameObject.transform.DOLocalMoveX(1300, 0.5f);
+        hide.SetEase(Ease.OutQuint);
+        hide.onComplete = () =>
         {
             gameObject.SetActive(false);
         };

@@ -32,9 +32,9 @@ public class LoginPanelEvent : MonoBehaviour
     #region 游戏切换到注册界面
     public void OnRegisterButton()
     {
-        Tweener go = gameObject.transform.DOLocalMoveX(1300, 0.3f);
-        go.SetEase(Ease.OutQuint);
-        go.onComplete = () =>
+        Tweener hide = gameObject.transform.DOLocalMoveX(1300, 0.3f);
+        hide.SetEase(Ease.OutQuint);
+        hide.onComplete = () =>
         {
             gameObject.SetActive(false);
         };
@@ -168,9 +168,9 @@ public class LoginPanelEvent : MonoBehaviour
 	/// </summary>
 	public void OnClickExitButton()
 	{
-        Tweener go = gameObject.transform.DOLocalMoveX(1300, 0.3f);
-        go.SetEase(Ease.OutQuint);
-        go.onComplete = () =>
+        Tweener hide = gameObject.transform.DOLocalMoveX(1300, 0.3f);
+        hide.SetEase(Ease.OutQuint);
+        hide.onComplete = () =>
         {
             gameObject.SetActive(false);
         };

@@ -22,9 +22,9 @@ public class LoginSucceedPanelEvent : MonoBehaviour
         AppMainStart.Instance.GotoLoginScence();
     }
 
-    private void callback(Button bt,bool flag)
+    private void SetInteractable(Button bt,bool interactable)
     {
-        bt.interactable = flag;
+        bt.interactable = interactable;
     }
     //退出
     public void OnClickExitButton()
@@ -77,7 +77,7 @@ public class LoginSucceedPanelEvent : MonoBehaviour
         Tweener giftTween = giftPanel.transform.DOLocalMoveX(0, 0.5f).SetEase(Ease.OutElastic);
         giftTween.onComplete= delegate ()
         {
-            callback(GiftButton, true);
+            SetInteractable(GiftButton, true);
         };
         // onKill also fires after normal completion, so the exit handler is registered and exit
         // re-enabled whether the tween finishes or is killed.
@@ -316,16 +316,16 @@ public class LoginSucceedPanelEvent : MonoBehaviour
         }
 
         Singleton<AppExitManager>.Instance.CanExit = false;
-        GameObject speakPanel = Singleton<JM_UIObjectManager>.Instance.GetUIObjectByName("sharepanle");
+        GameObject sharePanel = Singleton<JM_UIObjectManager>.Instance.GetUIObjectByName("sharepanle");
         // Share and Sign use the LoginSystemForward parent, presumably so they draw above panels
         // under LoginSystem.
-        speakPanel.transform.SetParent(UI_GameobjectRoot.instance.LoginSystemForward.transform);
-        speakPanel.transform.localPosition = Vector3.zero;
-        speakPanel.transform.localScale = Vector3.one;
-        speakPanel.SetActive(true);
-        var temp = speakPanel.GetComponent<SharePanle>();
+        sharePanel.transform.SetParent(UI_GameobjectRoot.instance.LoginSystemForward.transform);
+        sharePanel.transform.localPosition = Vector3.zero;
+        sharePanel.transform.localScale = Vector3.one;
+        sharePanel.SetActive(true);
+        var share = sharePanel.GetComponent<SharePanle>();
         // The share panel registers its own exit handler with this id.
-        temp.SetExitID((int)ModuleID.Share, temp.Close);
+        share.SetExitID((int)ModuleID.Share, share.Close);
     }
 
     //签到
@@ -346,14 +346,14 @@ public class LoginSucceedPanelEvent : MonoBehaviour
             return;
         }
         Singleton<AppExitManager>.Instance.CanExit = false;
-        GameObject speakPanel = Singleton<JM_UIObjectManager>.Instance.GetUIObjectByName("SignPanle");
-        speakPanel.transform.SetParent(UI_GameobjectRoot.instance.LoginSystemForward.transform);
-        speakPanel.transform.localScale = Vector3.one;
-        var signscript = speakPanel.GetComponent<SignScript>();
+        GameObject signPanel = Singleton<JM_UIObjectManager>.Instance.GetUIObjectByName("SignPanle");
+        signPanel.transform.SetParent(UI_GameobjectRoot.instance.LoginSystemForward.transform);
+        signPanel.transform.localScale = Vector3.one;
+        var signscript = signPanel.GetComponent<SignScript>();
         // Data is initialised before the panel is activated.
         signscript.InitShowData();
-        speakPanel.transform.localPosition = Vector3.zero;
-        speakPanel.SetActive(true);
+        signPanel.transform.localPosition = Vector3.zero;
+        signPanel.SetActive(true);
 
         // Also closes this account panel once sign-in is open.
         OnClickExitButton();
@@ -367,11 +367,11 @@ public class LoginSucceedPanelEvent : MonoBehaviour
         // The shop has no Vip check, so visitors can reach it through OnclickPayCredit and
         // OnclickPayVip.
         Singleton<AppExitManager>.Instance.CanExit = false;
-        GameObject speakPanel = Singleton<JM_UIObjectManager>.Instance.GetUIObjectByName("ShopPanel");
-        speakPanel.transform.SetParent(UI_GameobjectRoot.instance.LoginSystemForward.transform);
-        speakPanel.transform.localScale = Vector3.one;
-        speakPanel.transform.localPosition = Vector3.zero;
-        speakPanel.SetActive(true);
+        GameObject shopPanel = Singleton<JM_UIObjectManager>.Instance.GetUIObjectByName("ShopPanel");
+        shopPanel.transform.SetParent(UI_GameobjectRoot.instance.LoginSystemForward.transform);
+        shopPanel.transform.localScale = Vector3.one;
+        shopPanel.transform.localPosition = Vector3.zero;
+        shopPanel.SetActive(true);
     }
     //订购
     public void OnClickShoped()
@@ -390,13 +390,13 @@ public class LoginSucceedPanelEvent : MonoBehaviour
             return;
         }
         Singleton<AppExitManager>.Instance.CanExit = false;
-        GameObject speakPanel = Singleton<JM_UIObjectManager>.Instance.GetUIObjectByName("OrderPanle");
-        speakPanel.transform.SetParent(UI_GameobjectRoot.instance.LoginSystemForward.transform);
-        speakPanel.transform.localScale = Vector3.one;
-        speakPanel.transform.localPosition = Vector3.zero;
-        speakPanel.SetActive(true);
+        GameObject orderPanel = Singleton<JM_UIObjectManager>.Instance.GetUIObjectByName("OrderPanle");
+        orderPanel.transform.SetParent(UI_GameobjectRoot.instance.LoginSystemForward.transform);
+        orderPanel.transform.localScale = Vector3.one;
+        orderPanel.transform.localPosition = Vector3.zero;
+        orderPanel.SetActive(true);
         // Passes this panel to the order panel.
-        speakPanel.GetComponent<OrderPanleScript>().SetLastObj(gameObject);
+        orderPanel.GetComponent<OrderPanleScript>().SetLastObj(gameObject);
 
     }
     //收货地址
@@ -416,13 +416,13 @@ public class LoginSucceedPanelEvent : MonoBehaviour
             return;
         }
         Singleton<AppExitManager>.Instance.CanExit = false;
-        GameObject speakPanel = Singleton<JM_UIObjectManager>.Instance.GetUIObjectByName("GetShopPath");
-        speakPanel.transform.SetParent(UI_GameobjectRoot.instance.ForwardEst.transform);
-        speakPanel.transform.localScale = Vector3.one;
-        speakPanel.transform.localPosition = Vector3.zero;
-        speakPanel.SetActive(true);
+        GameObject addressPanel = Singleton<JM_UIObjectManager>.Instance.GetUIObjectByName("GetShopPath");
+        addressPanel.transform.SetParent(UI_GameobjectRoot.instance.ForwardEst.transform);
+        addressPanel.transform.localScale = Vector3.one;
+        addressPanel.transform.localPosition = Vector3.zero;
+        addressPanel.SetActive(true);
         // Address type 1 and the UseShopPath exit id are passed in together.
-        speakPanel.GetComponent<GetShopPathScript>().SetAdressType(1, (int)ModuleID.UseShopPath);
+        addressPanel.GetComponent<GetShopPathScript>().SetAdressType(1, (int)ModuleID.UseShopPath);
     }
 
     //兑换
@@ -442,12 +442,12 @@ public class LoginSucceedPanelEvent : MonoBehaviour
             return;
         }
         Singleton<AppExitManager>.Instance.CanExit = false;
-        GameObject speakPanel = Singleton<JM_UIObjectManager>.Instance.GetUIObjectByName("StarChangePanle");
-        speakPanel.transform.SetParent(UI_GameobjectRoot.instance.ForwardEst.transform);
-        speakPanel.transform.localScale = Vector3.one;
-        speakPanel.transform.localPosition = Vector3.zero;
-        speakPanel.SetActive(true);
-        speakPanel.GetComponent<StarChangeScript>().Init();
+        GameObject starChangePanel = Singleton<JM_UIObjectManager>.Instance.GetUIObjectByName("StarChangePanle");
+        starChangePanel.transform.SetParent(UI_GameobjectRoot.instance.ForwardEst.transform);
+        starChangePanel.transform.localScale = Vector3.one;
+        starChangePanel.transform.localPosition = Vector3.zero;
+        starChangePanel.SetActive(true);
+        starChangePanel.GetComponent<StarChangeScript>().Init();
     }
 
 }

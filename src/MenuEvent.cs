@@ -168,13 +168,13 @@ public class MenuEvent : MonoBehaviour
         // The menu is hidden first and the level panel is built only in the curtain's completion
         // callback.
         MenuManObj.SetActive(false);
-        GameObject LoginSucceedPanel = Singleton<JM_UIObjectManager>.Instance.GetUIObjectByName("CurtainLogin");
-        LoginSucceedPanel.transform.SetParent(UI_GameobjectRoot.instance.LoginSystem.transform);
-        LoginSucceedPanel.transform.localPosition = new Vector3(0, 0, -115);
-        LoginSucceedPanel.transform.localScale = Vector3.one;
-        CutainLogin logscript = LoginSucceedPanel.GetComponent<CutainLogin>();
+        GameObject curtain = Singleton<JM_UIObjectManager>.Instance.GetUIObjectByName("CurtainLogin");
+        curtain.transform.SetParent(UI_GameobjectRoot.instance.LoginSystem.transform);
+        curtain.transform.localPosition = new Vector3(0, 0, -115);
+        curtain.transform.localScale = Vector3.one;
+        CutainLogin logscript = curtain.GetComponent<CutainLogin>();
         UI_GameobjectRoot.instance.CurtainAnim = logscript;
-        LoginSucceedPanel.SetActive(true);
+        curtain.SetActive(true);
         logscript.LoginIn(ShowLevelChengeButton, null);
     }
 
@@ -199,16 +199,16 @@ public class MenuEvent : MonoBehaviour
         {
             UI_GameobjectRoot.instance.PrimaryScence.SetActive(false);
         }
-        GameObject LoginSucceedPanel = Singleton<JM_UIObjectManager>.Instance.GetUIObjectByName("levelChenge");
-        LoginSucceedPanel.transform.SetParent(UI_GameobjectRoot.instance.LoginSystemForward.transform);
-        LoginSucceedPanel.transform.localScale = Vector3.one;
+        GameObject levelPanel = Singleton<JM_UIObjectManager>.Instance.GetUIObjectByName("levelChenge");
+        levelPanel.transform.SetParent(UI_GameobjectRoot.instance.LoginSystemForward.transform);
+        levelPanel.transform.localScale = Vector3.one;
         // The z of -120 is kept both here and in the tween targets, so only x and y change while
         // the panel drops from y = 700 to 0.
-        LoginSucceedPanel.transform.localPosition = new Vector3(0,0,-120);
-        JM_Tween.SetRectTranfromTweenPos(LoginSucceedPanel.GetComponent<RectTransform>(),
+        levelPanel.transform.localPosition = new Vector3(0,0,-120);
+        JM_Tween.SetRectTranfromTweenPos(levelPanel.GetComponent<RectTransform>(),
                0.3f, 0, new Vector3(0, 700, -120), new Vector3(0, 0, -120),
                Ease.OutElastic, null, null, null);
-       LoginSucceedPanel.SetActive(true);
+       levelPanel.SetActive(true);
        CanShow = true;
     }
 
@@ -225,11 +225,11 @@ public class MenuEvent : MonoBehaviour
         // Nothing in this class sets CanShow back after the shop opens, so it has to be reset from
         // outside, for example through InitMenueButton.
         CanShow = false;
-        GameObject LoginSucceedPanel = Singleton<JM_UIObjectManager>.Instance.GetUIObjectByName("ShopPanel");
-        LoginSucceedPanel.transform.SetParent(UI_GameobjectRoot.instance.LoginSystem.transform);
-        LoginSucceedPanel.transform.localPosition = Vector3.zero;
-        LoginSucceedPanel.transform.localScale = Vector3.one;
-        LoginSucceedPanel.SetActive(true);
+        GameObject shopPanel = Singleton<JM_UIObjectManager>.Instance.GetUIObjectByName("ShopPanel");
+        shopPanel.transform.SetParent(UI_GameobjectRoot.instance.LoginSystem.transform);
+        shopPanel.transform.localPosition = Vector3.zero;
+        shopPanel.transform.localScale = Vector3.one;
+        shopPanel.SetActive(true);
     }
 
     /// <summary>
@@ -242,11 +242,11 @@ public class MenuEvent : MonoBehaviour
             return;
         }
         CanShow = false;
-        GameObject LoginSucceedPanel = Singleton<JM_UIObjectManager>.Instance.GetUIObjectByName("ShopPanel");
-        LoginSucceedPanel.transform.SetParent(UI_GameobjectRoot.instance.LoginSystem.transform);
-        LoginSucceedPanel.transform.localPosition = Vector3.zero;
-        LoginSucceedPanel.transform.localScale = Vector3.one;
-        LoginSucceedPanel.SetActive(true);
+        GameObject shopPanel = Singleton<JM_UIObjectManager>.Instance.GetUIObjectByName("ShopPanel");
+        shopPanel.transform.SetParent(UI_GameobjectRoot.instance.LoginSystem.transform);
+        shopPanel.transform.localPosition = Vector3.zero;
+        shopPanel.transform.localScale = Vector3.one;
+        shopPanel.SetActive(true);
     }
 
     #endregion
@@ -265,12 +265,12 @@ public class MenuEvent : MonoBehaviour
             // Blocks app exit while the star exchange panel is open.
             Singleton<AppExitManager>.Instance.CanExit = false;
             SetStartNum(Singleton<JM_Player>.Instance.playerInfoData.UserAllStarCount);
-            GameObject LoginSucceedPanel = Singleton<JM_UIObjectManager>.Instance.GetUIObjectByName("StarChangePanle");
-            LoginSucceedPanel.transform.SetParent(UI_GameobjectRoot.instance.ForwardEst.transform);
-            LoginSucceedPanel.transform.localScale = Vector3.one;
-            LoginSucceedPanel.transform.localPosition = Vector3.zero;
-            LoginSucceedPanel.SetActive(true);
-            LoginSucceedPanel.GetComponent<StarChangeScript>().Init();
+            GameObject starChangePanel = Singleton<JM_UIObjectManager>.Instance.GetUIObjectByName("StarChangePanle");
+            starChangePanel.transform.SetParent(UI_GameobjectRoot.instance.ForwardEst.transform);
+            starChangePanel.transform.localScale = Vector3.one;
+            starChangePanel.transform.localPosition = Vector3.zero;
+            starChangePanel.SetActive(true);
+            starChangePanel.GetComponent<StarChangeScript>().Init();
         }
     }
 

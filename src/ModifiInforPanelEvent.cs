@@ -59,10 +59,10 @@ public class ModifiInforPanelEvent : MonoBehaviour
         // the countdown reaches zero.
         SecurityButton.interactable = false;
         Time.text = string.Empty;
-        string inputMobilePhone = LoginSystemCheck.CheckMobilePhone(MobilePhone.text);
-        if (inputMobilePhone != "OK")
+        string checkMobile = LoginSystemCheck.CheckMobilePhone(MobilePhone.text);
+        if (checkMobile != "OK")
         {
-            if (inputMobilePhone == "LengthError")
+            if (checkMobile == "LengthError")
             {
                 Help.text = "同学，你输入的手机号码长度没有11位～！";
             }
@@ -164,10 +164,10 @@ public class ModifiInforPanelEvent : MonoBehaviour
 
         // Re-enabled on every path, including at the top of the callback.
         Submit.interactable = false;
-        string inputMobilePhone = LoginSystemCheck.CheckMobilePhone(MobilePhone.text);
-        if (inputMobilePhone != "OK")
+        string checkMobile = LoginSystemCheck.CheckMobilePhone(MobilePhone.text);
+        if (checkMobile != "OK")
         {
-            if (inputMobilePhone == "LengthError")
+            if (checkMobile == "LengthError")
             {
                 Help.text = "同学，手机号码必须是11位～！";
             }
