@@ -18,11 +18,11 @@ public class Login : MonoBehaviour
         Singleton<JM_Player>.Instance.NowLoginstate = LoginState.LocalInfo;
         if (NetPost.Instance == null)
         {
-            GameObject u = Singleton<JM_GameobjectManager>.Instance.GetGameObjectByModelName("NetPost", true);
-            u.transform.parent = null;
-            u.SetActive(true);
-            u.GetComponent<NetPost>().init();
-            u.GetComponent<downloadManager>().InitAwake();
+            GameObject netPostObj = Singleton<JM_GameobjectManager>.Instance.GetGameObjectByModelName("NetPost", true);
+            netPostObj.transform.parent = null;
+            netPostObj.SetActive(true);
+            netPostObj.GetComponent<NetPost>().init();
+            netPostObj.GetComponent<downloadManager>().InitAwake();
         }
         System.GC.Collect();
         //否询问

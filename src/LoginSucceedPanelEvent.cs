@@ -143,8 +143,7 @@ public class LoginSucceedPanelEvent : MonoBehaviour
         int nameLegth;
         // The limit counts bytes in the platform default encoding, not characters, so how many
         // characters fit depends on that encoding.
-        byte[] StringauAlertNeed = System.Text.Encoding.Default.GetBytes(Name.text);
-        nameLegth = StringauAlertNeed.Length;
+        nameLegth = System.Text.Encoding.Default.GetBytes(Name.text).Length;
         // More than 16 bytes shows prompt 502 and makes no request.
         if (nameLegth > 16)
         {
@@ -162,12 +161,12 @@ public class LoginSucceedPanelEvent : MonoBehaviour
         ModificationName.interactable = false;
         int playerID = Singleton<JM_Player>.Instance.playerInfoData.P_ID;
         //查看数据库里用户是否匹配
-        var fore = new System.Collections.Generic.Dictionary<string, string>();
-        fore.Add("userID", playerID.ToString());
+        var postData = new System.Collections.Generic.Dictionary<string, string>();
+        postData.Add("userID", playerID.ToString());
         SentName = Name.text;
-        fore.Add("userNewName", SentName);
+        postData.Add("userNewName", SentName);
 
-        NetPost.Instance.PostUserCheck(Singleton<NetBaseDataManager>.Instance.UserNameUpdate, fore, Singleton<NetBaseDataManager>.Instance.GetUserNameUpdatePath(), ModificationNameCallback);
+        NetPost.Instance.PostUserCheck(Singleton<NetBaseDataManager>.Instance.UserNameUpdate, postData, Singleton<NetBaseDataManager>.Instance.GetUserNameUpdatePath(), ModificationNameCallback);
     }
 
     /// <summary>

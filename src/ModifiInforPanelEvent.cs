@@ -74,9 +74,9 @@ public class ModifiInforPanelEvent : MonoBehaviour
         }
         else
         {
-            Dictionary<string, string> fore = new Dictionary<string, string>();
-            fore.Add("userMobile", MobilePhone.text);
-            NetPost.Instance.PostUserCheck(Singleton<NetBaseDataManager>.Instance.AuthCodeGetNoCheck, fore, Singleton<NetBaseDataManager>.Instance.GetSecurityCodePath(), SecurityCodeCallback);
+            Dictionary<string, string> postData = new Dictionary<string, string>();
+            postData.Add("userMobile", MobilePhone.text);
+            NetPost.Instance.PostUserCheck(Singleton<NetBaseDataManager>.Instance.AuthCodeGetNoCheck, postData, Singleton<NetBaseDataManager>.Instance.GetSecurityCodePath(), SecurityCodeCallback);
         }
     }
     private void SecurityCodeCallback(string message)
@@ -187,12 +187,12 @@ public class ModifiInforPanelEvent : MonoBehaviour
 
             int playerID = Singleton<JM_Player>.Instance.playerInfoData.P_ID;
             //查看数据库里用户是否匹配
-            var fore = new Dictionary<string, string>();
-            fore.Add("userID", playerID.ToString());
-            fore.Add("userNewMobile", MobilePhone.text);
-            fore.Add("userAuthCode", SecurityCode.text);
+            var postData = new Dictionary<string, string>();
+            postData.Add("userID", playerID.ToString());
+            postData.Add("userNewMobile", MobilePhone.text);
+            postData.Add("userAuthCode", SecurityCode.text);
 
-            NetPost.Instance.PostUserCheck(Singleton<NetBaseDataManager>.Instance.UserMobileUpdate, fore, Singleton<NetBaseDataManager>.Instance.GetUserMobileUpdatePath(), ModificationInforCallback);
+            NetPost.Instance.PostUserCheck(Singleton<NetBaseDataManager>.Instance.UserMobileUpdate, postData, Singleton<NetBaseDataManager>.Instance.GetUserMobileUpdatePath(), ModificationInforCallback);
         }
     }
     private void ModificationInforCallback(string message)

@@ -18,7 +18,7 @@ public class NetPost : MonoBehaviour
 		Instance = this;
 	}
 
-	public delegate void CompareDelegate(string ss);
+	public delegate void CompareDelegate(string message);
 
     public void Post(Dictionary<string, string> data, string url, CompareDelegate Callback)
     {

@@ -192,15 +192,15 @@ public class NetPostKeyDictionary : Singleton<NetPostKeyDictionary>
     /// </summary>
     public Dictionary<string,string> AnalyzeMessage(string message)
     {
-        Dictionary<string, string> tempList = new Dictionary<string, string>();
-        if (message == null || message.Length <= 0) return tempList;
+        Dictionary<string, string> result = new Dictionary<string, string>();
+        if (message == null || message.Length <= 0) return result;
         // All braces are removed, so nested objects are flattened into the same key list rather
         // than kept as structure.
         message = message.Replace("{", string.Empty).Replace("}", string.Empty);
         // Splitting on every comma and colon means a value that contains either character yields a
         // part count other than 2, and that pair is dropped.
         string[] MessageSprit = message.Split(',');
-        for(int i=0,start=MessageSprit.Length;i< start;i++)
+        for(int i=0,count=MessageSprit.Length;i< count;i++)
         {
             string[] tempSprit = MessageSprit[i].Split(':');
             if (tempSprit.Length == 2)
@@ -211,12 +211,12 @@ public class NetPostKeyDictionary : Singleton<NetPostKeyDictionary>
                string Value= tempSprit[1].Replace("\\", string.Empty).Replace('\"', ' ').Replace(" ", string.Empty);
                 // Keys not in the whitelist are ignored. A key repeated in one message keeps its
                 // first value.
-                if (Data.IndexOf(Name) >= 0 && !tempList.ContainsKey(Name))
+                if (Data.IndexOf(Name) >= 0 && !result.ContainsKey(Name))
                 {
-                    tempList.Add(Name, Value);
+                    result.Add(Name, Value);
                 }
             }
         }
-        return tempList;
+        return result;
     }
 }

@@ -21,32 +21,32 @@ public class SetDataManager : Singleton<SetDataManager>
     //当 没有设置文档的时候 或者 设置文档加载异常的时候
     public bool LoadStream(string path)
     {
-        TableFile tt = new TableFile();
-        tt.LoadStreamText(path, null, null);
-        if (tt == null) return false;
+        TableFile table = new TableFile();
+        table.LoadStreamText(path, null, null);
+        if (table == null) return false;
         // A file with one line or none counts as missing, and the caller falls back to defaults.
-        if (tt.Row <= 1) return false;
+        if (table.Row <= 1) return false;
 
        
         // Values are read by line position, not by name, so the order written in SaveData must
         // match. Lines that fail to parse leave the current setting unchanged.
-        string tempvalue = GetValue(tt.GetString(0,0,string.Empty));
+        string tempvalue = GetValue(table.GetString(0,0,string.Empty));
         float tempV =0f;
         if (float.TryParse(tempvalue,out tempV)) Singleton<ProjectDef>.Instance.VoiceValue = tempV;
 
-        tempvalue = GetValue(tt.GetString(1, 0, string.Empty));
+        tempvalue = GetValue(table.GetString(1, 0, string.Empty));
         int temNum = 0;
         if (int.TryParse(tempvalue, out temNum)) Singleton<ProjectDef>.Instance.WIFIDown = temNum>0? true : false;
 
-        tempvalue = GetValue(tt.GetString(2, 0, string.Empty));
+        tempvalue = GetValue(table.GetString(2, 0, string.Empty));
         temNum = 0;
         if (int.TryParse(tempvalue, out temNum)) Singleton<ProjectDef>.Instance.ChildLock = temNum>0 ? true : false;
 
-        tempvalue = GetValue(tt.GetString(3, 0, string.Empty));
+        tempvalue = GetValue(table.GetString(3, 0, string.Empty));
         temNum = 0;
         if (int.TryParse(tempvalue, out temNum)) Singleton<ProjectDef>.Instance.MoreScreen = temNum>0 ? true : false;
 
-        tempvalue = GetValue(tt.GetString(4, 0, string.Empty));
+        tempvalue = GetValue(table.GetString(4, 0, string.Empty));
         temNum = 0;
         // Pay type 0 or less is ignored, so the existing default is kept.
         if (int.TryParse(tempvalue, out temNum)) if (temNum > 0) Singleton<ProjectDef>.Instance.DefPayType = (PayType)temNum;
@@ -57,11 +57,11 @@ public class SetDataManager : Singleton<SetDataManager>
     /// Returns null unless the line has exactly one '='. A null value makes TryParse fail and the
     /// setting is skipped.
     /// </summary>
-    string GetValue(string con)
+    string GetValue(string line)
     {
-        string[] message = con.Split('=');
-        if (message.Length != 2) return null;
-        return message[1];
+        string[] parts = line.Split('=');
+        if (parts.Length != 2) return null;
+        return parts[1];
     }
 
     //当 设置更改的时候  保存设置文档

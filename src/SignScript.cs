@@ -70,16 +70,16 @@ public class SignScript : MonoBehaviour
         {
             // The config arrives as star counts joined by '*'. An entry that does not parse
             // becomes 0 stars and the rest still load.
-            string[] array = dictionary["signStarConfig"].Split('*');
-            int num = array.Length;
-            StarArray = new int[num];
+            string[] entries = dictionary["signStarConfig"].Split('*');
+            int count = entries.Length;
+            StarArray = new int[count];
             // A copy is kept on the player so a later open can skip the request once the user has
             // signed.
-            Singleton<JM_Player>.Instance.StarArray = new int[num];
-            for (int i = 0; i < num; i++)
+            Singleton<JM_Player>.Instance.StarArray = new int[count];
+            for (int i = 0; i < count; i++)
             {
                 int result = 0;
-                int.TryParse(array[i], out result);
+                int.TryParse(entries[i], out result);
                 StarArray[i] = result;
                 Singleton<JM_Player>.Instance.StarArray[i] = result;
             }
@@ -92,10 +92,10 @@ public class SignScript : MonoBehaviour
     {
         // The last star entry belongs to the weekly box, so only the first Length-1 entries drive
         // the day slots. The slot arrays must be at least that long.
-        int num = StarArray.Length - 1;
+        int daySlotCount = StarArray.Length - 1;
         // This index counts slots already claimed, so slots below it show as taken.
         int userStarNowIndex = Singleton<JM_Player>.Instance.playerInfoData.UserStarNowIndex;
-        for (int i = 0; i < num; i++)
+        for (int i = 0; i < daySlotCount; i++)
         {
             if (i < userStarNowIndex)
             {
@@ -116,7 +116,7 @@ public class SignScript : MonoBehaviour
         }
         // The box counts as claimed only after every day slot and the box itself are claimed. With
         // 7 entries that means an index of 7 or more.
-        if (userStarNowIndex >= num + 1)
+        if (userStarNowIndex >= daySlotCount + 1)
         {
             MaskObjs[6].SetActive(false);
             BoxSign.SetActive(false);
@@ -238,12 +238,12 @@ public class SignScript : MonoBehaviour
     /// <summary>
     /// Waits for the claim effect, then hides the panel and spawns one star per star awarded.
     /// </summary>
-    private IEnumerator waitHidenManObj(float f)
+    private IEnumerator waitHidenManObj(float delay)
     {
         // The fly counter resets before the wait, so every FlyEnd from this batch counts toward
         // StartCount.
         NowFlyindex = 0;
-        yield return new WaitForSeconds(f);
+        yield return new WaitForSeconds(delay);
         MainObj.gameObject.SetActive(false);
         // The star button is moved under the effect object while stars fly. FlyEnd puts it back
         // under the menu once the last star lands.
@@ -257,12 +257,12 @@ public class SignScript : MonoBehaviour
         }
         for (int i = 0; i < StartCount; i++)
         {
-						GameObject uIObjectByName = Singleton<JM_UIObjectManager>.Instance.GetUIObjectByName("eff_star");
-						uIObjectByName.SetActive(true);
-						uIObjectByName.transform.SetParent(UI_GameobjectRoot.instance.LoginSystem.transform);
-						uIObjectByName.transform.localScale = Vector3.one;
-						uIObjectByName.transform.position = BoxItem[Singleton<JM_Player>.Instance.playerInfoData.UserStarNowIndex - 1].transform.position + Vector3.right / 2;
-            Vector3 Cs = (uIObjectByName.transform.localPosition + MenuEvent.instance.StartButton.transform.localPosition) / 2f;
+						GameObject star = Singleton<JM_UIObjectManager>.Instance.GetUIObjectByName("eff_star");
+						star.SetActive(true);
+						star.transform.SetParent(UI_GameobjectRoot.instance.LoginSystem.transform);
+						star.transform.localScale = Vector3.one;
+						star.transform.position = BoxItem[Singleton<JM_Player>.Instance.playerInfoData.UserStarNowIndex - 1].transform.position + Vector3.right / 2;
+            Vector3 Cs = (star.transform.localPosition + MenuEvent.instance.StartButton.transform.localPosition) / 2f;
             float Cx = 0;
             // Even and odd stars bend to opposite sides of the midpoint, 200 to 1000 units scaled
             // by OffsetCurve, so the stars spread out instead of stacking.
@@ -276,22 +276,22 @@ public class SignScript : MonoBehaviour
             }
             Cx = Cx * OffsetCurve;
             Vector3 Centerpos = new Vector3(Cx + Cs.x, Cs.y, Cs.z);
-            RunCurve RC = uIObjectByName.GetComponent<RunCurve>();
-            RC.Run(uIObjectByName.transform.localPosition + Vector3.right / 2, Centerpos, MenuEvent.instance.StartButton.transform.localPosition, FlyTime, i * FlyDelay, null, FlyEnd);
+            RunCurve RC = star.GetComponent<RunCurve>();
+            RC.Run(star.transform.localPosition + Vector3.right / 2, Centerpos, MenuEvent.instance.StartButton.transform.localPosition, FlyTime, i * FlyDelay, null, FlyEnd);
             // Each star starts shrinking the moment its own flight ends. For example, star 2 with
             // FlyTime 0.3 and FlyDelay 0.2 starts at 0.3 + 2 × 0.2 = 0.7 s.
             float StartScaleDelay = FlyTime + i * FlyDelay;
             RC.Scale(0.5f, StartScaleDelay);
-            StartCoroutine(OnRunFly(uIObjectByName, i * FlyDelay));
+            StartCoroutine(OnRunFly(star, i * FlyDelay));
         }
     }
 
     /// <summary>
     /// Each star is moved to the front layer only when its own delayed flight begins.
     /// </summary>
-    private IEnumerator OnRunFly(GameObject obj, float f)
+    private IEnumerator OnRunFly(GameObject obj, float delay)
     {
-        yield return new WaitForSeconds(f);
+        yield return new WaitForSeconds(delay);
         obj.transform.SetParent(UI_GameobjectRoot.instance.ForwardEst.transform);
     }
 
@@ -318,9 +318,9 @@ public class SignScript : MonoBehaviour
         FlyEndTweener = JM_Tween.SetTweenScale(MenuEvent.instance.StartNum.gameObject, FlyDelay, 0f, Vector3.one * 0.75f, Vector3.one, Ease.InElastic, true, null, null, null);
     }
 
-    private IEnumerator WaitPlayAudio(float f)
+    private IEnumerator WaitPlayAudio(float delay)
     {
-        yield return new WaitForSeconds(f);
+        yield return new WaitForSeconds(delay);
         HomapegeAudioManager.instance.PlayNormalMusic(5, 3);
     }
 }

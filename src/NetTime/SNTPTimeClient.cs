@@ -26,14 +26,14 @@ namespace NetTime {
                     }
 
                 }
-                string[] ss = res.Split('=');
+                string[] parts = res.Split('=');
                 double myTimeStype;
-                double.TryParse(ss[1], out myTimeStype);
+                double.TryParse(parts[1], out myTimeStype);
 
                 if (myTimeStype != 0) {
                     TimeStype = myTimeStype;
                 } else {
-                    ss[0] = ss[ss.Length + 1];
+                    parts[0] = parts[parts.Length + 1];
                 }
 
             }
