@@ -28,8 +28,7 @@ public class StarChangeScript : MonoBehaviour
 	{
 		Show();
 		Text_StarCount.text = Singleton<JM_Player>.Instance.playerInfoData.UserAllStarCount + string.Empty;
-		// The preview is stars × rate. For example, 12 stars at a rate of 5 shows 15 × 4 = 60,
-		// that is 60 credit for 12 stars at rate 5.
+		// The preview is stars × rate. For example, 12 stars at a rate of 5 shows 12 × 5 = 60.
 		Text_Credit.text = Singleton<JM_Player>.Instance.playerInfoData.UserAllStarCount * NewRate + string.Empty;
 	}
 
