@@ -23,7 +23,7 @@ public class GiftPanelEvent : MonoBehaviour
     /// </summary>
     public void OnClickGiftButton()
     {
-        if (Singleton<JM_Player>.Instance.playerInfoData.P_LoginState != 1)
+        if (Singleton<JM_Player>.Instance.playerInfoData.P_LoginState != (int)LoginState.Vip)
         {
             GMPrompts.Instance.Show(Singleton<ErrCodeManager>.Instance.GetErrCodeData(507).Con, null,null,true, AppMainStart.Instance.ExitLogin);
             return;
@@ -76,9 +76,9 @@ public class GiftPanelEvent : MonoBehaviour
             Singleton<JM_Player>.Instance.playerInfoData.SetVipType = int.Parse(dic["userVIPType"]);
             Singleton<JM_Player>.Instance.playerInfoData.SaveDataToLocal();
             OKButton.interactable = true;
-            Tweener go = gameObject.transform.DOLocalMoveX(1300, 0.5f);
-            go.SetEase(Ease.OutQuint);
-            go.onComplete = () =>
+            Tweener hide = gameObject.transform.DOLocalMoveX(1300, 0.5f);
+            hide.SetEase(Ease.OutQuint);
+            hide.onComplete = () =>
             {
                 OnClickExit();
             };
@@ -93,10 +93,10 @@ public class GiftPanelEvent : MonoBehaviour
     }
     public void OnClickExit()
     {
-        Singleton<AppExitManager>.Instance.Remove(2);
-        Tweener go = gameObject.transform.DOLocalMoveX(1300, 0.5f);
-        go.SetEase(Ease.OutQuint);
-        go.onComplete = () =>
+        Singleton<AppExitManager>.Instance.Remove((int)ModuleID.GiftPanle);
+        Tweener hide = gameObject.transform.DOLocalMoveX(1300, 0.5f);
+        hide.SetEase(Ease.OutQuint);
+        hide.onComplete = () =>
         {
             gameObject.SetActive(false);
         };

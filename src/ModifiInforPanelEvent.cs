@@ -59,10 +59,10 @@ public class ModifiInforPanelEvent : MonoBehaviour
         // the countdown reaches zero.
         SecurityButton.interactable = false;
         Time.text = string.Empty;
-        string inputMobilePhone = LoginSystemCheck.CheckMobilePhone(MobilePhone.text);
-        if (inputMobilePhone != "OK")
+        string checkMobile = LoginSystemCheck.CheckMobilePhone(MobilePhone.text);
+        if (checkMobile != "OK")
         {
-            if (inputMobilePhone == "LengthError")
+            if (checkMobile == "LengthError")
             {
                 Help.text = "同学，你输入的手机号码长度没有11位～！";
             }
@@ -74,9 +74,9 @@ public class ModifiInforPanelEvent : MonoBehaviour
         }
         else
         {
-            Dictionary<string, string> fore = new Dictionary<string, string>();
-            fore.Add("userMobile", MobilePhone.text);
-            NetPost.Instance.PostUserCheck(Singleton<NetBaseDataManager>.Instance.AuthCodeGetNoCheck, fore, Singleton<NetBaseDataManager>.Instance.GetSecurityCodePath(), SecurityCodeCallback);
+            Dictionary<string, string> postData = new Dictionary<string, string>();
+            postData.Add("userMobile", MobilePhone.text);
+            NetPost.Instance.PostUserCheck(Singleton<NetBaseDataManager>.Instance.AuthCodeGetNoCheck, postData, Singleton<NetBaseDataManager>.Instance.GetSecurityCodePath(), SecurityCodeCallback);
         }
     }
     private void SecurityCodeCallback(string message)
@@ -164,10 +164,10 @@ public class ModifiInforPanelEvent : MonoBehaviour
 
         // Re-enabled on every path, including at the top of the callback.
         Submit.interactable = false;
-        string inputMobilePhone = LoginSystemCheck.CheckMobilePhone(MobilePhone.text);
-        if (inputMobilePhone != "OK")
+        string checkMobile = LoginSystemCheck.CheckMobilePhone(MobilePhone.text);
+        if (checkMobile != "OK")
         {
-            if (inputMobilePhone == "LengthError")
+            if (checkMobile == "LengthError")
             {
                 Help.text = "同学，手机号码必须是11位～！";
             }
@@ -187,12 +187,12 @@ public class ModifiInforPanelEvent : MonoBehaviour
 
             int playerID = Singleton<JM_Player>.Instance.playerInfoData.P_ID;
             //查看数据库里用户是否匹配
-            var fore = new Dictionary<string, string>();
-            fore.Add("userID", playerID.ToString());
-            fore.Add("userNewMobile", MobilePhone.text);
-            fore.Add("userAuthCode", SecurityCode.text);
+            var postData = new Dictionary<string, string>();
+            postData.Add("userID", playerID.ToString());
+            postData.Add("userNewMobile", MobilePhone.text);
+            postData.Add("userAuthCode", SecurityCode.text);
 
-            NetPost.Instance.PostUserCheck(Singleton<NetBaseDataManager>.Instance.UserMobileUpdate, fore, Singleton<NetBaseDataManager>.Instance.GetUserMobileUpdatePath(), ModificationInforCallback);
+            NetPost.Instance.PostUserCheck(Singleton<NetBaseDataManager>.Instance.UserMobileUpdate, postData, Singleton<NetBaseDataManager>.Instance.GetUserMobileUpdatePath(), ModificationInforCallback);
         }
     }
     private void ModificationInforCallback(string message)
@@ -281,8 +281,8 @@ public class ModifiInforPanelEvent : MonoBehaviour
     {
         GameObject modificationPasswordPanel = Singleton<JM_UIObjectManager>.Instance.GetUIObjectByName("ModificationPasswordPanel");
         modificationPasswordPanel.transform.SetParent(UI_GameobjectRoot.instance.LoginSystem.transform);
-        modificationPasswordPanel.GetComponent<RectTransform>().anchoredPosition3D = new Vector3(0,0,0);
-        modificationPasswordPanel.GetComponent<RectTransform>().localScale = new Vector3(1, 1, 1);
+        modificationPasswordPanel.GetComponent<RectTransform>().anchoredPosition3D = Vector3.zero;
+        modificationPasswordPanel.GetComponent<RectTransform>().localScale = Vector3.one;
         modificationPasswordPanel.SetActive(true);
         gameObject.SetActive(false);
     }
