@@ -72,7 +72,7 @@ public class TrainCarrige : MonoBehaviour
     //列表更新状态
     bool UpDateState;
     ThemeBaseData ThemeData;
-    bool GetData;
+    bool HaveData;
     bool HaveInit;
     //所有现实圈圈
     Dictionary<GameObject, ChooseCourseButton> CourseList = new Dictionary<GameObject, ChooseCourseButton>();
@@ -115,12 +115,12 @@ public class TrainCarrige : MonoBehaviour
     /// Init runs here only when LoadInit has already been called; otherwise LoadInit runs it once
     /// the data flag is set.
     /// </summary>
-    public void SetLoadData(bool flag)
+    public void SetLoadData(bool loaded)
     {
-        GetData = flag;
+        HaveData = loaded;
         if (HaveInit)
         {
-            if (flag)
+            if (loaded)
             {
                 HaveInit = true;
                 Init();
@@ -132,7 +132,7 @@ public class TrainCarrige : MonoBehaviour
     public void LoadInit()
     {
         HaveInit = true;
-        if (GetData)
+        if (HaveData)
         {
             Init();
         }
@@ -141,7 +141,7 @@ public class TrainCarrige : MonoBehaviour
     public void ResetInit()
     {
         InCarrage = true;
-        GetData = false;
+        HaveData = false;
         HaveInit = false;
     }
 
@@ -207,34 +207,34 @@ public class TrainCarrige : MonoBehaviour
         }
         else
         {
-            // Lessons are laid out two per column, so H is the column count rounded up; 7 lessons
-            // give H = 4.
-            int H = ShowObjCoundAll / 2;
+            // Lessons are laid out two per column, so columnCount is rounded up; 7 lessons give
+            // columnCount = 4.
+            int columnCount = ShowObjCoundAll / 2;
             if (ShowObjCoundAll % 2 > 0)
             {
-                H++;
+                columnCount++;
             }
             //总计贴背景的长度
-            float B_BGCount = (H - 3) * (CourseIcoWidth + CourseIcoSpance);
+            float bgLength = (columnCount - 3) * (CourseIcoWidth + CourseIcoSpance);
             // A non-zero remainder means the last background tile is only partly covered, so one
             // more whole tile is added below.
-            float B_BG_Bing = B_BGCount % AddBGLangth;
+            float bgRemainder = bgLength % AddBGLangth;
             // This takes the whole number of tiles by cutting the text of the quotient at the
-            // decimal point; with B_BGCount 2500 and AddBGLangth 1000 the text is "2.5" and the
+            // decimal point; with bgLength 2500 and AddBGLangth 1000 the text is "2.5" and the
             // count is 2.
-            string[] AA = (B_BGCount / AddBGLangth).ToString(CultureInfo.InvariantCulture).Split('.');
-            int a_B_BGCount = int.Parse(AA[0]);
+            string[] quotientParts = (bgLength / AddBGLangth).ToString(CultureInfo.InvariantCulture).Split('.');
+            int bgTileCount = int.Parse(quotientParts[0]);
           
-            if (B_BG_Bing > 0)
+            if (bgRemainder > 0)
             {
-                a_B_BGCount++;
+                bgTileCount++;
             }
             // Content width is the start width plus whole background tiles; in the example above
             // it is ContentWidthStart + 3 * AddBGLangth.
-            ScrollContent.SetSizeWithCurrentAnchors(RectTransform.Axis.Horizontal, ContentWidthStart + a_B_BGCount * AddBGLangth);
+            ScrollContent.SetSizeWithCurrentAnchors(RectTransform.Axis.Horizontal, ContentWidthStart + bgTileCount * AddBGLangth);
         }
 
-        int Forr = 0;
+        int index = 0;
         foreach (CourseBaseData cb in Singleton<CourseDataManager>.Instance.GetAllData().Values)
         {
             GameObject obj = Singleton<JM_UIObjectManager>.Instance.GetUIObjectByName("Course_Choosebutton");
@@ -249,15 +249,15 @@ public class TrainCarrige : MonoBehaviour
             RectTransform rt = obj.GetComponent<RectTransform>();
             // An even index goes in the upper row and an odd index in the lower row; the column
             // advances once every two lessons.
-            int ForrB = Forr % 2;
-            int ForrA = Forr / 2;
+            int row = index % 2;
+            int column = index / 2;
             obj.transform.position = new Vector3(1, 1, 0);
             // Index 3 lands in column 1 at x = CourseStartPosX + (CourseIcoWidth +
             // CourseIcoSpance) and in row 1 at y = CourseDownY.
-            rt.anchoredPosition3D = new Vector3(CourseStartPosX + ForrA * (CourseIcoWidth + CourseIcoSpance), CourseUpPosY - ForrB * (CourseUpPosY - CourseDownY), 0);
+            rt.anchoredPosition3D = new Vector3(CourseStartPosX + column * (CourseIcoWidth + CourseIcoSpance), CourseUpPosY - row * (CourseUpPosY - CourseDownY), 0);
             rt.transform.localScale = new Vector3(1, 1, 1);
             ChooseCourseButton ccb = obj.GetComponent<ChooseCourseButton>();
-            Forr++;
+            index++;
 
             // The index has already advanced, so a button without ChooseCourseButton still uses up
             // a slot before the layout stops.
@@ -400,9 +400,9 @@ public class TrainCarrige : MonoBehaviour
         Homepage.Instance.Show();
         Singleton<AppExitManager>.Instance.Remove((int)AppExitManager.PanleEnum.TrainCarrage);
     }
-    void SetObjActive(GameObject obj, bool flag)
+    void SetObjActive(GameObject obj, bool active)
     {
-        obj.SetActive(flag);
+        obj.SetActive(active);
     }
 
     private void OnEnable()
@@ -428,16 +428,15 @@ public class TrainCarrige : MonoBehaviour
             return;
         }
 
-        NetForm nf = new NetForm();
-        NetForm nf2 = new NetForm();
-        nf2.AddData("themeID", Singleton<JM_Player>.Instance.NowThemeID + string.Empty);
-        NetPost.Instance.Post(nf2.data, Singleton<NetBaseDataManager>.Instance.GetGoodsGetByThemeID(), Message);
+        NetForm form = new NetForm();
+        form.AddData("themeID", Singleton<JM_Player>.Instance.NowThemeID + string.Empty);
+        NetPost.Instance.Post(form.data, Singleton<NetBaseDataManager>.Instance.GetGoodsGetByThemeID(), LoadThemeGoodsCallback);
     }
 
 
-    private void Message(string mg)
+    private void LoadThemeGoodsCallback(string backMessage)
     {
-        Dictionary<string, string> dic = Singleton<NetPostKeyDictionary>.Instance.AnalyzeMessage(mg);
+        Dictionary<string, string> dic = Singleton<NetPostKeyDictionary>.Instance.AnalyzeMessage(backMessage);
         if (dic.ContainsKey("goodsInfo"))
         {
             //加载
