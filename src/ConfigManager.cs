@@ -121,10 +121,10 @@ public class BabyModelBaseData : Singleton<BabyModelBaseData>
 
         foreach (string key in Data.Keys)
         {
-            ModelClassify Temp = new ModelClassify();
-            Temp.ModelName = key;
-            Temp.ModelCount = Data[key];
-            list.Add(Temp);
+            ModelClassify classify = new ModelClassify();
+            classify.ModelName = key;
+            classify.ModelCount = Data[key];
+            list.Add(classify);
         }
         return list;
    }
@@ -279,8 +279,7 @@ public class Course_PublickModelManager : Singleton<Course_PublickModelManager>
         {
              foreach (string str in PublickAssetBoundel.Keys)
             {
-                string str2 = Singleton<DownloadDef>.Instance.GetAppLocalPublickAsset(str);
-                list.Add(str2);
+                list.Add(Singleton<DownloadDef>.Instance.GetAppLocalPublickAsset(str));
             }
         }
 
@@ -322,12 +321,10 @@ public class CourseDataManager : Singleton<CourseDataManager>
     {
         Data[data.ID] = data;
         string curupdate = data.ISUpdate ? "1" : "0";
-        string str = data.ID + "\t" + data.Name + "\t" + data.V_ICOAsset + "\t" + data.ICOAssetName + "\t" + data.V_MainAsset + "\t" +
+        return data.ID + "\t" + data.Name + "\t" + data.V_ICOAsset + "\t" + data.ICOAssetName + "\t" + data.V_MainAsset + "\t" +
             data.MainAssetName + "\t" + SetstringByArray("*", data.V_Video,null) + "\t" + SetstringByArray("*", null, data.VideoPath) + "\t" + SetstringByArray("*",null, data.NeedModel) + "\t" +
             SetstringByArray("*", null, data.NeedModelICO) + "\t" + data.Desc + "\t" + data.Ico + "\t" + data.IcoPress + "\t" + data.NameICo + "\t" + data.StepCount + "\t" + 
             data.OldMoney.ToString(CultureInfo.InvariantCulture) + "\t" + data.NowMoney.ToString(CultureInfo.InvariantCulture) + "\t" + curupdate;
-
-        return str;
     }
     /// <summary>
     /// Rows before startindex are skipped as headers. Data.Add throws on a duplicate course ID,
@@ -407,11 +404,11 @@ public class CourseDataManager : Singleton<CourseDataManager>
 		return true;
 	}
 
-    public CourseBaseData GetCourseBaseDara(int ThemeID)
+    public CourseBaseData GetCourseBaseDara(int CourseID)
     {
-        if (Data.ContainsKey(ThemeID))
+        if (Data.ContainsKey(CourseID))
         {
-            return Data[ThemeID];
+            return Data[CourseID];
         }
         return null;
     }
@@ -498,7 +495,7 @@ public class CourseBaseData
         MainAssetName = Tab.GetString(Row, 5, string.Empty);
 
         string[] getaArr = Tab.GetString(Row, 6, string.Empty).Split('*');
-        int temparrcount = 0;
+        int videoVersion = 0;
         int arrCount = getaArr.Length;
         if (getaArr.Length >= 1)
         {
@@ -511,8 +508,8 @@ public class CourseBaseData
         V_Video = new int[arrCount];
         for (int i = 0; i < arrCount; i++)
         {
-            int.TryParse(getaArr[i], out temparrcount);
-            V_Video[i] = temparrcount;
+            int.TryParse(getaArr[i], out videoVersion);
+            V_Video[i] = videoVersion;
         }
 
         getaArr = Tab.GetString(Row, 7, string.Empty).Split('*');
@@ -759,9 +756,9 @@ public class FunctionBaseData
         // earlier one.
         for (int i = 0; i < FCount; i += 2)
         {
-            FunctionType a = (FunctionType)tab.GetInt(row, 2 + i, 0);
-            string[] b = tab.GetString(row, 3 + i, string.Empty).Split('/');
-            Fun[a] = b;
+            FunctionType type = (FunctionType)tab.GetInt(row, 2 + i, 0);
+            string[] values = tab.GetString(row, 3 + i, string.Empty).Split('/');
+            Fun[type] = values;
         }
     }
 }
