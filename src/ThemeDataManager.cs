@@ -27,7 +27,7 @@ public class ThemeDataManager:Singleton<ThemeDataManager>
         TableFile TFile = new TableFile();
         TFile.LoadStringText(_Content, _SPColumn, _SPnRow);
         if (TFile == null) return false;
-        for (int i = startline, start = TFile.Row; i < start; i++)
+        for (int i = startline, end = TFile.Row; i < end; i++)
         {
             ThemeBaseData tempData = new ThemeBaseData();
             tempData.Init(TFile, i);
@@ -48,7 +48,7 @@ public class ThemeDataManager:Singleton<ThemeDataManager>
         TableFile TFile = new TableFile();
         TFile.LoadStringText(_Content, _SPColumn, _SPnRow);
         if (TFile == null) return false;
-        for (int i = startline, start = TFile.Row; i < start; i++)
+        for (int i = startline, end = TFile.Row; i < end; i++)
         {
             ThemeBaseData tempData = new ThemeBaseData();
             tempData.Init(TFile, i);
@@ -65,8 +65,7 @@ public class ThemeDataManager:Singleton<ThemeDataManager>
     public string AddOrReplaceData(ThemeBaseData data)
     {
         Data[data.ID] = data;
-        string ThemeString = data.ID + "\t" + data.Ver_ICOAsset + "\t" + data.ICOAssetName + "\t" + data.Name + "\t" + data.Desc + "\t" + data.mainIco + "\t" + data.LightMainIco + "\t" + data.ShowTitleIco + "\t" + data.ThemeTime+ "\t" + data.OldMoney.ToString(CultureInfo.InvariantCulture) + "\t" + data.NowMoney.ToString(CultureInfo.InvariantCulture);
-        return ThemeString;
+        return data.ID + "\t" + data.Ver_ICOAsset + "\t" + data.ICOAssetName + "\t" + data.Name + "\t" + data.Desc + "\t" + data.mainIco + "\t" + data.LightMainIco + "\t" + data.ShowTitleIco + "\t" + data.ThemeTime+ "\t" + data.OldMoney.ToString(CultureInfo.InvariantCulture) + "\t" + data.NowMoney.ToString(CultureInfo.InvariantCulture);
     }
 
     /// <summary>
@@ -94,7 +93,7 @@ public class ThemeDataManager:Singleton<ThemeDataManager>
                 break;
         }
         if (TFile.Row == 0) return false;//没有文件或者空文件
-        for (int i = 0, start = TFile.Row; i < start; i++)
+        for (int i = 0, end = TFile.Row; i < end; i++)
         {
             ThemeBaseData tempData = new ThemeBaseData();
             tempData.Init(TFile, i);

@@ -25,7 +25,7 @@ public class ThemeVersionManager:Singleton<ThemeVersionManager>
         TableFile Tfile = new TableFile();
         Tfile.LoadStreamText(Path, null, null);
         if (Tfile == null) return;
-        for (int i = 0, start = Tfile.Row; i < start; i++)
+        for (int i = 0, end = Tfile.Row; i < end; i++)
         {
             string[] Content = Tfile.GetString(i, 0, string.Empty).Split('*');
             int tempID = 0, tempVersion = 0;
@@ -36,11 +36,11 @@ public class ThemeVersionManager:Singleton<ThemeVersionManager>
         }
     }
 
-    public bool GetVersion(int LevelID,out int version)
+    public bool GetVersion(int ThemeID,out int version)
     {
-        if(Data.ContainsKey(LevelID))
+        if(Data.ContainsKey(ThemeID))
         {
-            version = Data[LevelID];
+            version = Data[ThemeID];
             return true;
         }
         version = 0;
