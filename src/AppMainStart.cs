@@ -108,14 +108,14 @@ public class AppMainStart : MonoBehaviour {
     {
         Singleton<JM_Player>.Instance.init(Singleton<DownloadDef>.Instance.GetLocalLevelVersionPath(level));
 
-        List<ThemeBaseData> NowSteam = new List<ThemeBaseData>();
+        List<ThemeBaseData> themeList = new List<ThemeBaseData>();
         foreach (ThemeBaseData val in Singleton<ThemeDataManager>.Instance.GetAllData().Values)
         {
-            NowSteam.Add(val);
+            themeList.Add(val);
         }     
         // Index is 1-based; a theme not in the list gives IndexOf -1, so the value becomes 0.
-        Singleton<JM_Player>.Instance.NowMounthThemeIndex = NowSteam.IndexOf(Singleton<ThemeDataManager>.Instance.GetThemeBaseDara(local_theme)) + 1;
-        Singleton<JM_Player>.Instance.NowThemeData = NowSteam;
+        Singleton<JM_Player>.Instance.NowMounthThemeIndex = themeList.IndexOf(Singleton<ThemeDataManager>.Instance.GetThemeBaseDara(local_theme)) + 1;
+        Singleton<JM_Player>.Instance.NowThemeData = themeList;
         InitTrainScence();
     }
     public void InitTrainScence()
