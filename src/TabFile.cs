@@ -41,7 +41,7 @@ public class TableFile
             return false;
     }
 
-    static List<TabReplaceLine> Tem_data = new List<TabReplaceLine>();
+    static List<TabReplaceLine> WriteQueue = new List<TabReplaceLine>();
     static bool ISBasy = false;
 
     /// <summary>
@@ -56,10 +56,10 @@ public class TableFile
         if (_SPnRow != null)
             SPnRow = _SPnRow;
 
-        string create = path.Substring(0, path.LastIndexOf('/'));
-        if (!Directory.Exists(create))
+        string folder = path.Substring(0, path.LastIndexOf('/'));
+        if (!Directory.Exists(folder))
         {
-            Directory.CreateDirectory(create);
+            Directory.CreateDirectory(folder);
         }
 
         if (!File.Exists(path))
@@ -296,17 +296,17 @@ public class TableFile
         data.mark = Mark;
         data.content = content;
         data.Markrow = MarkRow;
-        Tem_data.Add(data);
+        WriteQueue.Add(data);
         if (!ISBasy)
             StartNextReplace();
     }
 
     static void StartNextReplace()
     {
-        if (Tem_data.Count > 0)
+        if (WriteQueue.Count > 0)
         {
-            TabReplaceLine data = Tem_data[0];
-            Tem_data.Remove(data);
+            TabReplaceLine data = WriteQueue[0];
+            WriteQueue.Remove(data);
             AddOrReplaceLineString(data);
         }
     }
@@ -317,9 +317,9 @@ public class TableFile
     static bool AddOrReplaceLineString(TabReplaceLine data)
     {
         ISBasy = true;
-        string create = data.Path.Substring(0, data.Path.LastIndexOf('/'));
-        if (!Directory.Exists(create))
-            Directory.CreateDirectory(create);
+        string folder = data.Path.Substring(0, data.Path.LastIndexOf('/'));
+        if (!Directory.Exists(folder))
+            Directory.CreateDirectory(folder);
 
         if (!File.Exists(data.Path))
         {
@@ -339,17 +339,15 @@ public class TableFile
         // rewrite.
         string[] LineArray = allTxt.Split("\n".ToCharArray());
 
-        int n = LineArray.Length;
         bool hadmark = false;
-        for (int i = 0; i < n; i++)
+        for (int i = 0; i < LineArray.Length; i++)
         {
             if (!hadmark)
             {
-                int key = LineArray[i].IndexOf(data.Markrow);
-                if (key >= 0)
+                int markIndex = LineArray[i].IndexOf(data.Markrow);
+                if (markIndex >= 0)
                 {
-                    string SubString = LineArray[i].Substring(0, key);
-                    if (SubString == data.mark)
+                    if (LineArray[i].Substring(0, markIndex) == data.mark)
                     {
                         hadmark = true;
                         // "\r" is added back because the split on "\n" left the other lines with
