@@ -9,13 +9,13 @@ public class Appstart : MonoBehaviour
         string path = "config/publickAsset/" + Singleton<JM_Player>.Instance.NowLevelID + "/" + "publickAsset";
         Singleton<Course_PublickModelManager>.Instance.LoadData(path, TextType.RescouseText);//下载公共资源文件
         //下载课程里的公共资源
-        PublickAsset tmpdata = new PublickAsset();
+        PublickAsset publicAssets = new PublickAsset();
         // The true flag and StreamingAssetAdress load the shared assets from local streaming
         // assets under id 0; the course-specific set follows in the callback.
-        tmpdata.data = Singleton<Course_PublickModelManager>.Instance.GetAllPublickAssetName(true);
-        tmpdata.LoadAllCallBack = LoadPublickAsseOK;
-        tmpdata.StreamingAssetAdress = true;
-        downloadManager.instance.LoadPublickAsset(0, tmpdata);
+        publicAssets.data = Singleton<Course_PublickModelManager>.Instance.GetAllPublickAssetName(true);
+        publicAssets.LoadAllCallBack = LoadPublickAsseOK;
+        publicAssets.StreamingAssetAdress = true;
+        downloadManager.instance.LoadPublickAsset(0, publicAssets);
     }
     void LoadPublickAsseOK()
     {
@@ -33,10 +33,10 @@ public class Appstart : MonoBehaviour
             return;
         }
         Singleton<Course_PublickModelManager>.Instance.LoadData(string.Empty, TextType.AssetBoundText, db.assetBount.mainAsset as TextAsset);
-        PublickAsset tmpdata = new PublickAsset();
-        tmpdata.data = Singleton<Course_PublickModelManager>.Instance.GetAllPublickAssetName(false);
-        tmpdata.LoadAllCallBack = init;
-        downloadManager.instance.LoadPublickAsset(Singleton<JM_Player>.Instance.NowCourseID, tmpdata);
+        PublickAsset publicAssets = new PublickAsset();
+        publicAssets.data = Singleton<Course_PublickModelManager>.Instance.GetAllPublickAssetName(false);
+        publicAssets.LoadAllCallBack = init;
+        downloadManager.instance.LoadPublickAsset(Singleton<JM_Player>.Instance.NowCourseID, publicAssets);
         // Unloaded with true after its text has been parsed, which also frees the loaded assets.
         db.assetBount.Unload(true);
     }

@@ -589,28 +589,28 @@ public class ErrcordBasedata
     {
         ID = tab.GetInt(row, 0, 0);
         this.Con = tab.GetString(row, 1, string.Empty);
-        string temp = tab.GetString(row, 2, string.Empty);
-        if (temp == null)
+        string colorCell = tab.GetString(row, 2, string.Empty);
+        if (colorCell == null)
         {
             return;
         }
-        temp = temp.Replace(" ", string.Empty);
-        if (temp == null)
+        colorCell = colorCell.Replace(" ", string.Empty);
+        if (colorCell == null)
         {
             return;
         }
-        string[] TempArr = temp.Split('/');
+        string[] channels = colorCell.Split('/');
         // A colour cell must hold exactly four '/'-separated parts; anything else leaves TexColor
         // null. Parts that do not parse as a byte (0-255) become 0.
-        if (TempArr.Length != 4)
+        if (channels.Length != 4)
         {
             return;
         }
         TexColor = new byte[4];
-        byte.TryParse(TempArr[0],out TexColor[0]);
-        byte.TryParse(TempArr[1], out TexColor[1]);
-        byte.TryParse(TempArr[2], out TexColor[2]);
-        byte.TryParse(TempArr[3], out TexColor[3]);
+        byte.TryParse(channels[0],out TexColor[0]);
+        byte.TryParse(channels[1], out TexColor[1]);
+        byte.TryParse(channels[2], out TexColor[2]);
+        byte.TryParse(channels[3], out TexColor[3]);
 
     }
 }

@@ -12,19 +12,19 @@ public class CustomFile  {
     /// </summary>
     public static List<string> ReadFile(string path) {
         string line;
-        StreamReader r = null;
+        StreamReader reader = null;
         try {
-            r = File.OpenText(path);
+            reader = File.OpenText(path);
         } catch (Exception) {
             return null;
         }
-        List<string> row = new List<string>();
-        while ((line = r.ReadLine()) != null) {
-            row.Add(line);
+        List<string> lines = new List<string>();
+        while ((line = reader.ReadLine()) != null) {
+            lines.Add(line);
         }
-        r.Close();
-        r.Dispose();
-        return row;
+        reader.Close();
+        reader.Dispose();
+        return lines;
     }
     /// <summary>
     /// 删除文件
