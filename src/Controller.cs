@@ -54,7 +54,7 @@ public class Controller : MonoBehaviour
     private int TotalStep;
     private int NowStepID;
     private bool ISPlaying;
-    private float tim;
+    private float PlayValue;
     private Image PlaybuttonNormal;
     private Image PlaybuttonPress;
     private Tweener ProgressAnimTwenner;
@@ -126,7 +126,7 @@ public class Controller : MonoBehaviour
         AddNewModelContent("1");
         Sliderprogress.value = 0;
         TotalStep = LoadStepBaseDataManager.Instance.AllStepCount;
-        Sliderprogress.maxValue = (float)TotalStep;
+        Sliderprogress.maxValue = TotalStep;
         // Each marker sits over its step on the slider. For example, step 10 of 40 on an 800-wide
         // slider gives x = 10 / 40 * 800 = 200, with y fixed at 50.
         ControllerClickEvent.Instance.OnClickNavigation();
@@ -137,9 +137,9 @@ public class Controller : MonoBehaviour
         for (int i = 0; i < pcount; i++)
         {
             GameObject Temobj = JM_UIObjectManager.Instance.GetUIObjectByName("ModPosition_Button");
-            Vector3 tenpox = new Vector3((float.Parse(Points[i] + "") / TotalStep) * SliderWidth, 50, 0);
+            Vector3 markPos = new Vector3((float.Parse(Points[i] + "") / TotalStep) * SliderWidth, 50, 0);
             Temobj.transform.SetParent(SliderModuleMarkCountent);
-            Temobj.transform.GetComponent<RectTransform>().anchoredPosition3D = tenpox;
+            Temobj.transform.GetComponent<RectTransform>().anchoredPosition3D = markPos;
             Temobj.transform.localScale = new Vector3(1, 1, 1);
             Temobj.transform.GetComponent<ModuleMarkButton>().init(Points[i]);
             Temobj.SetActive(true);
@@ -172,8 +172,8 @@ public class Controller : MonoBehaviour
             CanShowKnowledge = false;
             // The slider clamps its value to maxValue. That is why the equality test below is
             // reached and playback stops at the last step.
-            tim += ShowPlaySpeed;
-            Sliderprogress.value = tim;
+            PlayValue += ShowPlaySpeed;
+            Sliderprogress.value = PlayValue;
             AutoPlay(Sliderprogress.value);
             SetProgressAnimRun();
             // Reaching the end resets the play button to its stopped look and allows learning
@@ -222,8 +222,8 @@ public class Controller : MonoBehaviour
             // start point, and it becomes the tween's local target.
             Vector3 Imgpos = item.transform.localPosition;
             item.transform.position = beforePos;
-            Tweener ProgressAnimTwenner = item.transform.DOLocalMove(Imgpos, ArriveTime).SetEase(EasyType);
-            Tem_objTweener.Add(ProgressAnimTwenner);
+            Tweener flyInTween = item.transform.DOLocalMove(Imgpos, ArriveTime).SetEase(EasyType);
+            Tem_objTweener.Add(flyInTween);
         }
     }
     /// <summary>
@@ -315,7 +315,7 @@ public class Controller : MonoBehaviour
             SpriteState st = PlayStyle_Button.spriteState;
             st.highlightedSprite = Playbuttonpress;
             PlayStyle_image.sprite = PlaybuttonNornal;
-            tim = Sliderprogress.value;
+            PlayValue = Sliderprogress.value;
             CanShowKnowledge = true;
         }
         ClickProgress = false;
@@ -336,7 +336,7 @@ public class Controller : MonoBehaviour
             SpriteState st = PlayStyle_Button.spriteState;
             st.highlightedSprite = stopbuttonpress;
             PlayStyle_image.sprite = Stopbuttonnormal;
-            tim = Sliderprogress.value;
+            PlayValue = Sliderprogress.value;
             CanShowKnowledge = false;
             SetProgressAnimRun();
         }
@@ -345,7 +345,7 @@ public class Controller : MonoBehaviour
             SpriteState st = PlayStyle_Button.spriteState;
             st.highlightedSprite = Playbuttonpress;
             PlayStyle_image.sprite = PlaybuttonNornal;
-            tim = Sliderprogress.value;
+            PlayValue = Sliderprogress.value;
             CanShowKnowledge = true;
             SetProgressAnimIdle();
         }
@@ -560,13 +560,13 @@ public class Controller : MonoBehaviour
             Tem_objTweener[i].Kill();
         }
         Tem_objTweener.Clear();
-        List<Tweener> Tem_obj = new List<Tweener>();//道具集合
+        List<Tweener> stepTweens = new List<Tweener>();//道具集合
         StepData CurrentData = LoadStepBaseDataManager.Instance.GetStepDataByID(StepID);
         // No data means the step is past the last one or at 0. Only the next step's part is
         // retracted.
         if (CurrentData == null)
         {
-            HideLastStepModel(StepID, Tem_obj);
+            HideLastStepModel(StepID, stepTweens);
             return;
         }
         //处理插入步骤效果
@@ -673,14 +673,14 @@ public class Controller : MonoBehaviour
                             // Autoplay uses shorter tweens so that one frame's step change is not
                             // outrun by the animation.
                             if (ISPlaying) TweenSpeed = 0.1f;
-                            Tweener TextTween = JM_Tween.SetTweenPos(Mobj, TweenSpeed, 0, MovePo, Vector3.zero, Ease.Unset, true, null, null, delegate ()
+                            Tweener PosTween = JM_Tween.SetTweenPos(Mobj, TweenSpeed, 0, MovePo, Vector3.zero, Ease.Unset, true, null, null, delegate ()
                             {
                                 DoTweenOnKill_pos(Mobj, Vector3.zero);
                             });
                             Tweener RotTween = JM_Tween.SetTranfromTweenRot(Mobj, TweenSpeed, 0, Mobj.transform.localRotation.eulerAngles, Vector3.zero, true, Ease.Unset, null, null, null);
                             if (StepID <= TotalStep - 1)
                             {
-                                Tem_objTweener.Add(TextTween);
+                                Tem_objTweener.Add(PosTween);
                                 Tem_objTweener.Add(RotTween);
                             }
                         }
@@ -698,10 +698,10 @@ public class Controller : MonoBehaviour
                     for (int i = 0, count = modeldata.Count; i < count; i++)
                     {
                         GameObject Mobj = AllModelObjData[modeldata[i]];
-                        Tweener TextTween = JM_Tween.SetTweenPos(Mobj, 0.5f, 0, Vector3.zero, Pos, Ease.InBack, true,
+                        Tweener PosTween = JM_Tween.SetTweenPos(Mobj, 0.5f, 0, Vector3.zero, Pos, Ease.InBack, true,
                               null, null, null);
 
-                        Tem_objTweener.Add(TextTween);
+                        Tem_objTweener.Add(PosTween);
                     }
                     // Module Data[1] leaves its camera slot, so the slot index drops by one.
                     NowScaleModelIndex -= 1;
@@ -712,7 +712,7 @@ public class Controller : MonoBehaviour
                         Mobj.transform.SetParent(ShowModel.instance.ModeContainer.transform);
                         float TweenSpeed = 0.5f;
                         if (ISPlaying) TweenSpeed = 0.1f;
-                        Tweener TextTween = JM_Tween.SetTweenScale(Mobj, TweenSpeed, 0, Mobj.transform.localScale, new Vector3(1, 1, 1), Ease.Unset,
+                        Tweener ScaleTween = JM_Tween.SetTweenScale(Mobj, TweenSpeed, 0, Mobj.transform.localScale, new Vector3(1, 1, 1), Ease.Unset,
                               true,
                               null, null, null);
                         Tweener PosTween = JM_Tween.SetTweenPos(Mobj, TweenSpeed, 0, Mobj.transform.localPosition, Vector3.zero, Ease.Unset,
@@ -725,7 +725,7 @@ public class Controller : MonoBehaviour
 
                         if (StepID <= TotalStep - 1)
                         {
-                            Tem_objTweener.Add(TextTween);
+                            Tem_objTweener.Add(ScaleTween);
                             Tem_objTweener.Add(PosTween);
                         }
                     }
@@ -786,7 +786,7 @@ public class Controller : MonoBehaviour
                     else
                     {
                         NowScaleModelIndex -= 1;
-                        HideLastStepModel(StepID, Tem_obj);
+                        HideLastStepModel(StepID, stepTweens);
                         List<int> dateID = LoadStepBaseDataManager.Instance.GetModelDepend(CurrentData.Data[0], StepID + 1);
                         int cout = dateID.Count;
                         for (int i = 0; i < cout; i++)
@@ -954,7 +954,7 @@ public class Controller : MonoBehaviour
                             {
                                 NowScaleModelIndex = 0;
                             }
-                            Tweener ScaleTween = JM_Tween.SetTweenScale(Mobj, 0.5f, 0, Mobj.transform.localScale, new Vector3(scalevalue, scalevalue, scalevalue), Ease.Unset, transform, null, null,
+                            Tweener ScaleTween = JM_Tween.SetTweenScale(Mobj, 0.5f, 0, Mobj.transform.localScale, new Vector3(scalevalue, scalevalue, scalevalue), Ease.Unset, true, null, null,
                                 delegate()
                                 {
                                     DoTweenOnKill_Scale(Mobj, new Vector3(scalevalue, scalevalue, scalevalue));
@@ -1027,15 +1027,15 @@ public class Controller : MonoBehaviour
                         {
                             DoTweenOnKill_pos(obj, _data.EndPos);
                         };
-                        Tem_obj.Add(Tw);
+                        stepTweens.Add(Tw);
                     }
                     else
                     {
                         //当向模块后退时
-                        HideLastStepModel(StepID, Tem_obj);
+                        HideLastStepModel(StepID, stepTweens);
                     }
                 }
-                ForwardTweenerdata.tweenerdata = Tem_obj;
+                ForwardTweenerdata.tweenerdata = stepTweens;
 
                 break;
         }
@@ -1599,12 +1599,12 @@ public class Controller : MonoBehaviour
         float v = float.Parse(NowStepID + "") / TotalStep;
         // The float is printed with the invariant '.' decimal separator, whatever the device's
         // locale; the split relies on it printing with no exponent.
-        string[] datai = ((ProgressSprit.Length - 1) * v).ToString(System.Globalization.CultureInfo.InvariantCulture).Split('.');
-        int imgindex = int.Parse(datai[0]);
-        if (datai.Length > 1)
+        string[] parts = ((ProgressSprit.Length - 1) * v).ToString(System.Globalization.CultureInfo.InvariantCulture).Split('.');
+        int imgindex = int.Parse(parts[0]);
+        if (parts.Length > 1)
         {
-            int num = int.Parse(datai[1]);
-            if (num > 5)
+            int fractionDigits = int.Parse(parts[1]);
+            if (fractionDigits > 5)
             {
                 imgindex += 1;
             }
