@@ -1,4 +1,3 @@
-using System;
 using DG.Tweening;
 using UnityEngine;
 
@@ -70,10 +69,10 @@ public class JM_Camera : MonoBehaviour
 		this.RotateAroundPoint = v;
 		if (UseDoTween)
 		{
-			Tweener tweener = ShortcutExtensions.DOLookAt(base.transform, v, 0.5f, AxisConstraint.None, default(Nullable<Vector3>));
-			TweenSettingsExtensions.SetUpdate<Tweener>(tweener, true);
-			TweenSettingsExtensions.SetEase<Tweener>(tweener, Ease.Unset);
-			TweenSettingsExtensions.SetAutoKill<Tweener>(tweener, true);
+			Tweener tweener = base.transform.DOLookAt(v, 0.5f);
+			tweener.SetUpdate(true);
+			tweener.SetEase(Ease.Unset);
+			tweener.SetAutoKill(true);
 		}
 		else
 		{
@@ -185,17 +184,17 @@ public class JM_Camera : MonoBehaviour
 		if (Input.touchCount == 2)
 		{
 			this.CamCanRot = false;
-			Touch touch2 = Input.GetTouch(0);
-			Touch touch3 = Input.GetTouch(1);
-			float num = Vector2.Distance(touch2.position, touch3.position);
+			Touch firstTouch = Input.GetTouch(0);
+			Touch secondTouch = Input.GetTouch(1);
+			float pinchDistance = Vector2.Distance(firstTouch.position, secondTouch.position);
 			// The first pinch frame sets the baseline, so the zoom starts from zero difference
 			// instead of jumping.
 			if (this.TouchDistance == 0f)
 			{
-				this.TouchDistance = num;
+				this.TouchDistance = pinchDistance;
 			}
-			this.CameraChange(num - this.TouchDistance, 10);
-			this.TouchDistance = num;
+			this.CameraChange(pinchDistance - this.TouchDistance, 10);
+			this.TouchDistance = pinchDistance;
 		}
 		else
 		{
@@ -259,14 +258,14 @@ public class JM_Camera : MonoBehaviour
 		{
 			return;
 		}
-		float num = Vector3.Distance(base.transform.position, this.RotateAroundPoint);
-		if (num < this.MaxDistance && ScrollWheel < 0f)
+		float distance = Vector3.Distance(base.transform.position, this.RotateAroundPoint);
+		if (distance < this.MaxDistance && ScrollWheel < 0f)
 		{
-			base.transform.Translate(Vector3.back * (float)severalfold);
+			base.transform.Translate(Vector3.back * severalfold);
 		}
-		if (num > this.MinDistance && ScrollWheel > 0f)
+		if (distance > this.MinDistance && ScrollWheel > 0f)
 		{
-			base.transform.Translate(Vector3.forward * (float)severalfold);
+			base.transform.Translate(Vector3.forward * severalfold);
 		}
 	}
 	
