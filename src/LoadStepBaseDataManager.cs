@@ -21,7 +21,7 @@ public class LoadStepBaseDataManager : Singleton<LoadStepBaseDataManager>
     /// Separates the three move offsets inside the first bracket of a combine cell, e.g.
     /// "(1/0/2.5)".
     /// </summary>
-    private char Materiaxmark = '/';
+    private char MoveOffsetMark = '/';
     #endregion
     #region 数据字符串
     Dictionary<int, ModuleData> M_ModuleData = new Dictionary<int, ModuleData>();//加载到内存的模块数据
@@ -327,8 +327,8 @@ public class LoadStepBaseDataManager : Singleton<LoadStepBaseDataManager>
             for (int j = i + 1; j < Tem_ClassifyDatas.Count; j++)
             {
                 int current = Tem_ClassifyDatas[i].ModelCount;
-                int ng = Tem_ClassifyDatas[j].ModelCount;
-                if (current > ng)
+                int later = Tem_ClassifyDatas[j].ModelCount;
+                if (current > later)
                 {
                     ModelClassify Tem = Tem_ClassifyDatas[i];
                     Tem_ClassifyDatas[i] = Tem_ClassifyDatas[j];
@@ -390,8 +390,8 @@ public class LoadStepBaseDataManager : Singleton<LoadStepBaseDataManager>
             for (int j = i + 1; j < Tem_ClassifyDatas.Count; j++)
             {
                 int current = Tem_ClassifyDatas[i].ModelCount;
-                int ng = Tem_ClassifyDatas[j].ModelCount;
-                if (current > ng)
+                int later = Tem_ClassifyDatas[j].ModelCount;
+                if (current > later)
                 {
                     ModelClassify Tem = Tem_ClassifyDatas[i];
                     Tem_ClassifyDatas[i] = Tem_ClassifyDatas[j];
@@ -552,16 +552,15 @@ public class LoadStepBaseDataManager : Singleton<LoadStepBaseDataManager>
 
                 case "learn":
                     // Falls back to column 2 when column 1 is empty or zero or less.
-                    int klen = tab.GetInt(i, 1, 0);
-                    if (klen <= 0)
+                    int knowledgeID = tab.GetInt(i, 1, 0);
+                    if (knowledgeID <= 0)
                     {
-                        klen = tab.GetInt(i, 2, 0);
+                        knowledgeID = tab.GetInt(i, 2, 0);
                     }
-                    Tem_KnowLedge.Add(klen);
+                    Tem_KnowLedge.Add(knowledgeID);
                     break;
                 case "scene":
-                    string content3 = tab.GetString(i, 1, string.Empty);
-                    ScenceName = content3;
+                    ScenceName = tab.GetString(i, 1, string.Empty);
                     break;
 
             }
@@ -671,7 +670,7 @@ public class LoadStepBaseDataManager : Singleton<LoadStepBaseDataManager>
                     // First bracket holds the move offset; it must contain three '/' separated
                     // numbers, or this throws.
                     string pstr = Tem_Lastdata[1].Substring(buffindex + 1, Tem_Lastdata[1].IndexOf(")") - buffindex - 1);
-                    string[] pStrlist = pstr.Split(Materiaxmark);
+                    string[] pStrlist = pstr.Split(MoveOffsetMark);
                     for (int i = 0; i < ModelMovePosData.Length; i++)
                     {
                         ModelMovePosData[i] = float.Parse(pStrlist[i], CultureInfo.InvariantCulture);
@@ -753,9 +752,9 @@ public class LoadStepBaseDataManager : Singleton<LoadStepBaseDataManager>
         float x = 0;
         float y = 0;
         float z = 0;
-        bool x1 = false;
-        bool y1 = false;
-        bool z1 = false;
+        bool hasX = false;
+        bool hasY = false;
+        bool hasZ = false;
         int index = con.IndexOf("(") + 1;
         // The group arrives without its parentheses from SetConfigScaleRotPos; the text runs to
         // ')' if there is one. Axes that are not given take their value from
@@ -774,7 +773,7 @@ public class LoadStepBaseDataManager : Singleton<LoadStepBaseDataManager>
                 {
                     float.TryParse(valuelist[1], NumberStyles.Float, CultureInfo.InvariantCulture, out x);
                 }
-                x1 = true;
+                hasX = true;
             }
             if (conlist[j].Contains("y"))
             {
@@ -783,7 +782,7 @@ public class LoadStepBaseDataManager : Singleton<LoadStepBaseDataManager>
                 {
                     float.TryParse(valuelist[1], NumberStyles.Float, CultureInfo.InvariantCulture, out y);
                 }
-                y1 = true;
+                hasY = true;
             }
             if (conlist[j].Contains("z"))
             {
@@ -792,18 +791,18 @@ public class LoadStepBaseDataManager : Singleton<LoadStepBaseDataManager>
                 {
                     float.TryParse(valuelist[1], NumberStyles.Float, CultureInfo.InvariantCulture, out z);
                 }
-                z1 = true;
+                hasZ = true;
             }
         }
-        if (!x1)
+        if (!hasX)
         {
             x = ProjectDef.Instance.ModelCameraRot.x;
         }
-        if (!y1)
+        if (!hasY)
         {
             y = ProjectDef.Instance.ModelCameraRot.y;
         }
-        if (!z1)
+        if (!hasZ)
         {
             z = ProjectDef.Instance.ModelCameraRot.z;
         }
@@ -826,13 +825,13 @@ public class LoadStepBaseDataManager : Singleton<LoadStepBaseDataManager>
     }
     private void GetScale(string con)
     {
-        float y = 0;
+        float scale = 0;
         string[] valuelist = con.Split("=".ToCharArray());
         if (valuelist.Length == 2)
         {
-            float.TryParse(valuelist[1], NumberStyles.Float, CultureInfo.InvariantCulture, out y);
+            float.TryParse(valuelist[1], NumberStyles.Float, CultureInfo.InvariantCulture, out scale);
         }
-        Tem_ModScale = y;
+        Tem_ModScale = scale;
     }
 
     /// <summary>
@@ -893,7 +892,7 @@ public class LoadStepBaseDataManager : Singleton<LoadStepBaseDataManager>
     #endregion
 
     #region 获取模型的中心位置
-    public Vector3 GetModelCenterPos(List<StepBaseData> Basedata, out float _MY)
+    public Vector3 GetModelCenterPos(List<StepBaseData> Basedata, out float _MinY)
     {
         Dictionary<int, StepBaseData> Datas = new Dictionary<int, StepBaseData>();
         int index = 0;
@@ -954,7 +953,7 @@ public class LoadStepBaseDataManager : Singleton<LoadStepBaseDataManager>
                 Tem_minZ = Steps.EndPos.z;
             }
         }
-        _MY = Tem_minY;
+        _MinY = Tem_minY;
         return new Vector3((Tem_minX + Tem_maxX) / 2, (Tem_minY + Tem_maxY) / 2, (Tem_minZ + Tem_maxZ) / 2);
     }
 
@@ -986,10 +985,7 @@ public class LoadStepBaseDataManager : Singleton<LoadStepBaseDataManager>
                 }
             }
         }
-        float Tem_y;
-        Vector3 TPos = GetModelCenterPos(Tem_DataList, out Tem_y);
-        _MinY = Tem_y;
-        return TPos;
+        return GetModelCenterPos(Tem_DataList, out _MinY);
     }
 
     private Dictionary<int, StepBaseData> GetModuleStepData(Dictionary<int, StepBaseData> _data, int moduleID)
