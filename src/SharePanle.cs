@@ -148,10 +148,10 @@ public class SharePanle : MonoBehaviour
         // image.
         JM_Tween.SetRectTranfromTweenPos(BeatPanle, 0.15f,0,StartPos,EndPos,Ease.Unset,null,null,()=> 
         {
-            ChoosetiShare();
+            SaveShotAndShowShare();
         });
     }
-    void ChoosetiShare()
+    void SaveShotAndShowShare()
     {
         // The old file is deleted first because it is saved with CreateNew, which fails if the
         // file already exists.

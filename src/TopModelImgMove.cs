@@ -325,7 +325,7 @@ public class TopModelImgMove : MonoBehaviour
         int StepID = Controller.Instance.GetNowStepID();
 
         int NewID = 0;
-        int isend = 0;
+        int firstEmptySlot = 0;
         if (Maxindex == 1)
         {
             SetOneImg(MoveObj[0], StepID - 1, false, out NewID);
@@ -336,14 +336,14 @@ public class TopModelImgMove : MonoBehaviour
         // Each call sends out the next ID to search from, so slots show consecutive usable steps.
         for (int i = Maxindex; i < MaxCount; i++)
         {
-            if (!SetOneImg(MoveObj[i], NewID, true, out NewID) && isend == 0)
+            if (!SetOneImg(MoveObj[i], NewID, true, out NewID) && firstEmptySlot == 0)
             {
-                isend = i;
+                firstEmptySlot = i;
             }
         }
-        if (isend != 0)
+        if (firstEmptySlot != 0)
         {
-            return isend;
+            return firstEmptySlot;
         }
         else
         {
@@ -470,7 +470,7 @@ public class TopModelImgMove : MonoBehaviour
         }
         else
         {
-            for (int index1 = MoveObj.Count, i = 0; i < index1; i++)
+            for (int count = MoveObj.Count, i = 0; i < count; i++)
             {
                 JM_Tween.SetTweenPos(MoveObj[i], OpenTime, 0, MoveObj[i].transform.localPosition,
                                            MovePos[1], Ease.InOutElastic);
@@ -526,22 +526,21 @@ public class TopModelImgMove : MonoBehaviour
     void ShowModelName()
     {
         ShowNameDescText.gameObject.SetActive(true);
-        string str = ShowNameDescText.text;
 
-        float cent = 0;
+        float bgWidth = 0;
         // The label background is at least 240 wide plus 20 padding. Example: a text 300 wide
         // gives 320 and an x of 320/2 - 60 = 100.
         if (ShowNameDescText.preferredWidth < 240)
         {
-            cent = 240;
+            bgWidth = 240;
         }
         else
         {
-            cent = ShowNameDescText.preferredWidth;
+            bgWidth = ShowNameDescText.preferredWidth;
         }
-        cent += 20;
-        ShowNameRectTransform.SetSizeWithCurrentAnchors(RectTransform.Axis.Horizontal, cent);
-        ShowNameRectTransform.anchoredPosition3D = new Vector3(cent / 2 - 60, ShowNameRectTransform.anchoredPosition3D.y, ShowNameRectTransform.anchoredPosition3D.z);
+        bgWidth += 20;
+        ShowNameRectTransform.SetSizeWithCurrentAnchors(RectTransform.Axis.Horizontal, bgWidth);
+        ShowNameRectTransform.anchoredPosition3D = new Vector3(bgWidth / 2 - 60, ShowNameRectTransform.anchoredPosition3D.y, ShowNameRectTransform.anchoredPosition3D.z);
     }
     #endregion
     #region 私有变量
