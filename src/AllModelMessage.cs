@@ -111,10 +111,10 @@ public class AllModelMessage : MonoBehaviour
         Vector3 tem_content_pos = Rect_Content.transform.localPosition;
         // Mirror of the open tween: the content slides out 1000 units to the right.
         JM_Tween.SetTweenPos(Rect_Content.gameObject, OpenTime, 0, tem_content_pos, tem_content_pos - Vector3.left * 1000);
-        Tween tmp = JM_Tween.SetTweenScale(Rect_BGImg.gameObject, OpenTime, 0, new Vector3(1, 1, 1), new Vector3(0, 1, 1));
+        Tween closeTween = JM_Tween.SetTweenScale(Rect_BGImg.gameObject, OpenTime, 0, new Vector3(1, 1, 1), new Vector3(0, 1, 1));
         // The panels are deactivated only when the scale tween is killed, so they stay visible for
         // the whole close animation.
-        tmp.onKill = () =>
+        closeTween.onKill = () =>
        {
            SetObjActive(Rect_Scroll.gameObject, false, Rect_Content.gameObject, Rect_BGImg.gameObject);
        };

@@ -19,7 +19,7 @@ public class ModuleMarkButton : MonoBehaviour
 	/// </summary>
 	public void Onclick()
 	{
-		Controller.Instance.Sliderprogress.value = (float)this.StepID;
+		Controller.Instance.Sliderprogress.value = this.StepID;
 		Controller.Instance.ShowNowModelState(this.StepID, true);
 		Controller.Instance.SetNowStepID(this.StepID);
 		CourseManager.instance.ShowKnowLeageIng = false;

@@ -55,9 +55,7 @@ public class SelectModelpanle : MonoBehaviour
                 continue;
             }
 
-            var Script = obj.GetComponent<SlectModelButton>();
-
-            Script.Init(data.ModuleName, data.ModuleID);
+            obj.GetComponent<SlectModelButton>().Init(data.ModuleName, data.ModuleID);
 
             obj.transform.SetParent(ContentRect);
 
@@ -125,7 +123,7 @@ public class SelectModelpanle : MonoBehaviour
         // during the slide is not blocked yet.
         openbt.onKill = delegate
         {
-            SetISOpenDelatge(true); ;
+            SetISOpenDelatge(true);
         };
 
         ContentRect.gameObject.SetActive(true);
@@ -163,7 +161,7 @@ public class SelectModelpanle : MonoBehaviour
         closebt.onKill = delegate
         {
             SetISOpenDelatge(false);
-        }; ;
+        };
 
         AllModelMessage.Instance.OnClose();
     }

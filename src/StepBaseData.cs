@@ -57,8 +57,7 @@ public class StepBaseData
 		ModelName = _tab.GetString(Row, 5 + length, string.Empty).Split('.')[0];
 		EndRotate = ProjectDef.Instance.GetRotateByMatrix(data);
 		// Direction always comes from column 15, whatever RotateMatrixLength is.
-		string mdir = _tab.GetString(Row, 15, "0");
-		Direction = GetRot(mdir);
+		Direction = GetDirection(_tab.GetString(Row, 15, "0"));
 	}
 
     /// <summary>
@@ -88,7 +87,7 @@ public class StepBaseData
         }
         return float.Parse(Tem_con[0] + Tem_str, CultureInfo.InvariantCulture);
     }
-    private Vector3 GetRot(string con)
+    private Vector3 GetDirection(string con)
     {
         con = con.ToLower().Replace(" ", string.Empty);
         switch (con)
