@@ -122,12 +122,12 @@ public class AllModelMessage : MonoBehaviour
     /// <summary>
     /// The two extra objects are optional; null ones are ignored.
     /// </summary>
-    void SetObjActive(GameObject obj, bool flag, GameObject obj1 = null, GameObject obj2 = null)
+    void SetObjActive(GameObject obj, bool active, GameObject obj1 = null, GameObject obj2 = null)
     {
-        obj.SetActive(flag);
+        obj.SetActive(active);
         if (obj1 != null)
-            obj1.SetActive(flag);
+            obj1.SetActive(active);
         if (obj2 != null)
-            obj2.SetActive(flag);
+            obj2.SetActive(active);
     }
 }

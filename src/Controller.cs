@@ -1069,7 +1069,7 @@ public class Controller : MonoBehaviour
         // is hidden and not snapped.
         Tw.onKill = delegate ()
         {
-            ObjHide(obj, flag: false);
+            ObjHide(obj, active: false);
         };
         NowTweener.Add(Tw);
     }
@@ -1511,14 +1511,14 @@ public class Controller : MonoBehaviour
         BGMask.SetActive(true);
     }
 
-    private void ObjHide(GameObject obj, bool flag)
+    private void ObjHide(GameObject obj, bool active)
     {
-        obj.SetActive(flag);
+        obj.SetActive(active);
     }
 
-    public void SetBGMaskActive(bool flag)
+    public void SetBGMaskActive(bool active)
     {
-        BGMask.SetActive(flag);
+        BGMask.SetActive(active);
     }
 
     /// <summary>
@@ -1573,9 +1573,9 @@ public class Controller : MonoBehaviour
         Singleton<JM_UIObjectManager>.Instance.Clear();
     }
 
-    public void SetModelISPlaying(bool flag)
+    public void SetModelISPlaying(bool playing)
     {
-        ISPlaying = flag;
+        ISPlaying = playing;
     }
 
     public void SetProgressAnimRun()
@@ -1703,9 +1703,9 @@ public class Controller : MonoBehaviour
         }
     }
 
-    public void SetCanShowKnowledge(bool flag)
+    public void SetCanShowKnowledge(bool canShow)
     {
-        CanShowKnowledge = flag;
+        CanShowKnowledge = canShow;
     }
 
     private void HideEndEffect()

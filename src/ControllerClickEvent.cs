@@ -326,17 +326,17 @@ public class ControllerClickEvent : MonoBehaviour {
     }
 
     /// <summary>
-    /// The flag is the visibility to set: false hides, true shows.
+    /// Sets the buttons' visibility: false hides them, true shows them.
     /// </summary>
-    public void HideAllButton(bool flag)
+    public void HideAllButton(bool visible)
     {
-        Tran_ShowMoreModle.gameObject.SetActive(flag);
-        Tran_ShowAllModule.gameObject.SetActive(flag);
-        Tran_AllView.gameObject.SetActive(flag);
-        Tran_PlayButton.gameObject.SetActive(flag);
-        Tran_Scroll.gameObject.SetActive(flag);
-        LastStep.gameObject.SetActive(flag);
-        NextStep.gameObject.SetActive(flag);
-        SetButton.gameObject.SetActive(flag);
+        Tran_ShowMoreModle.gameObject.SetActive(visible);
+        Tran_ShowAllModule.gameObject.SetActive(visible);
+        Tran_AllView.gameObject.SetActive(visible);
+        Tran_PlayButton.gameObject.SetActive(visible);
+        Tran_Scroll.gameObject.SetActive(visible);
+        LastStep.gameObject.SetActive(visible);
+        NextStep.gameObject.SetActive(visible);
+        SetButton.gameObject.SetActive(visible);
     }
 }

@@ -269,14 +269,14 @@ public class JM_Camera : MonoBehaviour
 		}
 	}
 	
-	public void SetCameraCanMove(bool flag)
+	public void SetCameraCanMove(bool canMove)
 	{
 		this.S_axisx = 0f;
 		this.S_axisy = 0f;
 		this.axisx = 0f;
 		this.axisy = 0f;
 		this.MouseUp = false;
-		this.CanMove = flag;
+		this.CanMove = canMove;
 	}
 	
 	public void SetAutoRotationStop()

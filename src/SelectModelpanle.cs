@@ -134,12 +134,12 @@ public class SelectModelpanle : MonoBehaviour
         OnClickModelMessage();
     }
 
-    private void SetObjActive(GameObject obj, GameObject obj1, bool flag)
+    private void SetObjActive(GameObject obj, GameObject obj1, bool active)
     {
-        obj.SetActive(flag);
+        obj.SetActive(active);
         if (obj1 != null)
         {
-            obj1.SetActive(flag);
+            obj1.SetActive(active);
         }
     }
 
@@ -171,9 +171,9 @@ public class SelectModelpanle : MonoBehaviour
         AllModelMessage.Instance.Open();
     }
 
-    private void SetISOpenDelatge(bool Flag)
+    private void SetISOpenDelatge(bool open)
     {
-        ISOpen = Flag;
+        ISOpen = open;
     }
 
 }

@@ -458,9 +458,9 @@ public class TopModelImgMove : MonoBehaviour
 
     }
 
-    void SetSwitch(bool flag, int index = 0)
+    void SetSwitch(bool open, int index = 0)
     {
-        if (flag)
+        if (open)
         {
             // Opening moves the button past the last visible icon, and the -1 x-scale mirrors it
             // as the close arrow.
@@ -489,9 +489,9 @@ public class TopModelImgMove : MonoBehaviour
         }
 
     }
-    void SetObjActive(GameObject obj, bool flag)
+    void SetObjActive(GameObject obj, bool active)
     {
-        obj.SetActive(flag);
+        obj.SetActive(active);
 
     }
     private void SetActiveOnClose()
