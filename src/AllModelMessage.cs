@@ -111,10 +111,10 @@ public class AllModelMessage : MonoBehaviour
         Vector3 tem_content_pos = Rect_Content.transform.localPosition;
         // Mirror of the open tween: the content slides out 1000 units to the right.
         JM_Tween.SetTweenPos(Rect_Content.gameObject, OpenTime, 0, tem_content_pos, tem_content_pos - Vector3.left * 1000);
-        Tween tmp = JM_Tween.SetTweenScale(Rect_BGImg.gameObject, OpenTime, 0, new Vector3(1, 1, 1), new Vector3(0, 1, 1));
+        Tween closeTween = JM_Tween.SetTweenScale(Rect_BGImg.gameObject, OpenTime, 0, new Vector3(1, 1, 1), new Vector3(0, 1, 1));
         // The panels are deactivated only when the scale tween is killed, so they stay visible for
         // the whole close animation.
-        tmp.onKill = () =>
+        closeTween.onKill = () =>
        {
            SetObjActive(Rect_Scroll.gameObject, false, Rect_Content.gameObject, Rect_BGImg.gameObject);
        };
@@ -122,12 +122,12 @@ public class AllModelMessage : MonoBehaviour
     /// <summary>
     /// The two extra objects are optional; null ones are ignored.
     /// </summary>
-    void SetObjActive(GameObject obj, bool flag, GameObject obj1 = null, GameObject obj2 = null)
+    void SetObjActive(GameObject obj, bool active, GameObject obj1 = null, GameObject obj2 = null)
     {
-        obj.SetActive(flag);
+        obj.SetActive(active);
         if (obj1 != null)
-            obj1.SetActive(flag);
+            obj1.SetActive(active);
         if (obj2 != null)
-            obj2.SetActive(flag);
+            obj2.SetActive(active);
     }
 }

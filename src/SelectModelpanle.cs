@@ -55,9 +55,7 @@ public class SelectModelpanle : MonoBehaviour
                 continue;
             }
 
-            var Script = obj.GetComponent<SlectModelButton>();
-
-            Script.Init(data.ModuleName, data.ModuleID);
+            obj.GetComponent<SlectModelButton>().Init(data.ModuleName, data.ModuleID);
 
             obj.transform.SetParent(ContentRect);
 
@@ -125,7 +123,7 @@ public class SelectModelpanle : MonoBehaviour
         // during the slide is not blocked yet.
         openbt.onKill = delegate
         {
-            SetISOpenDelatge(true); ;
+            SetISOpenDelatge(true);
         };
 
         ContentRect.gameObject.SetActive(true);
@@ -136,12 +134,12 @@ public class SelectModelpanle : MonoBehaviour
         OnClickModelMessage();
     }
 
-    private void SetObjActive(GameObject obj, GameObject obj1, bool flag)
+    private void SetObjActive(GameObject obj, GameObject obj1, bool active)
     {
-        obj.SetActive(flag);
+        obj.SetActive(active);
         if (obj1 != null)
         {
-            obj1.SetActive(flag);
+            obj1.SetActive(active);
         }
     }
 
@@ -163,7 +161,7 @@ public class SelectModelpanle : MonoBehaviour
         closebt.onKill = delegate
         {
             SetISOpenDelatge(false);
-        }; ;
+        };
 
         AllModelMessage.Instance.OnClose();
     }
@@ -173,9 +171,9 @@ public class SelectModelpanle : MonoBehaviour
         AllModelMessage.Instance.Open();
     }
 
-    private void SetISOpenDelatge(bool Flag)
+    private void SetISOpenDelatge(bool open)
     {
-        ISOpen = Flag;
+        ISOpen = open;
     }
 
 }
