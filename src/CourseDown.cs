@@ -43,8 +43,7 @@ public class CourseDown
         {
             HttpWebRequest request = (HttpWebRequest)WebRequest.Create(_path);
 
-            System.Net.Cache.RequestCachePolicy cachePolicy = new System.Net.Cache.RequestCachePolicy(System.Net.Cache.RequestCacheLevel.NoCacheNoStore);
-            request.CachePolicy = cachePolicy;
+            request.CachePolicy = new System.Net.Cache.RequestCachePolicy(System.Net.Cache.RequestCacheLevel.NoCacheNoStore);
 
             request.Method = "HEAD";
             request.Timeout = 2000;
@@ -81,8 +80,7 @@ public class CourseDown
             myRequest = (HttpWebRequest)WebRequest.Create(_path);
             myRequest.Method = "POST";
             myRequest.Timeout = 1000;
-            System.Net.Cache.RequestCachePolicy cachePolicy = new System.Net.Cache.RequestCachePolicy(System.Net.Cache.RequestCacheLevel.NoCacheNoStore);
-            myRequest.CachePolicy = cachePolicy;
+            myRequest.CachePolicy = new System.Net.Cache.RequestCachePolicy(System.Net.Cache.RequestCacheLevel.NoCacheNoStore);
             if (data.PointDown != true)
             // 全部下载
             {
@@ -93,7 +91,7 @@ public class CourseDown
                 
                 //分段下载
                 int endPos;
-                if ((data.StartPos + (int)Singleton<DownloadDef>.Instance.PointDownLoadMaxLength) >= data.AllLength)
+                if ((data.StartPos + Singleton<DownloadDef>.Instance.PointDownLoadMaxLength) >= data.AllLength)
                 {
                     PointDownEnd = true;
                     endPos = data.AllLength;
@@ -105,7 +103,7 @@ public class CourseDown
                 else
                 {
                     PointDownEnd = false;
-                    endPos = data.StartPos + (int)Singleton<DownloadDef>.Instance.PointDownLoadMaxLength;
+                    endPos = data.StartPos + Singleton<DownloadDef>.Instance.PointDownLoadMaxLength;
                 }
                 Tem_DownBT = new byte[endPos - data.StartPos];
                 myRequest.AddRange(data.StartPos, endPos);
@@ -255,8 +253,7 @@ public class CourseDown
             else
             {
                 _CBdata.Progress += 1;
-                CourseDownAsset tem_next = _CBdata.Data[0];
-                DeownloadFile(tem_next);
+                DeownloadFile(_CBdata.Data[0]);
             }
         }
     }

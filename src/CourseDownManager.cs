@@ -74,9 +74,9 @@ public class CourseDownManager : Singleton<CourseDownManager> {
                             break;
                         }
                         AllCourseDownList[_key].Data[i].AllLength = tem_int;
-                        int partcount = tem_int / (int)Singleton<DownloadDef>.Instance.PointDownLoadMaxLength;
-                        int yuNum = tem_int % (int)Singleton<DownloadDef>.Instance.PointDownLoadMaxLength;
-                        int haveDownCount = AllCourseDownList[_key].Data[i].StartPos / (int)Singleton<DownloadDef>.Instance.PointDownLoadMaxLength;
+                        int partcount = tem_int / Singleton<DownloadDef>.Instance.PointDownLoadMaxLength;
+                        int yuNum = tem_int % Singleton<DownloadDef>.Instance.PointDownLoadMaxLength;
+                        int haveDownCount = AllCourseDownList[_key].Data[i].StartPos / Singleton<DownloadDef>.Instance.PointDownLoadMaxLength;
                         if (yuNum > 0)
                         {
                             partcount++;
@@ -126,8 +126,7 @@ public class CourseDownManager : Singleton<CourseDownManager> {
     {
         long _resultL = 0;
         HttpWebRequest request = (HttpWebRequest)WebRequest.Create(_path);
-        System.Net.Cache.RequestCachePolicy cachePolicy = new System.Net.Cache.RequestCachePolicy(System.Net.Cache.RequestCacheLevel.NoCacheNoStore);
-        request.CachePolicy = cachePolicy;
+        request.CachePolicy = new System.Net.Cache.RequestCachePolicy(System.Net.Cache.RequestCacheLevel.NoCacheNoStore);
         request.Method = "HEAD";
         request.Timeout = 2000;
         try

@@ -52,8 +52,7 @@ public class JM_ABObjectManager : Singleton<JM_ABObjectManager>
         loadpath = Singleton<DownloadDef>.Instance.GetLocalModelICOPath(loadpath);
         if (Data.ContainsKey(loadpath))
         {
-            Texture2D tex = (Texture2D)Data[loadpath].GetFree();
-            return tex;
+            return (Texture2D)Data[loadpath].GetFree();
        
         }
         return null;

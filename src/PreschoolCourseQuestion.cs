@@ -55,8 +55,8 @@ public class PreschoolCourseQuestion : MonoBehaviour
 		int num = array.Length;
 		// Items are 166 units apart and centred on y 0. For example, 3 items (num 4) start at 166,
 		// then 0, then -166. The panel height is 134 plus 166 per item.
-		float num2 = (float)((num - 2) * 83);
-		this.MainObj.SetSizeWithCurrentAnchors(RectTransform.Axis.Vertical, (float)(134 + (num - 1) * 166));
+		float num2 = (num - 2) * 83;
+		this.MainObj.SetSizeWithCurrentAnchors(RectTransform.Axis.Vertical, 134 + (num - 1) * 166);
 		for (int i = 1; i < num; i++)
 		{
 			array[i] = array[i].Replace(" ", string.Empty);
@@ -74,7 +74,7 @@ public class PreschoolCourseQuestion : MonoBehaviour
 			this.PreschoolScriptData.Add(component);
 			uIObjectByName.transform.SetParent(this.Content);
 			uIObjectByName.transform.localScale = Vector3.one;
-			uIObjectByName.GetComponent<RectTransform>().anchoredPosition3D = new Vector3(this.startpos.x, num2 - (float)(i - 1) * 166f, this.startpos.z);
+			uIObjectByName.GetComponent<RectTransform>().anchoredPosition3D = new Vector3(this.startpos.x, num2 - (i - 1) * 166f, this.startpos.z);
 			uIObjectByName.SetActive(true);
 		}
 	}

@@ -62,8 +62,7 @@ public class downloadManager : MonoBehaviour
 								DownCallBackData Db = new DownCallBackData ();
 								// assetBundle and texture are both read whatever the content is,
 								// so a caller takes the field that matches what it asked for.
-								AssetBundle ab = www.assetBundle;
-								Db.assetBount = ab;
+								Db.assetBount = www.assetBundle;
 								Db.DownData = www.bytes;
 								Db.Tex2D = www.texture;
 								db (Db);

@@ -79,12 +79,9 @@ namespace Lib
         /// <param name="targetPath">解压到的路径名</param>
         public static void Decompress(string GzipFile, string targetPath)
         {
-            string FileName;
-
             //如果目录不存在，则创建之
             if (!Directory.Exists(targetPath))
                 Directory.CreateDirectory(targetPath);
-            FileName = targetPath;
 
             ZipEntry theEntry = null;
             byte[] data = new byte[2048];
@@ -103,7 +100,7 @@ namespace Lib
                     if (theEntry.Name == String.Empty)
                         continue;
 
-                    string entryPath = Path.GetFullPath(Path.Combine(FileName, theEntry.Name));
+                    string entryPath = Path.GetFullPath(Path.Combine(targetPath, theEntry.Name));
                     // Entries that resolve outside the root, e.g. through "../", are skipped.
                     if (!entryPath.StartsWith(rootPath, StringComparison.Ordinal))
                         continue;
