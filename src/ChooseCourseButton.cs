@@ -275,8 +275,8 @@ public class ChooseCourseButton : MonoBehaviour
     private void SetState() 
     {
         downlist.Clear();
-        // With login state 3, every course whose index is above 0 is locked.
-        if (JM_Player.Instance.playerInfoData.P_LoginState == 3 && CourseDataManager.Instance.GetIndexByCourseID(data.ID) > 0)
+        // For a visitor, every course whose index is above 0 is locked.
+        if (JM_Player.Instance.playerInfoData.P_LoginState == (int)LoginState.Visitor && CourseDataManager.Instance.GetIndexByCourseID(data.ID) > 0)
          {
              Course_State = CourseICOstate.Eunm_Lock; 
              SetStageAnimByStage(Course_State);

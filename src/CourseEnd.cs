@@ -28,7 +28,7 @@ public class CourseEnd : MonoBehaviour
         flag = false;
         // Exit slot 2 leaves the course. Slot 3, added with the panel, closes the panel.
         Singleton<AppExitManager>.Instance.Add(2, OnClickOutCourse);
-        if (Singleton<JM_Player>.Instance.playerInfoData.SetVipType == 1)
+        if (Singleton<JM_Player>.Instance.playerInfoData.SetVipType == (int)UserType.Organization)
         {
             ShopButton.SetActive(false);
         }
@@ -70,7 +70,7 @@ public class CourseEnd : MonoBehaviour
         {
             int errorcode = 0;
             int.TryParse(messagedic["resultCode"], out errorcode);
-            if (errorcode == 1)
+            if (errorcode == (int)NetCode.Success)
             {
                 Singleton<JM_Player>.Instance.UserCourseRecord.Add(Singleton<JM_Player>.Instance.NowCourseID);
                 Singleton<JM_Player>.Instance.playerInfoData.UserAllStarCount++;
@@ -156,7 +156,7 @@ public class CourseEnd : MonoBehaviour
         SharePanle.transform.localScale = Vector3.one;
         SharePanle.SetActive(true);
         var thissharepanle = SharePanle.GetComponent<SharePanle>();
-        thissharepanle.SetExitID(4, thissharepanle.Close);
+        thissharepanle.SetExitID((int)ModuleID.Share, thissharepanle.Close);
     }
 
 

@@ -9,8 +9,8 @@ public class KnowledgePrefab : MonoBehaviour
 	
 	public void OnClickClose()
 	{
-		// Removes entry 3 from AppExitManager before closing the panel.
-		Singleton<AppExitManager>.Instance.Remove(3);
+		// Removes the ShowModel exit entry from AppExitManager before closing the panel.
+		Singleton<AppExitManager>.Instance.Remove(AppExitManager.ExitLevel.ShowModel);
 		ShowknowledgeManager.instance.ClosePanel();
 	}
 	
