@@ -109,7 +109,7 @@ public class CourseDown
                 myRequest.AddRange(data.StartPos, endPos);
 
             }
-            myRequest.BeginGetResponse(new AsyncCallback(Downcc), myRequest);
+            myRequest.BeginGetResponse(new AsyncCallback(DownResponseCallback), myRequest);
             _resultBool = true;
         }
         catch (Exception e)
@@ -121,7 +121,7 @@ public class CourseDown
         return _resultBool;
     }
 
-    void Downcc(IAsyncResult asynchronousResult)
+    void DownResponseCallback(IAsyncResult asynchronousResult)
     {
         try
         {

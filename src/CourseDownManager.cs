@@ -50,32 +50,32 @@ public class CourseDownManager : Singleton<CourseDownManager> {
 			{
                 int _count = AllCourseDownList[_key].Data.Count;
                 AllCourseDownList[_key].State = CourseICOstate.Enum_CalculationIng;
-                bool _getLengthOK = false;
+                bool _getLengthFailed = false;
                 #region 文件大小计算
                 for (int i = 0; i < _count; i++)
                 {
                     if (AllCourseDownList[_key].Data[i].PointDown == true)
                     {
-                        int tem_int = 0;
+                        int fileLength = 0;
                         if (AllCourseDownList[_key].Data[i].AllLength <= 0)
                         {
-                            tem_int = Singleton<CourseDownManager>.Instance.GetDownAssetLength(AllCourseDownList[_key].Data[i].DownPath);
+                            fileLength = Singleton<CourseDownManager>.Instance.GetDownAssetLength(AllCourseDownList[_key].Data[i].DownPath);
                         }
                         else
                         {
-                            tem_int = AllCourseDownList[_key].Data[i].AllLength;
+                            fileLength = AllCourseDownList[_key].Data[i].AllLength;
                         }
 
-                        if (tem_int <= 0)
+                        if (fileLength <= 0)
                         {
-                            _getLengthOK = true;
+                            _getLengthFailed = true;
 
                             AllCourseDownList.Remove(_key);
                             break;
                         }
-                        AllCourseDownList[_key].Data[i].AllLength = tem_int;
-                        int partcount = tem_int / Singleton<DownloadDef>.Instance.PointDownLoadMaxLength;
-                        int yuNum = tem_int % Singleton<DownloadDef>.Instance.PointDownLoadMaxLength;
+                        AllCourseDownList[_key].Data[i].AllLength = fileLength;
+                        int partcount = fileLength / Singleton<DownloadDef>.Instance.PointDownLoadMaxLength;
+                        int yuNum = fileLength % Singleton<DownloadDef>.Instance.PointDownLoadMaxLength;
                         int haveDownCount = AllCourseDownList[_key].Data[i].StartPos / Singleton<DownloadDef>.Instance.PointDownLoadMaxLength;
                         if (yuNum > 0)
                         {
@@ -88,7 +88,7 @@ public class CourseDownManager : Singleton<CourseDownManager> {
                 }
                 #endregion
 
-                if (_getLengthOK == false)
+                if (_getLengthFailed == false)
                 {
                     if (DowningID.IndexOf(_key) < 0)
                     {

@@ -13,10 +13,10 @@ public class JM_ABObjectPack
     /// 外部获取的调用接口
     /// </summary>
     /// <param name="db"> 获取成功后执行的回调</param>
-    public void GetFree(string loapdata, JM_ABObjectManager.GetObjCallback db)
+    public void GetFree(string loadpath, JM_ABObjectManager.GetObjCallback db)
     {
         
-        TemPath = loapdata;
+        TemPath = loadpath;
         if (Tem_obj != null)
         {
              db(Tem_obj);
@@ -25,7 +25,7 @@ public class JM_ABObjectPack
         {
             if (DownIng==false)
             {
-                downloadManager.instance.Down(loapdata,downcallback);
+                downloadManager.instance.Down(loadpath,downcallback);
                 DownIng = true;
             }
 

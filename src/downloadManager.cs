@@ -110,14 +110,14 @@ public class downloadManager : MonoBehaviour
 	void LoadNextPublickdata(int id,string loadpath)
 		{
 
-		PublickAsset d=PublickAssetData[id];
+		PublickAsset asset=PublickAssetData[id];
 		// The finished path is removed before the next is picked, so data[0] is always the next
 		// pending file and LoadAllCallBack fires once the list is empty.
-		d.data.Remove(loadpath);
-		if(d.data.Count>0)
-			StartCoroutine(LoadPublickData(id,d.StreamingAssetAdress,d.data[0]));
+		asset.data.Remove(loadpath);
+		if(asset.data.Count>0)
+			StartCoroutine(LoadPublickData(id,asset.StreamingAssetAdress,asset.data[0]));
 			else
-			d.LoadAllCallBack();
+			asset.LoadAllCallBack();
 		}
 
 	IEnumerator  LoadPublickData(int id,bool StreamingAssetAdress,string loadpath)
@@ -241,8 +241,8 @@ public class downloadManager : MonoBehaviour
 		// GetFileSystemEntries also returns subfolders, and File.Delete cannot remove those.
 		string[] Dir= Directory.GetFileSystemEntries(_file) ;
 
-		int i=Dir.Length;
-		for(int j=0;j<i;j++)
+		int count=Dir.Length;
+		for(int j=0;j<count;j++)
 			File.Delete(Dir[j]);
 
 	}
@@ -311,8 +311,8 @@ public class downloadManager : MonoBehaviour
 	public void Destroy ()
 	{
 		// Unload(true) also destroys objects already loaded from these bundles.
-		int i=LonglifeAsset.Count;
-		for(int j=0;j<i;j++)
+		int count=LonglifeAsset.Count;
+		for(int j=0;j<count;j++)
 			if(LonglifeAsset[j]!=null)
 				LonglifeAsset[j].Unload(true);
 		LonglifeAsset.Clear();

@@ -20,16 +20,16 @@ namespace Lib
         /// 压缩文件方法
         /// </summary>
         /// <param name="fileNames">待压缩文件列表</param>
-        /// <param name="GzipFileName">压缩成的压缩文档名</param>
+        /// <param name="zipFileName">压缩成的压缩文档名</param>
         /// <param name="CompressionLevel">压缩级别，从0～9</param>
         /// <param name="SleepTimer">休息时间。确保大文件压缩正常</param>
-        public static void Compress(List<System.IO.FileInfo> fileNames, string GzipFileName, int CompressionLevel, int SleepTimer)
+        public static void Compress(List<System.IO.FileInfo> fileNames, string zipFileName, int CompressionLevel, int SleepTimer)
         {
             // File.Create overwrites an existing archive of the same name.
-            ZipOutputStream s = new ZipOutputStream(File.Create(GzipFileName));
+            ZipOutputStream zipStream = new ZipOutputStream(File.Create(zipFileName));
             try
             {
-                s.SetLevel(CompressionLevel);
+                zipStream.SetLevel(CompressionLevel);
                 foreach (FileInfo file in fileNames)
                 {
                     FileStream fileStream = null;
@@ -49,7 +49,7 @@ namespace Lib
                     ZipEntry entry = new ZipEntry(Path.GetFileName(file.Name));
                     // The entry time is the earlier of the creation and last write times.
                     entry.DateTime = file.CreationTime > file.LastWriteTime ? file.LastWriteTime : file.CreationTime;
-                    s.PutNextEntry(entry);
+                    zipStream.PutNextEntry(entry);
 
                     while (true)
                     {
@@ -57,7 +57,7 @@ namespace Lib
                         // never grows past 2048, so a short read shrinks every later read.
                         size = fileStream.Read(buffer, 0, size);
                         if (size <= 0) break;
-                        s.Write(buffer, 0, size);
+                        zipStream.Write(buffer, 0, size);
                     }
                     fileStream.Close();
                     file.Delete();
@@ -68,16 +68,16 @@ namespace Lib
             {
                 // Finish writes the zip central directory even if an entry fails; without it the
                 // archive is unreadable.
-                s.Finish();
-                s.Close();
+                zipStream.Finish();
+                zipStream.Close();
             }
         }
         /// <summary>
         /// 解压指定压缩文件到指定目录
         /// </summary>
-        /// <param name="GzipFile">待解压文件名</param>
+        /// <param name="zipFile">待解压文件名</param>
         /// <param name="targetPath">解压到的路径名</param>
-        public static void Decompress(string GzipFile, string targetPath)
+        public static void Decompress(string zipFile, string targetPath)
         {
             //如果目录不存在，则创建之
             if (!Directory.Exists(targetPath))
@@ -93,9 +93,9 @@ namespace Lib
             if (!rootPath.EndsWith(Path.DirectorySeparatorChar.ToString()) && !rootPath.EndsWith(Path.AltDirectorySeparatorChar.ToString()))
                 rootPath += Path.DirectorySeparatorChar;
 
-            using (ZipInputStream s = new ZipInputStream(File.OpenRead(GzipFile)))
+            using (ZipInputStream zipStream = new ZipInputStream(File.OpenRead(zipFile)))
             {
-                while ((theEntry = s.GetNextEntry()) != null)
+                while ((theEntry = zipStream.GetNextEntry()) != null)
                 {
                     if (theEntry.Name == String.Empty)
                         continue;
@@ -119,7 +119,7 @@ namespace Lib
                         {
                             while (true)
                             {
-                                size = s.Read(data, 0, data.Length);
+                                size = zipStream.Read(data, 0, data.Length);
                                 if (size > 0)
                                 {
                                     streamWriter.Write(data, 0, size);
@@ -133,7 +133,7 @@ namespace Lib
                         }
                     }
                 }
-                s.Close();
+                zipStream.Close();
             }
         } 
 
