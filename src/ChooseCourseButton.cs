@@ -49,9 +49,9 @@ public class ChooseCourseButton : MonoBehaviour
     {
         CourseImg.sprite = Homepage.Instance.def_courseWait;
         CourseMaskImg.sprite = Homepage.Instance.def_courseWait;
-        SpriteState ss = new SpriteState();
-        ss.pressedSprite = Homepage.Instance.def_courseWait;
-        Course_Button.spriteState = ss;
+        SpriteState pressedState = new SpriteState();
+        pressedState.pressedSprite = Homepage.Instance.def_courseWait;
+        Course_Button.spriteState = pressedState;
         StepCountText.transform.parent.gameObject.SetActive(false);
         stateImg.gameObject.SetActive(false);
         CourseName.gameObject.SetActive(false);
@@ -134,9 +134,9 @@ public class ChooseCourseButton : MonoBehaviour
         CourseImg.sprite = Sprite.Create(IcoTagre, new Rect(0, 0, IcoTagre.width, IcoTagre.height), new Vector2(0.5f, 0.5f));
         CourseMaskImg.sprite = Sprite.Create(IcoTagre, new Rect(0, 0, IcoTagre.width, IcoTagre.height), new Vector2(0.5f, 0.5f));
         IcoTagre = (Texture2D)DB.assetBount.LoadAsset(data.IcoPress);
-        SpriteState ss = new SpriteState();
-        ss.pressedSprite = Sprite.Create(IcoTagre, new Rect(0, 0, IcoTagre.width, IcoTagre.height), new Vector2(0.5f, 0.5f));
-        Course_Button.spriteState = ss;
+        SpriteState pressedState = new SpriteState();
+        pressedState.pressedSprite = Sprite.Create(IcoTagre, new Rect(0, 0, IcoTagre.width, IcoTagre.height), new Vector2(0.5f, 0.5f));
+        Course_Button.spriteState = pressedState;
         IcoTagre = (Texture2D)DB.assetBount.LoadAsset(data.NameICo);
         CourseName.gameObject.SetActive(true);
         CourseName.sprite = Sprite.Create(IcoTagre, new Rect(0, 0, IcoTagre.width, IcoTagre.height), new Vector2(0.5f, 0.5f));
@@ -504,8 +504,8 @@ public class ChooseCourseButton : MonoBehaviour
             case CourseICOstate.Enum_DownIng:
                 // Converted to float so the division below is not integer division. With 3 of 8
                 // missing, the progress is 1 - 3/8 = 0.625.
-                float a = float.Parse(NeedDownCount+"");
-                TarghtDownProgress = 1 - a / DownCount;
+                float needCount = float.Parse(NeedDownCount+"");
+                TarghtDownProgress = 1 - needCount / DownCount;
                 break;
             case CourseICOstate.Eunm_Play:
                 TarghtDownProgress = 0;
@@ -535,10 +535,10 @@ public class ChooseCourseButton : MonoBehaviour
         switch (data.State)
         {
             case CourseICOstate.Enum_DownIng:
-                float a = float.Parse(data.Progress + "");
+                float doneCount = float.Parse(data.Progress + "");
                 // The progress here is the manager's done count over the total. For example, 5 of
                 // 8 gives 0.625.
-                TarghtDownProgress = a / data.AllCount;
+                TarghtDownProgress = doneCount / data.AllCount;
                 break;
         }
         // On an error state the tile recomputes its state from disk instead of showing the
@@ -620,11 +620,11 @@ public class ChooseCourseButton : MonoBehaviour
         }
         
     }
-    private void ObjSetActive(GameObject obj,bool flag)
+    private void ObjSetActive(GameObject obj,bool active)
     {
         if(obj != null)
         {
-            obj.SetActive(flag);
+            obj.SetActive(active);
         }
     }
 }

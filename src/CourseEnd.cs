@@ -7,9 +7,9 @@ using UnityEngine;
 public class CourseEnd : MonoBehaviour
 {
     /// <summary>
-    /// flag latches once a scene load starts, so repeated taps cannot queue a second load.
+    /// SceneLoading latches once a scene load starts, so repeated taps cannot queue a second load.
     /// </summary>
-    private bool flag;
+    private bool SceneLoading;
     public GameObject ContentObj;
     public Transform UIContent;
     public GameObject Star;
@@ -25,7 +25,7 @@ public class CourseEnd : MonoBehaviour
     void Start()
     {
         instance = this;
-        flag = false;
+        SceneLoading = false;
         // Exit slot 2 leaves the course. Slot 3, added with the panel, closes the panel.
         Singleton<AppExitManager>.Instance.Add(2, OnClickOutCourse);
         if (Singleton<JM_Player>.Instance.playerInfoData.SetVipType == (int)UserType.Organization)
@@ -62,9 +62,9 @@ public class CourseEnd : MonoBehaviour
     /// falls through with errorcode 0. Either way the course is added to the record, so it is never
     /// posted twice.
     /// </summary>
-    void NetBack(string mg)
+    void NetBack(string message)
     {
-        var messagedic = Singleton<NetPostKeyDictionary>.Instance.AnalyzeMessage(mg);
+        var messagedic = Singleton<NetPostKeyDictionary>.Instance.AnalyzeMessage(message);
 
         if (messagedic.ContainsKey("resultCode"))
         {
@@ -107,14 +107,14 @@ public class CourseEnd : MonoBehaviour
 
     public void OnClickOniceAgain()
     {
-        if (flag) return;
-        flag = true;
+        if (SceneLoading) return;
+        SceneLoading = true;
         Application.LoadLevelAsync("3Dlegao");
     }
 
     public void OnClickOutCourse()
     {
-        if (flag) return;
+        if (SceneLoading) return;
 
         // An open panel reports the course as finished. Otherwise leaving counts as a failed
         // level.
@@ -130,7 +130,7 @@ public class CourseEnd : MonoBehaviour
             UMScript.instance.FailLevel(Singleton<JM_Player>.Instance.NowCourseID);
         }
 
-        flag = true;
+        SceneLoading = true;
         // Slot 3 is not removed here; only ClosePanle removes it.
         Singleton<AppExitManager>.Instance.Remove(2);
         Controller.Instance.SetModelISPlaying(false);
