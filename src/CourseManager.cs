@@ -509,9 +509,9 @@ public class CourseManager : MonoBehaviour
     /// </summary>
     public void OnKnowLedgeEnd()
     {
-        int num = Singleton<LoadStepBaseDataManager>.Instance.GetAllStepData().Count;
+        int stepCount = Singleton<LoadStepBaseDataManager>.Instance.GetAllStepData().Count;
         // With no steps the course ends at once and only the public panel is shown.
-        if (num <= 0)
+        if (stepCount <= 0)
         {
             Controller.Instance.CourseISEnd();
             ShowknowledgeManager.instance.PublickPanle.SetActive(true);

@@ -42,40 +42,40 @@ public class PreschoolCourseQuestion : MonoBehaviour
 		this.NowReadIndex = 0;
 		this.MainObj.anchoredPosition3D = this.MainObjOutPos;
 		this.MoveTween = JM_Tween.SetRectTranfromTweenPos(this.MainObj, 0.25f, 0f, this.MainObjOutPos, this.MainObjInPos, Ease.Unset, null, null, null);
-		// The split never returns null, so the null check on text always passes.
-		string[] array = path.Split(new char[] { '|' });
-		string text = array[0].Split(new char[] { '~' })[1];
-		this.ShowTitleText.text = array[0].Split(new char[] { '~' })[0];
-		if (text != null)
+		// The split never returns null, so the null check on titleVoice always passes.
+		string[] sections = path.Split(new char[] { '|' });
+		string titleVoice = sections[0].Split(new char[] { '~' })[1];
+		this.ShowTitleText.text = sections[0].Split(new char[] { '~' })[0];
+		if (titleVoice != null)
 		{
-			string localCourseAssetBoundlePath = Singleton<DownloadDef>.Instance.GetLocalCourseAssetBoundlePath(Singleton<JM_Player>.Instance.NowCourseID, text);
+			string localCourseAssetBoundlePath = Singleton<DownloadDef>.Instance.GetLocalCourseAssetBoundlePath(Singleton<JM_Player>.Instance.NowCourseID, titleVoice);
 			AudioManager.Instance.PlayABAudio(localCourseAssetBoundlePath, 4, new downloadManager.LoadAllOK(this.ReadVoiceEnd));
 		}
 		this.PreschoolScriptData.Clear();
-		int num = array.Length;
-		// Items are 166 units apart and centred on y 0. For example, 3 items (num 4) start at 166,
+		int sectionCount = sections.Length;
+		// Items are 166 units apart and centred on y 0. For example, 3 items (4 sections) start at 166,
 		// then 0, then -166. The panel height is 134 plus 166 per item.
-		float num2 = (num - 2) * 83;
-		this.MainObj.SetSizeWithCurrentAnchors(RectTransform.Axis.Vertical, 134 + (num - 1) * 166);
-		for (int i = 1; i < num; i++)
+		float firstItemY = (sectionCount - 2) * 83;
+		this.MainObj.SetSizeWithCurrentAnchors(RectTransform.Axis.Vertical, 134 + (sectionCount - 1) * 166);
+		for (int i = 1; i < sectionCount; i++)
 		{
-			array[i] = array[i].Replace(" ", string.Empty);
+			sections[i] = sections[i].Replace(" ", string.Empty);
 			// Stops at the first blank item, so every item after it is skipped too. Spaces are
 			// removed before the check.
-			if (array[i] == null || array[i] == string.Empty)
+			if (sections[i] == null || sections[i] == string.Empty)
 			{
 				return;
 			}
 			// UI objects are fetched by the names "PreschoolCourseQuestionitem1",
 			// "PreschoolCourseQuestionitem2" and so on, one per item index.
-			GameObject uIObjectByName = Singleton<JM_UIObjectManager>.Instance.GetUIObjectByName("PreschoolCourseQuestionitem" + i);
-			PreschoolCourseQuestionitem component = uIObjectByName.GetComponent<PreschoolCourseQuestionitem>();
-			component.Init(array[i]);
-			this.PreschoolScriptData.Add(component);
-			uIObjectByName.transform.SetParent(this.Content);
-			uIObjectByName.transform.localScale = Vector3.one;
-			uIObjectByName.GetComponent<RectTransform>().anchoredPosition3D = new Vector3(this.startpos.x, num2 - (i - 1) * 166f, this.startpos.z);
-			uIObjectByName.SetActive(true);
+			GameObject itemObj = Singleton<JM_UIObjectManager>.Instance.GetUIObjectByName("PreschoolCourseQuestionitem" + i);
+			PreschoolCourseQuestionitem item = itemObj.GetComponent<PreschoolCourseQuestionitem>();
+			item.Init(sections[i]);
+			this.PreschoolScriptData.Add(item);
+			itemObj.transform.SetParent(this.Content);
+			itemObj.transform.localScale = Vector3.one;
+			itemObj.GetComponent<RectTransform>().anchoredPosition3D = new Vector3(this.startpos.x, firstItemY - (i - 1) * 166f, this.startpos.z);
+			itemObj.SetActive(true);
 		}
 	}
 	

@@ -27,13 +27,13 @@ public class PreschoolCourseQuestionitem : MonoBehaviour
 	public void Init(string con)
 	{
 		this.MyAnim.SetBool("read", false);
-		string[] array = con.Split(new char[] { '~' });
-		this.ShowText.text = array[0];
-		if (array.Length >= 2)
+		string[] fields = con.Split(new char[] { '~' });
+		this.ShowText.text = fields[0];
+		if (fields.Length >= 2)
 		{
-			int num = 0;
-			int.TryParse(array[1], out num);
-			if (num > 0)
+			int answerFlag = 0;
+			int.TryParse(fields[1], out answerFlag);
+			if (answerFlag > 0)
 			{
 				this.istrue = true;
 			}
@@ -42,9 +42,9 @@ public class PreschoolCourseQuestionitem : MonoBehaviour
 				this.istrue = false;
 			}
 		}
-		if (array.Length >= 3)
+		if (fields.Length >= 3)
 		{
-			this.VoiceName = array[2];
+			this.VoiceName = fields[2];
 		}
 		else
 		{

@@ -396,12 +396,12 @@ public class ShowknowledgeManager : MonoBehaviour
             {
                 continue;
             }
-            int Crow = i % ModelGranuleLine;
-            int lineX = i / ModelGranuleLine;
-            Vector3 posta = new Vector3(Xstart + Crow * (Ico_Width + Ico_XSpance), -lineX * (Ico_Height + Ico_YSpance / 2) - Ico_Height / 2, 0);
+            int column = i % ModelGranuleLine;
+            int row = i / ModelGranuleLine;
+            Vector3 icoPos = new Vector3(Xstart + column * (Ico_Width + Ico_XSpance), -row * (Ico_Height + Ico_YSpance / 2) - Ico_Height / 2, 0);
             obj.transform.SetParent(ModelGranuleObjContent);
             RectTransform rs = obj.GetComponent<RectTransform>();
-            rs.anchoredPosition3D = posta;
+            rs.anchoredPosition3D = icoPos;
             Sprite sp = Sprite.Create(tx, new Rect(0, 0, tx.width, tx.height), new Vector2(0.5f, 0.5f));
             obj.GetComponent<ModuleIcoScript>().SetICo(sp, list[i].ModelCount);
             obj.transform.localScale = new Vector3(1, 1, 1);
@@ -557,8 +557,8 @@ public class ShowknowledgeManager : MonoBehaviour
     public void ChooseFalse()
     {
         // Picks a random error dialogue ID; the ID list must not be empty.
-        int a = UnityEngine.Random.Range(0, Singleton<ProjectDef>.Instance.ChooseErrDiaLogIDs.Length);
-        ShowDialog(Singleton<ErrCodeManager>.Instance.GetErrCodeData(Singleton<ProjectDef>.Instance.ChooseErrDiaLogIDs[a]).Con);
+        int dialogIndex = UnityEngine.Random.Range(0, Singleton<ProjectDef>.Instance.ChooseErrDiaLogIDs.Length);
+        ShowDialog(Singleton<ErrCodeManager>.Instance.GetErrCodeData(Singleton<ProjectDef>.Instance.ChooseErrDiaLogIDs[dialogIndex]).Con);
     }
     #endregion
 
@@ -596,9 +596,9 @@ public class ShowknowledgeManager : MonoBehaviour
         AudioManager.Instance.ClearVoice(4);
     }
 
-    void SetObjActive(GameObject obj, bool Flag)
+    void SetObjActive(GameObject obj, bool active)
     {
-        obj.SetActive(Flag);
+        obj.SetActive(active);
     }
 
     /// <summary>
@@ -693,22 +693,22 @@ public class ShowknowledgeManager : MonoBehaviour
         {
             PRoleAnimRectTransfrom.anchoredPosition3D = new Vector3(-280, -40, 0);
         }
-        RuntimeAnimatorController bundle = PRoleAnim.runtimeAnimatorController;
-        if (bundle == null)//动画控制器没有准备过
+        RuntimeAnimatorController controller = PRoleAnim.runtimeAnimatorController;
+        if (controller == null)//动画控制器没有准备过
         {
             // The controller is loaded only once and then reused.
-            bundle = downloadManager.RescouseLoad(Singleton<JM_UIObjectLoadPath>.Instance.PathData["jimmy"]) as RuntimeAnimatorController;
-            PRoleAnim.runtimeAnimatorController = bundle;
+            controller = downloadManager.RescouseLoad(Singleton<JM_UIObjectLoadPath>.Instance.PathData["jimmy"]) as RuntimeAnimatorController;
+            PRoleAnim.runtimeAnimatorController = controller;
         }
         PRoleAnim.gameObject.SetActive(true);
-        int count = bundle.animationClips.Length;
+        int count = controller.animationClips.Length;
         for (int i = 0; i < count; i++)
         {
-            if (bundle.animationClips[i].name == "StartAnim")
+            if (controller.animationClips[i].name == "StartAnim")
             {
                 // The callback runs after the StartAnim clip length; if no clip has that name, eve
                 // is never called.
-                StartCoroutine(PlayPStartAnim(bundle.animationClips[i].length, eve));
+                StartCoroutine(PlayPStartAnim(controller.animationClips[i].length, eve));
                 break;
             }
         }
@@ -717,10 +717,10 @@ public class ShowknowledgeManager : MonoBehaviour
 
    
 
-    IEnumerator PlayPStartAnim(float f, downloadManager.LoadAllOK eve)
+    IEnumerator PlayPStartAnim(float clipLength, downloadManager.LoadAllOK eve)
     {
         PRoleAnim.Play(Singleton<ProjectDef>.Instance.RoleAnimName[1]);
-        yield return new WaitForSeconds(f);
+        yield return new WaitForSeconds(clipLength);
         eve();
     }
 
@@ -750,9 +750,9 @@ public class ShowknowledgeManager : MonoBehaviour
         {
             JM_Tween.SetRectTranfromTweenPos(PRoleAnimRectTransfrom, 0.15f, 0, PRoleAnimRectTransfrom.anchoredPosition3D, new Vector3(-280, -40, 0), Ease.Unset, null, null);
         }
-        int pm = 0;
+        int animIndex = 0;
         // A path that does not parse gives 0, which picks RoleAnimName[0].
-        int.TryParse(path, out pm);
+        int.TryParse(path, out animIndex);
         if (PRoleAnim.gameObject.activeSelf == false)
         {
             PRoleAnim.gameObject.SetActive(true);
@@ -761,7 +761,7 @@ public class ShowknowledgeManager : MonoBehaviour
         instance.PublickPanle.SetActive(true);
         instance.PublickNextStepButton.SetActive(true);
         instance.PublickLastStepButton.SetActive(false);
-        PRoleAnim.SetTrigger(Singleton<ProjectDef>.Instance.RoleAnimName[pm]);
+        PRoleAnim.SetTrigger(Singleton<ProjectDef>.Instance.RoleAnimName[animIndex]);
         
 
     }
@@ -822,9 +822,9 @@ public class ShowknowledgeManager : MonoBehaviour
         PreschoolScript.Init(path);
     }
     #endregion
-    void WaitHidenObj(GameObject obj, bool flag = false)
+    void WaitHidenObj(GameObject obj, bool active = false)
     {
-        obj.SetActive(flag);
+        obj.SetActive(active);
     }
 
     IEnumerator HideMasCotAnim()

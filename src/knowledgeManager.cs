@@ -32,17 +32,17 @@ public class knowledgeBaseData
             KType.Add((knowledgeType)type);
             // An asset cell of the form "path=seconds:frames" marks a story clip, for example
             // "a/b=12:6".
-            string tempv = Tab.GetString(row, i * 2 + 3, string.Empty).Replace(" ", string.Empty);
-            string[] tempSpr, neemSpr;
-            tempSpr = tempv.Split('=');
-            if (tempSpr.Length >= 2)//证明存在剧情播放模式
+            string cell = Tab.GetString(row, i * 2 + 3, string.Empty).Replace(" ", string.Empty);
+            string[] parts, timeParts;
+            parts = cell.Split('=');
+            if (parts.Length >= 2)//证明存在剧情播放模式
             {
-                AssetPath.Add(tempSpr[0]);
-                neemSpr = tempSpr[1].Split(':');
+                AssetPath.Add(parts[0]);
+                timeParts = parts[1].Split(':');
                 // int.Parse throws on a malformed time, and a cell without ':' throws when index 1
                 // is read.
-                MovieTime.Add(int.Parse(neemSpr[0]));
-                FpsTime.Add(int.Parse(neemSpr[1]));
+                MovieTime.Add(int.Parse(timeParts[0]));
+                FpsTime.Add(int.Parse(timeParts[1]));
                 StepMovie = true;
             }
             else
@@ -84,7 +84,7 @@ public class knowledgeManager:Singleton<knowledgeManager>
 
         if (Tfile == null) return false;
         // Rows 0 and 1 are headers. A duplicate KID makes Add throw.
-        for (int i = 2, start = Tfile.Row; i < start; i++)
+        for (int i = 2, rowCount = Tfile.Row; i < rowCount; i++)
         {
             knowledgeBaseData tempdata = new knowledgeBaseData();
             bool StepMovie = false;
@@ -120,10 +120,10 @@ public class knowledgeManager:Singleton<knowledgeManager>
                 tempEndFps += tempdata.FpsTime[0];
             }
         }
-        int templyfps = 24;
+        int framesPerSecond = 24;
         // Frames are summed, then turned into milliseconds at 24 a second: 30 frames add 1250 ms.
-        starttime = tempCurSecond * 1000 + tempCurFps * 1000 / templyfps;
-        endtime = tempEndsecond * 1000 + tempEndFps * 1000 / templyfps;
+        starttime = tempCurSecond * 1000 + tempCurFps * 1000 / framesPerSecond;
+        endtime = tempEndsecond * 1000 + tempEndFps * 1000 / framesPerSecond;
         endtime += starttime;
     }
 
