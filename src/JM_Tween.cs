@@ -161,10 +161,10 @@ public class JM_Tween  {
         return tween;
     }
 
-    public static Tweener DoCameraSize(Camera Tagvalue, float startvalue, float Endvalue, float Chengetime, float delay, Ease easytype = Ease.Unset, TweenCallback OnStart = null, TweenCallback onCompletet = null, TweenCallback OnKill = null) {
+    public static Tweener DoCameraSize(Camera camera, float startvalue, float Endvalue, float Chengetime, float delay, Ease easytype = Ease.Unset, TweenCallback OnStart = null, TweenCallback onCompletet = null, TweenCallback OnKill = null) {
         Tweener tween = null;
-        Tagvalue.orthographicSize = startvalue;
-        tween = DOTween.To(() => Tagvalue.orthographicSize, x => Tagvalue.orthographicSize = x, Endvalue, Chengetime);
+        camera.orthographicSize = startvalue;
+        tween = DOTween.To(() => camera.orthographicSize, x => camera.orthographicSize = x, Endvalue, Chengetime);
         tween.SetUpdate(true);
         tween.SetDelay(delay);
         tween.SetEase(easytype);

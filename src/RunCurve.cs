@@ -13,7 +13,7 @@ using DG.Tweening;
         public float Delay;
         private bool RunState;
         private float tim;
-        private float Runingtime;
+        private float Progress;
         private bool Localpos = true;
 
         private bool runing;
@@ -77,9 +77,9 @@ using DG.Tweening;
                 }
                 // Normalised progress t from 0 to 1; with Delay 1 and RunTime 2, at tim 2 t is 0.5
                 // and the position is 0.25*Start + 0.5*Center + 0.25*End.
-                Runingtime = (tim - Delay) / RunTime;
-                transform.localPosition = (1 - Runingtime) * (1 - Runingtime) * StartPos + 2 * Runingtime * (1 - Runingtime) * CenterPos +
-                                            Runingtime * Runingtime * EndPos;
+                Progress = (tim - Delay) / RunTime;
+                transform.localPosition = (1 - Progress) * (1 - Progress) * StartPos + 2 * Progress * (1 - Progress) * CenterPos +
+                                            Progress * Progress * EndPos;
             }
         }
 
