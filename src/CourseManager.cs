@@ -80,20 +80,20 @@ public class CourseManager : MonoBehaviour
         string scencename = Singleton<LoadStepBaseDataManager>.Instance.ScenceName;
         if (scencename != string.Empty)
         {
-            GameObject tmpobj = Singleton<JM_UIObjectManager>.Instance.GetUIObjectByAppointName("Prefab/UI/3DScence/" + scencename);
-            if (tmpobj != null)
+            GameObject scenceObj = Singleton<JM_UIObjectManager>.Instance.GetUIObjectByAppointName("Prefab/UI/3DScence/" + scencename);
+            if (scenceObj != null)
             {
-                tmpobj.transform.SetParent(UIRoot_3d.instance.ScenceContent);
-                tmpobj.SetActive(true);
+                scenceObj.transform.SetParent(UIRoot_3d.instance.ScenceContent);
+                scenceObj.SetActive(true);
             }
         }
         else if(Singleton<JM_Player>.Instance.NowLevelID!=2)
         {
-            GameObject tmpobj = Singleton<JM_UIObjectManager>.Instance.GetUIObjectByName("ScenceGarden");
-            if (tmpobj != null)
+            GameObject scenceObj = Singleton<JM_UIObjectManager>.Instance.GetUIObjectByName("ScenceGarden");
+            if (scenceObj != null)
             {
-                tmpobj.transform.SetParent(UIRoot_3d.instance.ScenceContent);
-                tmpobj.SetActive(true);
+                scenceObj.transform.SetParent(UIRoot_3d.instance.ScenceContent);
+                scenceObj.SetActive(true);
             }
         }
     }
@@ -249,19 +249,19 @@ public class CourseManager : MonoBehaviour
     }
     void LoadPKnowLedge()
     {
-        knowledgeBaseData tmp = Singleton<knowledgeManager>.Instance.GetknowledgeBaseData(knowLedge[ShowKnowLedgeIndex]);
-        int count = tmp.knowledgeCount;
+        knowledgeBaseData lesson = Singleton<knowledgeManager>.Instance.GetknowledgeBaseData(knowLedge[ShowKnowLedgeIndex]);
+        int count = lesson.knowledgeCount;
         for (int i = 0; i < count; i++)
         {
             // Every mascot animation must be loaded first; a false return means loading is pending
             // and this method is called back to retry.
-            if ((tmp.KType[i] == knowledgeType.PMascotAnim) && !ShowknowledgeManager.instance.LoadPAnmin(LoadPKnowLedge, tmp.AssetPath[i])) return;
+            if ((lesson.KType[i] == knowledgeType.PMascotAnim) && !ShowknowledgeManager.instance.LoadPAnmin(LoadPKnowLedge, lesson.AssetPath[i])) return;
         }
         ShowknowledgeManager.instance.HideAll();
         NowStepShowMascotAnim = false;
         for (int i = 0; i < count; i++)
         {
-            LoadPKnowLedge(tmp.KType[i], tmp.AssetPath[i]);
+            LoadPKnowLedge(lesson.KType[i], lesson.AssetPath[i]);
         }
         // The role animation is hidden unless this lesson showed one.
         if (!NowStepShowMascotAnim)
@@ -303,13 +303,13 @@ public class CourseManager : MonoBehaviour
     {
         ShowknowledgeManager.instance.GetScreenTouchObj.SetActive(false);
         Step1Ing = false;
-        knowledgeBaseData tmp = Singleton<knowledgeManager>.Instance.GetknowledgeBaseData(knowLedge[ShowKnowLedgeIndex]);
-        int count = tmp.knowledgeCount;
+        knowledgeBaseData lesson = Singleton<knowledgeManager>.Instance.GetknowledgeBaseData(knowLedge[ShowKnowLedgeIndex]);
+        int count = lesson.knowledgeCount;
         for (int i = 0; i < count; i++)
         {
-            if (tmp.KType[i] == knowledgeType.ShowBG)
+            if (lesson.KType[i] == knowledgeType.ShowBG)
             {
-                ShowBG(tmp.AssetPath[i]);
+                ShowBG(lesson.AssetPath[i]);
                 Step1Ing = true;
                 break;
             }
@@ -323,15 +323,15 @@ public class CourseManager : MonoBehaviour
     public void Step2()
     {
         Step2ing = false;
-        knowledgeBaseData tmp = Singleton<knowledgeManager>.Instance.GetknowledgeBaseData(knowLedge[ShowKnowLedgeIndex]);
-        int count = tmp.knowledgeCount;
+        knowledgeBaseData lesson = Singleton<knowledgeManager>.Instance.GetknowledgeBaseData(knowLedge[ShowKnowLedgeIndex]);
+        int count = lesson.knowledgeCount;
         for (int i = 0; i < count; i++)
         {
-            if (tmp.KType[i] == knowledgeType.ShowMascotAnim)
+            if (lesson.KType[i] == knowledgeType.ShowMascotAnim)
             {
-                ShowMascotAnim(tmp.AssetPath[i], true);
+                ShowMascotAnim(lesson.AssetPath[i], true);
             }
-            if (tmp.KType[i] == knowledgeType.ShowDialogue)
+            if (lesson.KType[i] == knowledgeType.ShowDialogue)
             {
                 ShowDialog(Step2ing);
                 Step2ing = true;
@@ -347,8 +347,8 @@ public class CourseManager : MonoBehaviour
     public void Step3()
     {
         Step3ing = false;
-        knowledgeBaseData tmp = Singleton<knowledgeManager>.Instance.GetknowledgeBaseData(knowLedge[ShowKnowLedgeIndex]);
-        int count = tmp.knowledgeCount;
+        knowledgeBaseData lesson = Singleton<knowledgeManager>.Instance.GetknowledgeBaseData(knowLedge[ShowKnowLedgeIndex]);
+        int count = lesson.knowledgeCount;
         // Touch is enabled before lessons run; a movie turns it off again.
         ShowknowledgeManager.instance.GetScreenTouchObj.SetActive(true);
         // The rotation added for an all-round view is removed before the next lesson's entries run,
@@ -362,7 +362,7 @@ public class CourseManager : MonoBehaviour
         }
         for (int i = 0; i < count; i++)
         {
-            SetKnowLedge(tmp.KType[i], tmp.AssetPath[i]);
+            SetKnowLedge(lesson.KType[i], lesson.AssetPath[i]);
         }
     }
     void SetKnowLedge(knowledgeType type, string path)
@@ -450,11 +450,11 @@ public class CourseManager : MonoBehaviour
     {
         // These lookups assume knowLedge is set and the index valid; they only scan the current
         // lesson's entries.
-        knowledgeBaseData tmp = Singleton<knowledgeManager>.Instance.GetknowledgeBaseData(knowLedge[ShowKnowLedgeIndex]);
-        int count = tmp.knowledgeCount;
+        knowledgeBaseData lesson = Singleton<knowledgeManager>.Instance.GetknowledgeBaseData(knowLedge[ShowKnowLedgeIndex]);
+        int count = lesson.knowledgeCount;
         for (int i = 0; i < count; i++)
         {
-            if (tmp.KType[i] == knowledgeType.AutoNextStep)
+            if (lesson.KType[i] == knowledgeType.AutoNextStep)
             {
                 return true;
             }
@@ -467,11 +467,11 @@ public class CourseManager : MonoBehaviour
     /// <returns></returns>
     public bool GetNowStepHaveDialog()
     {
-        knowledgeBaseData tmp = Singleton<knowledgeManager>.Instance.GetknowledgeBaseData(knowLedge[ShowKnowLedgeIndex]);
-        int count = tmp.knowledgeCount;
+        knowledgeBaseData lesson = Singleton<knowledgeManager>.Instance.GetknowledgeBaseData(knowLedge[ShowKnowLedgeIndex]);
+        int count = lesson.knowledgeCount;
         for (int i = 0; i < count; i++)
         {
-            if (tmp.KType[i] == knowledgeType.PMustDilogueQuestion)
+            if (lesson.KType[i] == knowledgeType.PMustDilogueQuestion)
             {
                 return true;
             }
@@ -480,11 +480,11 @@ public class CourseManager : MonoBehaviour
     }
     public bool GetNowStepHaveMiodelICO()
     {
-        knowledgeBaseData tmp = Singleton<knowledgeManager>.Instance.GetknowledgeBaseData(knowLedge[ShowKnowLedgeIndex]);
-        int count = tmp.knowledgeCount;
+        knowledgeBaseData lesson = Singleton<knowledgeManager>.Instance.GetknowledgeBaseData(knowLedge[ShowKnowLedgeIndex]);
+        int count = lesson.knowledgeCount;
         for (int i = 0; i < count; i++)
         {
-            if (tmp.KType[i] == knowledgeType.ModelGranule)
+            if (lesson.KType[i] == knowledgeType.ModelGranule)
             {
                 return true;
             }
@@ -493,11 +493,11 @@ public class CourseManager : MonoBehaviour
     }
     public bool GetNowStepHaveMovie()
     {
-        knowledgeBaseData tmp = Singleton<knowledgeManager>.Instance.GetknowledgeBaseData(knowLedge[ShowKnowLedgeIndex]);
-        int count = tmp.knowledgeCount;
+        knowledgeBaseData lesson = Singleton<knowledgeManager>.Instance.GetknowledgeBaseData(knowLedge[ShowKnowLedgeIndex]);
+        int count = lesson.knowledgeCount;
         for (int i = 0; i < count; i++)
         {
-            if (tmp.KType[i] == knowledgeType.PStoryMovie)
+            if (lesson.KType[i] == knowledgeType.PStoryMovie)
             {
                 return true;
             }
