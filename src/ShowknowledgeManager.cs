@@ -383,13 +383,13 @@ public class ShowknowledgeManager : MonoBehaviour
         for (int i = 0; i < listCount; i++)
         {
             GameObject obj = Singleton<JM_UIObjectManager>.Instance.GetUIObjectByName("ModuleIcoPrefba");
-            string domanPath = list[i].ModelName + "_" + list[i].ModuleColorID;
+            string icoName = list[i].ModelName + "_" + list[i].ModuleColorID;
             if (Singleton<JM_Player>.Instance.NowLevelID == 2)
             {
-                domanPath = list[i].ModelName;
+                icoName = list[i].ModelName;
             }
 
-            Texture2D tx = Singleton<JM_ABObjectManager>.Instance.GetTexture(domanPath);
+            Texture2D tx = Singleton<JM_ABObjectManager>.Instance.GetTexture(icoName);
             // A part with no texture is skipped, but its slot index i is still used, so it leaves
             // a gap in the grid.
             if (tx == null)
@@ -522,16 +522,16 @@ public class ShowknowledgeManager : MonoBehaviour
 
 
     #region 创建提问物件
-    private string[] Pcd;
+    private string[] ChooseParts;
     public void ShowPfefbaChoose(string path)
     {
         GetScreenTouchObj.SetActive(false);
         // The path has the form "prefab|correct-answer dialogue"; ChooseTrue reads index 1, so
         // both parts must be present.
-        Pcd = path.Split('|');
-        if (Pcd[0] != null)//预置物件
+        ChooseParts = path.Split('|');
+        if (ChooseParts[0] != null)//预置物件
         {
-            string desPath = Singleton<DownloadDef>.Instance.GetLocalCourseAssetBoundlePath(Singleton<JM_Player>.Instance.NowCourseID, Pcd[0]);
+            string desPath = Singleton<DownloadDef>.Instance.GetLocalCourseAssetBoundlePath(Singleton<JM_Player>.Instance.NowCourseID, ChooseParts[0]);
             Singleton<JM_ABGameobjmanager>.Instance.GetABGameobj(desPath, LoadprefbaChoose);
         }
     }
@@ -549,7 +549,7 @@ public class ShowknowledgeManager : MonoBehaviour
     public void ChooseTrue()
     {
 
-        ShowDialog(Pcd[1]);
+        ShowDialog(ChooseParts[1]);
 
         GetScreenTouchObj.SetActive(true);
     }
