@@ -7,9 +7,9 @@ using UnityEngine;
 public class CourseEnd : MonoBehaviour
 {
     /// <summary>
-    /// flag latches once a scene load starts, so repeated taps cannot queue a second load.
+    /// SceneLoading latches once a scene load starts, so repeated taps cannot queue a second load.
     /// </summary>
-    private bool flag;
+    private bool SceneLoading;
     public GameObject ContentObj;
     public Transform UIContent;
     public GameObject Star;
@@ -25,10 +25,10 @@ public class CourseEnd : MonoBehaviour
     void Start()
     {
         instance = this;
-        flag = false;
+        SceneLoading = false;
         // Exit slot 2 leaves the course. Slot 3, added with the panel, closes the panel.
         Singleton<AppExitManager>.Instance.Add(2, OnClickOutCourse);
-        if (Singleton<JM_Player>.Instance.playerInfoData.SetVipType == 1)
+        if (Singleton<JM_Player>.Instance.playerInfoData.SetVipType == (int)UserType.Organization)
         {
             ShopButton.SetActive(false);
         }
@@ -62,15 +62,15 @@ public class CourseEnd : MonoBehaviour
     /// falls through with errorcode 0. Either way the course is added to the record, so it is never
     /// posted twice.
     /// </summary>
-    void NetBack(string mg)
+    void NetBack(string message)
     {
-        var messagedic = Singleton<NetPostKeyDictionary>.Instance.AnalyzeMessage(mg);
+        var messagedic = Singleton<NetPostKeyDictionary>.Instance.AnalyzeMessage(message);
 
         if (messagedic.ContainsKey("resultCode"))
         {
             int errorcode = 0;
             int.TryParse(messagedic["resultCode"], out errorcode);
-            if (errorcode == 1)
+            if (errorcode == (int)NetCode.Success)
             {
                 Singleton<JM_Player>.Instance.UserCourseRecord.Add(Singleton<JM_Player>.Instance.NowCourseID);
                 Singleton<JM_Player>.Instance.playerInfoData.UserAllStarCount++;
@@ -107,14 +107,14 @@ public class CourseEnd : MonoBehaviour
 
     public void OnClickOniceAgain()
     {
-        if (flag) return;
-        flag = true;
+        if (SceneLoading) return;
+        SceneLoading = true;
         Application.LoadLevelAsync("3Dlegao");
     }
 
     public void OnClickOutCourse()
     {
-        if (flag) return;
+        if (SceneLoading) return;
 
         // An open panel reports the course as finished. Otherwise leaving counts as a failed
         // level.
@@ -130,7 +130,7 @@ public class CourseEnd : MonoBehaviour
             UMScript.instance.FailLevel(Singleton<JM_Player>.Instance.NowCourseID);
         }
 
-        flag = true;
+        SceneLoading = true;
         // Slot 3 is not removed here; only ClosePanle removes it.
         Singleton<AppExitManager>.Instance.Remove(2);
         Controller.Instance.SetModelISPlaying(false);
@@ -156,7 +156,7 @@ public class CourseEnd : MonoBehaviour
         SharePanle.transform.localScale = Vector3.one;
         SharePanle.SetActive(true);
         var thissharepanle = SharePanle.GetComponent<SharePanle>();
-        thissharepanle.SetExitID(4, thissharepanle.Close);
+        thissharepanle.SetExitID((int)ModuleID.Share, thissharepanle.Close);
     }
 
 
